@@ -1,0 +1,28 @@
+using ALRALOR.Data.Client.U2Abstract;
+using ALRALOR.Data.Client.Util;
+
+namespace ALRALOR.Data.Client.Ucinet  {
+	/// <summary>
+	/// Sql State Error
+	/// </summary>
+	internal sealed class UciSqlState : U2Root	{
+		private string m_SqlState;
+		private string m_ODBCCode;
+
+		//Properties
+		public string SqlState {
+			get {return m_SqlState;}
+		}
+
+		public string ODBCCode {
+			get {return m_ODBCCode;}
+		}
+
+
+		//Constructor
+		public UciSqlState (string pSqlState, string pODBCCode) {
+			m_SqlState = pSqlState;
+			m_ODBCCode = pODBCCode;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+internal enum U2DATATYPE
+{
+	SINGLE = 0,
+	MV = 1,
+	SMV = 2
+}

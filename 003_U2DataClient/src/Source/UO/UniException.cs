@@ -1,0 +1,75 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace U2.Data.Client.UO
+{
+
+	public sealed class UniException : System.ApplicationException 
+	{
+		private int m_ErrorCode;
+		public int ErrorCode 
+		{
+			get 
+			{
+				return m_ErrorCode;
+			}
+			set 
+			{
+				m_ErrorCode = value;
+			}
+		}
+		
+
+		public UniException(string message, Exception inner) : 
+			base(message, inner)
+		{
+		}
+
+		private string source = "";
+
+		private string targetSite = "";
+
+		public UniException(string message) : base(message) 
+		{
+			Regex r = new Regex(@"ErrorCode\s*=\s*(?:""(?<1>[^""]*)""|(?<1>\S+))]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+			Match m;
+
+			string errorCode = "-1";
+			
+			for (m = r.Match(message); m.Success; m = m.NextMatch()) 
+			{
+				errorCode = m.Groups[1].Value;
+			}
+
+			 m_ErrorCode = (System.Convert.ToInt32(errorCode));
+		}
+
+		public UniException() : base() 
+		{
+		}
+
+		public override string Source
+		{
+			get
+			{
+				return source;
+			}
+			set
+			{
+				source = value;
+			}
+		}
+
+		public string TargetSite
+		{
+			get
+			{
+				return targetSite;
+			}
+			set
+			{
+				targetSite = value;
+			}
+		}
+	}
+}
