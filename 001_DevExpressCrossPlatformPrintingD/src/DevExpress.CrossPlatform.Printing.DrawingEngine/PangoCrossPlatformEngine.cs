@@ -16,6 +16,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
     using Rectangle = System.Drawing.Rectangle;
     using Color = System.Drawing.Color;
     using Font = System.Drawing.Font;
+    using Graphics = System.Drawing.Graphics;
 
     public class PangoCrossPlatformEngine {
         const float measuringDPI = 3000f;
@@ -451,7 +452,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
 
             Bitmap bmp = null;
             if (underlyingBitmap == null) {
-                var bmpBounds = Convert(bounds, graphics);
+                var bmpBounds = RectangleF.FromLTRB(0, 0, bounds.Right, bounds.Bottom);
 
                 var bmpHeight = (int)Math.Ceiling(bmpBounds.Height);
                 var bmpWidth = (int)Math.Ceiling(bmpBounds.Width);
@@ -533,7 +534,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
 
                 var pageUnit = graphics.PageUnit;
                 graphics.PageUnit = GraphicsUnit.Pixel;
-                graphics.DrawImageUnscaled(bmp, (int)bounds.X, (int)bounds.Y);
+                graphics.DrawImageUnscaled(bmp, 0, 0);
                 graphics.PageUnit = pageUnit;
 
             } else {
@@ -968,8 +969,10 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
                 return null;
             var tab = format.TabStops;
             var result = new TabArray(tab.Length, false);
+            float position = 0;
             for (int i = 0; i < tab.Length; i++) {
-                result.SetTab(i, TabAlign.Left, (int)(tab[i] * scale));
+                position += tab[i];
+                result.SetTab(i, TabAlign.Left, (int)(position * scale));
             }
             return result;
         }
@@ -1101,7 +1104,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
         static Pen GetPenWithScaledWidth(Graphics gr, Pen pen) {
             Pen cloned = (Pen)pen.Clone();
             if(RequiredPenWidthScaling(gr.PageUnit))
-                cloned.Width = GraphicsUnitConverter.Convert(cloned.Width, GraphicsDpi.UnitToDpiI(GraphicsUnit.Document), gr.DpiX);
+                cloned.Width = GraphicsUnitConverter.Convert(cloned.Width, GraphicsDpi.UnitToDpiI(gr.PageUnit), gr.DpiX);
             return cloned;
         }
         static bool? requiredPenWidthScaling = null;
@@ -1118,7 +1121,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
             using(Graphics bGraphics = Graphics.FromImage(bmp))
             using(Pen bPen = new Pen(Color.Black, GraphicsUnitConverter.Convert(bPenWidth, bGraphics.DpiX, GraphicsDpi.UnitToDpiI(GraphicsUnit.Document)))) {
                 bGraphics.FillRectangle(new SolidBrush(Color.White), 0, 0, bmp.Width, bmp.Height);
-                bGraphics.PageUnit = graphicsUnit;
+                bGraphics.PageUnit = GraphicsUnit.Document;
                 float centerXY = GraphicsUnitConverter.Convert(bHeight / 2, bGraphics.DpiX, GraphicsDpi.UnitToDpiI(GraphicsUnit.Document));
                 bGraphics.DrawLines(bPen, new PointF[] { new PointF(0, centerXY), new PointF(GraphicsUnitConverter.Convert(bWidth, bGraphics.DpiX, GraphicsDpi.UnitToDpiI(GraphicsUnit.Document)), centerXY) });
                 bitmapPixel = bmp.GetPixel(0, 0);
