@@ -11,9 +11,9 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
 using System.Resources;
-using ALRALOR;
+using U2;
 
-namespace ALRALOR.Data.Client
+namespace U2.Data.Client
 {
 	[DefaultProperty("Database")]
 	[TypeConverter(typeof(U2ConnectionStringBuilder.U2ConnectionStringBuilderConverter))]
@@ -348,8 +348,8 @@ namespace ALRALOR.Data.Client
 
 
 		[DisplayName("Database")]
-		[ResDescription("U2ConnectionStringBuilder_Database")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Source")]
+		[U2Description("U2ConnectionStringBuilder_Database")]
+		[U2Category("U2ConnectionStringBuilder_Category_Source")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string Database
 		{
@@ -370,8 +370,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("UserID")]
-		[ResDescription("U2ConnectionStringBuilder_UserID")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_UserID")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string UserID
 		{
@@ -394,8 +394,8 @@ namespace ALRALOR.Data.Client
 
 		[DisplayName("Password")]
 		[PasswordPropertyText(true)]
-		[ResDescription("U2ConnectionStringBuilder_Password")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_Password")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string Password
 		{
@@ -423,8 +423,8 @@ namespace ALRALOR.Data.Client
 
 
 		[DisplayName("Server")]
-		[ResDescription("U2ConnectionStringBuilder_Server")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Source")]
+		[U2Description("U2ConnectionStringBuilder_Server")]
+		[U2Category("U2ConnectionStringBuilder_Category_Source")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string Server
 		{
@@ -445,8 +445,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("Pooling")]
-		[ResDescription("U2ConnectionStringBuilder_Pooling")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Pooling")]
+		[U2Description("U2ConnectionStringBuilder_Pooling")]
+		[U2Category("U2ConnectionStringBuilder_Category_Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool Pooling
 		{
@@ -465,8 +465,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("Min Pool Size")]
-		[ResDescription("U2ConnectionStringBuilder_MinPoolSize")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Pooling")]
+		[U2Description("U2ConnectionStringBuilder_MinPoolSize")]
+		[U2Category("U2ConnectionStringBuilder_Category_Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int MinPoolSize
 		{
@@ -487,8 +487,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("Max Pool Size")]
-		[ResDescription("U2ConnectionStringBuilder_MaxPoolSize")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Pooling")]
+		[U2Description("U2ConnectionStringBuilder_MaxPoolSize")]
+		[U2Category("U2ConnectionStringBuilder_Category_Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int MaxPoolSize
 		{
@@ -508,8 +508,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("Connection Reset")]
-		[ResDescription("U2ConnectionStringBuilder_ConnectionReset")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Pooling")]
+		[U2Description("U2ConnectionStringBuilder_ConnectionReset")]
+		[U2Category("U2ConnectionStringBuilder_Category_Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool ConnectionReset
 		{
@@ -528,8 +528,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("Connection Lifetime")]
-		[ResDescription("U2ConnectionStringBuilder_ConnectionLifetime")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Pooling")]
+		[U2Description("U2ConnectionStringBuilder_ConnectionLifetime")]
+		[U2Category("U2ConnectionStringBuilder_Category_Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int ConnectionLifeTime
 		{
@@ -550,8 +550,8 @@ namespace ALRALOR.Data.Client
 
 		[Browsable(false)]
 		[DisplayName("Enlist")]
-		[ResDescription("U2ConnectionStringBuilder_Enlist")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Pooling")]
+		[U2Description("U2ConnectionStringBuilder_Enlist")]
+		[U2Category("U2ConnectionStringBuilder_Category_Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool Enlist
 		{
@@ -570,8 +570,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("PersistSecurityInfo")]
-		[ResDescription("U2ConnectionStringBuilder_PersistSecurityInfo")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_PersistSecurityInfo")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool PersistSecurityInfo
 		{
@@ -607,8 +607,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("Connect_Timeout")]
-		[ResDescription("U2ConnectionStringBuilder_ConnectionTimeout")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_ConnectionTimeout")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int Connect_Timeout
 		{
@@ -629,8 +629,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("QueryTimeout")]
-		[ResDescription("U2ConnectionStringBuilder_QueryTimeout")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_QueryTimeout")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int QueryTimeout
 		{
@@ -653,8 +653,8 @@ namespace ALRALOR.Data.Client
 
 		[Browsable(false)]
 		[DisplayName("IsolationLevel")]
-		[ResDescription("U2ConnectionStringBuilder_IsolationLevel")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_IsolationLevel")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string IsolationLevel
 		{
@@ -676,8 +676,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("SslIgnoreIncompleteCertificateChain")]
-		[ResDescription("U2ConnectionStringBuilder_SslIgnoreIncompleteCertificateChain")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_SslIgnoreIncompleteCertificateChain")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool SslIgnoreIncompleteCertificateChain
 		{
@@ -693,8 +693,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool SslIgnoreIncompleteCertificateChain
 
 		[DisplayName("SslCheckCertificateRevocation")]
-		[ResDescription("U2ConnectionStringBuilder_SslCheckCertificateRevocation")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_SslCheckCertificateRevocation")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool SslCheckCertificateRevocation
 		{
@@ -710,8 +710,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool SslCheckCertificateRevocation
 
 		[DisplayName("SslIgnoreCertificateNameMismatch")]
-		[ResDescription("U2ConnectionStringBuilder_SslIgnoreCertificateNameMismatch")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_SslIgnoreCertificateNameMismatch")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool SslIgnoreCertificateNameMismatch
 		{
@@ -727,8 +727,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool SslIgnoreCertificateNameMismatch
 
 		[DisplayName("SSLConnection")]
-		[ResDescription("U2ConnectionStringBuilder_Security")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_Security")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool SSLConnection
 		{
@@ -744,8 +744,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool SSLConnection
 
 		[DisplayName("ClientCertificatePath")]
-		[ResDescription("U2ConnectionStringBuilder_Security")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_Security")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string ClientCertificatePath
 		{
@@ -761,8 +761,8 @@ namespace ALRALOR.Data.Client
 		} // end public string ClientCertificatePath
 
 		[DisplayName("DBName")]
-		[ResDescription("U2ConnectionStringBuilder_DBName")]
-		[ResCategory("U2ConnectionStringBuilder_Category_SchemaKeywords")]
+		[U2Description("U2ConnectionStringBuilder_DBName")]
+		[U2Category("U2ConnectionStringBuilder_Category_SchemaKeywords")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string DBName
 		{
@@ -798,8 +798,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("NamedParameters")]
-		[ResDescription("U2ConnectionStringBuilder_NamedParameters")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_NamedParameters")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool NamedParameters
 		{
@@ -818,8 +818,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("AppendParameterMarker")]
-		[ResDescription("U2ConnectionStringBuilder_AppendParameterMarker")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_AppendParameterMarker")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool AppendParameterMarker
 		{
@@ -845,8 +845,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("ExpandMultiValueRows")]
-		[ResDescription("U2ConnectionStringBuilder_ExpandMultiValueRows")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_ExpandMultiValueRows")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool ExpandMultiValueRows
 		{
@@ -860,8 +860,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("CacheMetaDataOnConnection")]
-		[ResDescription("U2ConnectionStringBuilder_CacheMetaDataOnConnection")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_CacheMetaDataOnConnection")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool CacheMetaDataOnConnection
 		{
@@ -875,8 +875,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("SleepAfterClose")]
-		[ResDescription("U2ConnectionStringBuilder_SleepAfterClose")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_SleepAfterClose")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int SleepAfterClose
 		{
@@ -890,8 +890,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("CodePage")]
-		[ResDescription("U2ConnectionStringBuilder_CodePage")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_CodePage")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int CodePage
 		{
@@ -910,8 +910,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("WalletID")]
-		[ResDescription("U2ConnectionStringBuilder_WalletID")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_WalletID")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string WalletID
 		{
@@ -930,8 +930,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("WalletPwd")]
-		[ResDescription("U2ConnectionStringBuilder_WalletPwd")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_WalletPwd")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string WalletPwd
 		{
@@ -950,8 +950,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("FirstNormalForm")]
-		[ResDescription("U2ConnectionStringBuilder_FirstNormalForm")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_FirstNormalForm")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool FirstNormalForm
 		{
@@ -965,8 +965,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool FirstNormalForm
 
 		[DisplayName("AccessMode")]
-		[ResDescription("U2ConnectionStringBuilder_AccessMode")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_AccessMode")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string AccessMode
 		{
@@ -980,8 +980,8 @@ namespace ALRALOR.Data.Client
 		} // end public string AccessMode
 
 		[DisplayName("RpcServiceType")]
-		[ResDescription("U2ConnectionStringBuilder_RpcServiceType")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_RpcServiceType")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string RpcServiceType
 		{
@@ -995,8 +995,8 @@ namespace ALRALOR.Data.Client
 		} // end public string RpcServiceType
 
 		[DisplayName("SslProtocols")]
-		[ResDescription("U2ConnectionStringBuilder_SslProtocols")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Security")]
+		[U2Description("U2ConnectionStringBuilder_SslProtocols")]
+		[U2Category("U2ConnectionStringBuilder_Category_Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string SslProtocols
 		{
@@ -1010,8 +1010,8 @@ namespace ALRALOR.Data.Client
 		}
 
 		[DisplayName("MAXFETCHCOLS")]
-		[ResDescription("U2ConnectionStringBuilder_MaxFetchCols")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_MaxFetchCols")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int MaxFetchCols
 		{
@@ -1025,8 +1025,8 @@ namespace ALRALOR.Data.Client
 		} // end public int MaxFetchCols
 
 		[DisplayName("MAXFETCHBUFF")]
-		[ResDescription("U2ConnectionStringBuilder_MaxFetchBuff")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_MaxFetchBuff")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int MaxFetchBuff
 		{
@@ -1041,8 +1041,8 @@ namespace ALRALOR.Data.Client
 
 
 		[DisplayName("UseSameSocketOnClose")]
-		[ResDescription("U2ConnectionStringBuilder_UseSameSocketOnClose")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_UseSameSocketOnClose")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UseSameSocketOnClose
 		{
@@ -1056,8 +1056,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool UseSameSocketOnClose
 
 		[DisplayName("ThrowMismatchDataTypeException")]
-		[ResDescription("U2ConnectionStringBuilder_ThrowMismatchDataTypeException")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_ThrowMismatchDataTypeException")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool ThrowMismatchDataTypeException
 		{
@@ -1071,8 +1071,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool ThrowMismatchDataTypeException
 
 		[DisplayName("UseIPv6")]
-		[ResDescription("U2ConnectionStringBuilder_UseIPv6")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_UseIPv6")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UseIPv6
 		{
@@ -1086,8 +1086,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool UseIPv6
 
 		[DisplayName("AllowNonExistentID")]
-		[ResDescription("U2ConnectionStringBuilder_AllowNonExistentID")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_AllowNonExistentID")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool AllowNonExistentID
 		{
@@ -1101,8 +1101,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool AllowNonExistentID
 
 		[DisplayName("ExecuteSQLTAB")]
-		[ResDescription("U2ConnectionStringBuilder_ExecuteSQLTAB")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_ExecuteSQLTAB")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool ExecuteSQLTAB
 		{
@@ -1116,8 +1116,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool ExecuteSQLTAB
 
 		[DisplayName("NativeConcurrency")]
-		[ResDescription("U2ConnectionStringBuilder_NativeConcurrency")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_NativeConcurrency")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool NativeConcurrency
 		{
@@ -1132,8 +1132,8 @@ namespace ALRALOR.Data.Client
 
 
 		[DisplayName("UseFastGetRecordID")]
-		[ResDescription("U2ConnectionStringBuilder_UseFastGetRecordID")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_UseFastGetRecordID")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UseFastGetRecordID
 		{
@@ -1147,8 +1147,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool UseFastGetRecordID
 
 		[DisplayName("UseATSelect")]
-		[ResDescription("U2ConnectionStringBuilder_UseATSelect")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_UseATSelect")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UseATSelect
 		{
@@ -1162,8 +1162,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool UseATSelect
 
 		[DisplayName("IsTerminalServer")]
-		[ResDescription("U2ConnectionStringBuilder_IsTerminalServer")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_IsTerminalServer")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool IsTerminalServer
 		{
@@ -1177,8 +1177,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool IsTerminalServer
 
 		[DisplayName("SessionIDAsIPAddress")]
-		[ResDescription("U2ConnectionStringBuilder_SessionIDAsIPAddress")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_SessionIDAsIPAddress")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool SessionIDAsIPAddress
 		{
@@ -1192,8 +1192,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool SessionIDAsIPAddress
 
 		[DisplayName("NativeFetch")]
-		[ResDescription("U2ConnectionStringBuilder_NativeFetch")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_NativeFetch")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int NativeFetch
 		{
@@ -1207,8 +1207,8 @@ namespace ALRALOR.Data.Client
 		} // end public int NativeFetch
 
 		[DisplayName("UseMDM")]
-		[ResDescription("U2ConnectionStringBuilder_UseMDM")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_UseMDM")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UseMDM
 		{
@@ -1222,8 +1222,8 @@ namespace ALRALOR.Data.Client
 		} // end public bool UseMDM
 
 		[DisplayName("NLSMapName")]
-		[ResDescription("U2ConnectionStringBuilder_NLSMapName")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_NLSMapName")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string NLSMapName
 		{
@@ -1237,8 +1237,8 @@ namespace ALRALOR.Data.Client
 		} // public string NLSMapName
 
 		[DisplayName("NLSLocaleName")]
-		[ResDescription("U2ConnectionStringBuilder_NLSLocaleName")]
-		[ResCategory("U2ConnectionStringBuilder_Category_Initialization")]
+		[U2Description("U2ConnectionStringBuilder_NLSLocaleName")]
+		[U2Category("U2ConnectionStringBuilder_Category_Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string NLSLocaleName
 		{

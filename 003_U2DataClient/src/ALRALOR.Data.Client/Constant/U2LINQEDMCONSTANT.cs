@@ -1,7 +1,7 @@
 using System;
-using ALRALOR.Data.Client.Util;
+using U2.Data.Client.Util;
 
-namespace ALRALOR.Data.Client.Ucinet {
+namespace U2.Data.Client.Ucinet {
 	/// <summary>
 	/// LINQ EDM Constant
 	/// </summary>

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using ALRALOR.Data.Client;
-using ALRALOR.Data.Client.Common;
+using U2.Data.Client;
+using U2.Data.Client.Common;
 using System.Net.Sockets;
 
 
-namespace ALRALOR.Data.Client.U2Metadata
+namespace U2.Data.Client.U2Metadata
 {
     ///<summary>
     /// This class describes the UniData data types and the .NET data types they map to.

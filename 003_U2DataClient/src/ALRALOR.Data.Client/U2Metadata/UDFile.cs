@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ALRALOR.Data.Client;
+using U2.Data.Client;
 using System.Data;
-using ALRALOR.Data.Client.U2Reflection;
-using ALRALOR.Data.Client.UO;
-using ALRALOR.Data.Client.Common;
+using U2.Data.Client.U2Reflection;
+using U2.Data.Client.UO;
+using U2.Data.Client.Common;
 using System.Net.Sockets;
 using System.Xml.Linq;
 using System.Linq;
-using ALRALOR.Data.Client.RpcProvider;
+using U2.Data.Client.RpcProvider;
 
 
-namespace ALRALOR.Data.Client.U2Metadata
+namespace U2.Data.Client.U2Metadata
 {
     /// <summary>
     /// This class represents ALRALOR File. A database table is called a file in ALRALOR.

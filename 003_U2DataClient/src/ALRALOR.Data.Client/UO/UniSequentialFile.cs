@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using ALRALOR.Data.Client.Common; // For UniTrace
-using ALRALOR.Data.Client.U2Abstract;
-using ALRALOR.Data.Client.Unirpc; // For UniRPC calls
+using U2.Data.Client.Common; // For UniTrace
+using U2.Data.Client.U2Abstract;
+using U2.Data.Client.Unirpc; // For UniRPC calls
 
-namespace ALRALOR.Data.Client.UO
+namespace U2.Data.Client.UO
 {
     /// <summary>
     /// Provides methods for the UniSequentialFile class

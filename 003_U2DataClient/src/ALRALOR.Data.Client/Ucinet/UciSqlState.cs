@@ -1,7 +1,7 @@
-using ALRALOR.Data.Client.U2Abstract;
-using ALRALOR.Data.Client.Util;
+using U2.Data.Client.U2Abstract;
+using U2.Data.Client.Util;
 
-namespace ALRALOR.Data.Client.Ucinet  {
+namespace U2.Data.Client.Ucinet  {
 	/// <summary>
 	/// Sql State Error
 	/// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-namespace ALRALOR.Data.Client.Ucinet  { 
+namespace U2.Data.Client.Ucinet  { 
 	/// <summary>
 	/// SortedList of SQL State
 	/// </summary>

@@ -6,7 +6,7 @@ using System.Threading;
 using Microsoft.Win32;
 using System.Text.Json;
 
-namespace ALRALOR.Data.Client
+namespace U2.Data.Client
 {
     public class U2RowsCopiedEventArgs : EventArgs
     {

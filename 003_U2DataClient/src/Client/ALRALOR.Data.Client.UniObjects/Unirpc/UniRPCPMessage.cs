@@ -3,9 +3,9 @@ using System.IO;
 using System.Net.Sockets;
 using System.Net.Security;
 using System.Diagnostics;
-using ALRALOR.Data.Client.Common;
+using U2.Data.Client.Common;
 
-namespace ALRALOR.Data.Client.Unirpc
+namespace U2.Data.Client.Unirpc
 {
 	/// <summary>
 	/// UniRPCPMessage represents
@@ -1358,7 +1358,7 @@ namespace ALRALOR.Data.Client.Unirpc
 				IncreaseDataBuffer(8);
 			
 			// Quick hack to convert double without significant change to protocol
-			l = Convert.ToInt64(aDouble);
+			l = BitConverter.DoubleToInt64Bits(aDouble);
 			m_DataBuffer[m_DataOffset++] = (byte) ((l >>  56) & 0xff);
 			m_DataBuffer[m_DataOffset++] = (byte) ((l >>  48) & 0xff);
 			m_DataBuffer[m_DataOffset++] = (byte) ((l >>  40) & 0xff);
@@ -1400,10 +1400,10 @@ namespace ALRALOR.Data.Client.Unirpc
                 e.Data[U2_All_Resource.ERROR_CODE] = 81010;
                 throw e;
 			}
-			m_DataInfoBuffer[anIndex*8+0] = (byte) ((m_UNIRPC_DOUBLE_LENGTH >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+1] = (byte) ((m_UNIRPC_DOUBLE_LENGTH >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+2] = (byte) ((m_UNIRPC_DOUBLE_LENGTH >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+3] = (byte) m_UNIRPC_DOUBLE_LENGTH;
+			m_DataInfoBuffer[anIndex*8+0] = (byte) ((aDouble.Length >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+1] = (byte) ((aDouble.Length >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+2] = (byte) ((aDouble.Length >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+3] = (byte) aDouble.Length;
 			m_DataInfoBuffer[anIndex*8+4] = (byte) ((5 >>  24) & 0xff);
 			m_DataInfoBuffer[anIndex*8+5] = (byte) ((5 >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+6] = (byte) ((5 >>   8) & 0xff);
@@ -1414,7 +1414,7 @@ namespace ALRALOR.Data.Client.Unirpc
 			// Quick hack to convert double without significant change to protocol
 
 			for(int i = 0; i < aDouble.Length; i++) {
-				l = Convert.ToInt64(aDouble[i]);
+				l = BitConverter.DoubleToInt64Bits(aDouble[i]);
 				m_DataBuffer[m_DataOffset++] = (byte) ((l >>  56) & 0xff);
 				m_DataBuffer[m_DataOffset++] = (byte) ((l >>  48) & 0xff);
 				m_DataBuffer[m_DataOffset++] = (byte) ((l >>  40) & 0xff);
@@ -1501,10 +1501,10 @@ namespace ALRALOR.Data.Client.Unirpc
                 e.Data[U2_All_Resource.ERROR_CODE] = 81010;
                 throw e;
 			}
-			m_DataInfoBuffer[anIndex*8+0] = (byte) ((m_UNIRPC_INT_LENGTH >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+1] = (byte) ((m_UNIRPC_INT_LENGTH >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+2] = (byte) ((m_UNIRPC_INT_LENGTH >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+3] = (byte) m_UNIRPC_INT_LENGTH;
+			m_DataInfoBuffer[anIndex*8+0] = (byte) ((anInteger.Length >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+1] = (byte) ((anInteger.Length >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+2] = (byte) ((anInteger.Length >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+3] = (byte) anInteger.Length;
 			m_DataInfoBuffer[anIndex*8+4] = (byte) ((4 >>  24) & 0xff);
 			m_DataInfoBuffer[anIndex*8+5] = (byte) ((4 >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+6] = (byte) ((4 >>   8) & 0xff);

@@ -5,12 +5,12 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using ALRALOR.Data.Client.U2Metadata;
-using ALRALOR.Data.Client.Common;
+using U2.Data.Client.U2Metadata;
+using U2.Data.Client.Common;
 using System.Text;
 
 
-namespace ALRALOR.Data.Client.NativeAccess
+namespace U2.Data.Client.NativeAccess
 {
     internal sealed class ExtractInformationFromSQL
     {

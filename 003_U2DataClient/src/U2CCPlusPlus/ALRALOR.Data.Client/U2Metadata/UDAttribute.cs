@@ -7,15 +7,15 @@ using System.Linq;
 using System.Data;
 using System.IO;
 
-using ALRALOR.Data.Client.Common;
+using U2.Data.Client.Common;
 
-using ALRALOR.Data.Client.U2Reflection;
-using ALRALOR.Data.Client.UO;
+using U2.Data.Client.U2Reflection;
+using U2.Data.Client.UO;
 
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 
-namespace ALRALOR.Data.Client.U2Metadata
+namespace U2.Data.Client.U2Metadata
 {
     //This class gets the generic attributes for any file
     internal class UDAttribute : UDRoot

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Resources;
 using System.CodeDom.Compiler;
 
-namespace Data.U2.Ucinet
+namespace U2.Data.Client.Ucinet
 {
     [ObfuscationAttribute(Exclude=true), GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0"), DebuggerNonUserCode()]
     internal class UciResource

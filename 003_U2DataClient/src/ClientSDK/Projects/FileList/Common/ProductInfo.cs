@@ -1,4 +1,4 @@
-namespace Data.U2.Ucinet.VSTools
+namespace U2.Data.Client.Ucinet.VSTools
 {
     internal sealed class ProductInfo
     {
