@@ -263,7 +263,7 @@ namespace DevExpress.DashboardAspNetCore {
             return Content(result, "application/json");
         }
         Dictionary<string, string> GetQueryParams() {
-            return Request.QueryString.Value.Replace("?", string.Empty).Split('&').Select(pair => {
+            return Request.QueryString.Value.Replace("?", string.Empty).Split('&', StringSplitOptions.RemoveEmptyEntries).Select(pair => {
                 var data = pair.Split('=');
                 return new { key = data[0], value = data[1] };
             }).ToDictionary(pair => (string)pair.key, pair => HttpUtility.UrlDecode(pair.value));

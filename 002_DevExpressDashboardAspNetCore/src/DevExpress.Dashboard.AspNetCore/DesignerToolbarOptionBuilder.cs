@@ -1,0 +1,10 @@
+using DevExpress.DashboardWeb.Native;
+
+namespace DevExpress.DashboardAspNetCore {
+    public class DesignerToolbarOptionBuilder {
+        DesignerToolbarExtensionOptionsDTO designerToolbarOptions;
+        internal DesignerToolbarOptionBuilder(DesignerToolbarExtensionOptionsDTO dashboardDesignerToolbarOptions) {
+            this.designerToolbarOptions = dashboardDesignerToolbarOptions;
+        }
+    }
+}
