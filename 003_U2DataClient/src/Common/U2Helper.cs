@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
 using U2.Data.Client.U2Abstract;
-using U2.Data.Client.U232Native;
 using U2.Data.ClientTypes;
 
 namespace U2.Data.Client.Common

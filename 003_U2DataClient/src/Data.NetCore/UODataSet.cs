@@ -265,7 +265,7 @@ namespace U2.Data.Client.UO {
 
 		public int GetRecordStatus(string pUniRecID) {
 			if(m_HashList.Contains(pUniRecID)) {
-				return ((UniRecord)m_HashList[pUniRecID]).RecordReturnValue;
+				return ((UniRecord)m_HashList[pUniRecID]).RecordStatus;
 			}
 			else {
 				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001));
@@ -277,7 +277,7 @@ namespace U2.Data.Client.UO {
 		public int GetRecordStatus(int nIndex) {
 			string pUniRecID = (string)m_IndexList[nIndex];
 			if(m_HashList.Contains(pUniRecID)) {
-				return ((UniRecord)m_HashList[pUniRecID]).RecordReturnValue;
+				return ((UniRecord)m_HashList[pUniRecID]).RecordStatus;
 			}
 			else {
 				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001));
@@ -349,16 +349,13 @@ namespace U2.Data.Client.UO {
 				return m_HashList.Count;
 			}
 		}
+		int m_CurrentRow;
 		public int CurrentRow {
 			get {
-				UniDataSetEnumerator enumerator1 = (UniDataSetEnumerator)this.GetEnumerator();
-				enumerator1.MoveNext();
-				return enumerator1.Current;
+				return m_CurrentRow;
 			}
 			set {
-				UniDataSetEnumerator enumerator1 = (UniDataSetEnumerator)this.GetEnumerator();
-				enumerator1.MoveNext();
-				enumerator1.Current = value;
+				m_CurrentRow = value;
 			}
 		}
 		public UniRecord this[string RecID] {

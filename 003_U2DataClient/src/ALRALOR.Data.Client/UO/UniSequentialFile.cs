@@ -747,8 +747,8 @@ namespace U2.Data.Client.UO
             }
             if (m_Session.UniCommand != null)
             {
-                UniCommand.CommandState command_status = m_Session.UniCommand.CommandStatus;
-                if (command_status == UniCommand.CommandState.ClosedReader || command_status == UniCommand.CommandState.Executing)
+                int command_status = m_Session.UniCommand.CommandStatus;
+                if (command_status == (int)UniCommand.CommandState.ClosedReader || command_status == (int)UniCommand.CommandState.Executing)
                 {
                     UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(30114));
                     String TraceMsg = ex.Message + " Source: " + ex.Source + " Method: " + ex.TargetSite;

@@ -7,7 +7,7 @@ namespace U2.Data.Client.U2Abstract
 	/// U2Root is the base of the UniObjects, Ucinet, UniRPC and metadata classes.
 	/// It holds the string/byte conversions and the big-endian integer helpers they share.
 	/// </summary>
-	internal abstract class U2Root : IDisposable
+	public abstract class U2Root : IDisposable
 	{
 		/// <summary>
 		/// Converts a string to bytes in the given encoding (an empty array for null).
@@ -81,6 +81,14 @@ namespace U2.Data.Client.U2Abstract
 		internal static string GetGenericMessage(string pMessage, string pClassName, string pMethodName)
 		{
 			return U2_All_Resource.GENERIC_ERROR_MSG + " " + pClassName + "::" + pMethodName + " : " + pMessage;
+		}
+
+		/// <summary>
+		/// Gets a session's item mark: the separator of the records in a bulk reply.
+		/// </summary>
+		internal byte GetIMMark(U2.Data.Client.UO.UniSession pSession)
+		{
+			return pSession.GetMarkCharacter(0);
 		}
 
 		/// <summary>

@@ -1764,7 +1764,7 @@ namespace U2.Data.Client.UO
 			int fieldCount = m_DynArray.Count;
 			if ((aField) <0  || (aField > fieldCount))
 			{
-				return 0;
+				return except_val;
 			}
 
 			if (aField == 0)
@@ -1780,7 +1780,7 @@ namespace U2.Data.Client.UO
 					
 			if (aValue == 0)
 			{
-				if ((valueCount == 1) && (fieldVector[0].ToString().Equals("[]")))
+				if ((valueCount == 1) && (fieldVector[0].Count == 1) && (fieldVector[0][0].Length == 0))
 				{
 					return except_val;	
 				}
@@ -1795,7 +1795,7 @@ namespace U2.Data.Client.UO
 				
 			if(aSubValue == 0)
 			{
-				if ((subValueCount == 1) && (valueVector[0].ToString().Length == 0))
+				if ((subValueCount == 1) && (valueVector[0].Length == 0))
 				{
 					return except_val;
 				}

@@ -342,9 +342,9 @@ namespace U2.Data.Client.UO
         {
             lock (this)
             {
-                String[] SelectKeys = null;
+                String[] SelectKeys = new String[0];
                 UniDynArray KeySet = ReadList();
-                if (KeySet.Count() >= 0)
+                if (m_NumberOfSelectListItems > 0)
                 {
                     string SelString = KeySet.ToString();
                     char AMC = (char)m_Session.GetMarkCharacterAsChar(1);

@@ -2693,7 +2693,7 @@ namespace U2.Data.Client.UO
           UniRPCPacket outPacket			= m_Session.UniRPCConnection.OutPacket;
           uniRPCPMessage						= outPacket.UniRPCPMessage;
           System.Threading.Monitor.Enter (uniRPCPMessage);
-          outPacket.UniRPCPMessage.WriteInteger (0, 82);
+          outPacket.UniRPCPMessage.WriteInteger (0, 81);
           outPacket.UniRPCPMessage.WriteInteger (1, m_UniFileHandle);
           outPacket.UniRPCPMessage.WriteInteger (2, FindWriteLock ());
           outPacket.UniRPCPMessage.WriteByteArray (3, aDataSet.GetDelimitedByteArrayRecordID ());

@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using U2.Data.Client.Interop.U2;
 
 namespace U2.Data.Client.UO
 {
