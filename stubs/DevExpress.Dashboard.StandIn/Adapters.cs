@@ -2,7 +2,7 @@
 // adapters, DataSourceProtectorService, DashboardJsonConverterInternal) and for its file storage (DashboardFileStorage).
 // Not the maker's code: written from 002's calls. Dashboards are XML files "<id>.xml" in one folder; their JSON form maps
 // each element to an object ("@name" for attributes, "#text" for text, repeated children as arrays).
-// Requests that read a dashboard's data, and export, are not served by this stand-in yet: they answer 501.
+// Requests that read a dashboard's data are not served by this stand-in yet: they answer 501. Export: DashboardImageExporter.cs.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Text;
@@ -246,7 +246,7 @@ namespace DevExpress.DashboardWeb.Native {
         public string MarkDataSourcesForReload(string request) { return NotAvailable(); }
 
         public ExportResponseInfo GetExportData(string request, IExportUriResolver uriResolver, Func<string, string> getContentType) {
-            throw new NotSupportedException("Export is not available in this stand-in of the dashboard engine yet.");
+            return DashboardImageExporter.Export(Storage, request, getContentType);
         }
     }
 
