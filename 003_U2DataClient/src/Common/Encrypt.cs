@@ -65,7 +65,7 @@ namespace U2.Data.Client.Common
 			asms[1] = myasm2;
 
 			Type algType = typeof(System.Security.Cryptography.HashAlgorithm);
-			System.Security.Cryptography.HashAlgorithm sha1 = null;
+			System.Security.Cryptography.HashAlgorithm sha1 = SHA1.Create();
 			// see all the assemblies loaded to match the algorithm
 			for (int i = 0; i < asms.Length; i++)
 			{

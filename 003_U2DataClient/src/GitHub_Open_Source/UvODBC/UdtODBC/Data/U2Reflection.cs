@@ -58,6 +58,7 @@ namespace U2.Data.Client.U2Reflection
 
             foreach (string mvRowData in lMVRows)
             {
+                lfirst = false;
                 string[] lRowData = mvRowData.Split(lFieldMark);
                 int nRowDataLength = lRowData.Length;
                 if (nRowDataLength > nPropertyInfoArrayLength)

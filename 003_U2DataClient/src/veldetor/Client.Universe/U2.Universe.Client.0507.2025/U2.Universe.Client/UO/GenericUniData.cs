@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Serialization;
-using U2.Data.Client.Interop.U2;
 using U2.Data.Client.UO;
 
 namespace U2.Data.Client.UO

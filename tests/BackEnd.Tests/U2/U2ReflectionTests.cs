@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Data;
+using U2.Data.Client.U2Metadata;
+using U2.Data.Client.U2Reflection;
+using Xunit;
+
+namespace BackEnd.Tests.U2
+{
+    public class U2ReflectionTests
+    {
+        public class Customer
+        {
+            public string Name { get; set; }
+            public int Age { get; set; }
+            public List<string> Phones { get; set; }
+        }
+
+        [Fact]
+        public void MultivalueRowsBecomeObjectsAndBack()
+        {
+            var reflection = new U2ReflectionClass(typeof(Customer), null);
+            var customers = new List<Customer>
+            {
+                new Customer { Name = "ANN", Age = 41, Phones = new List<string> { "555-1", "555-2" } },
+                new Customer { Name = "BOB", Age = 7, Phones = new List<string> { "555-3" } },
+            };
+
+            string mv = reflection.POCO_To_MV(customers, 0xFE, 0xFD, true);
+            Assert.Equal("ANN\u00fe41\u00fe555-1\u00fd555-2\u00ffBOB\u00fe7\u00fe555-3", mv);
+
+            List<Customer> back = reflection.MV_To_POCO<Customer>(mv, true);
+            Assert.Equal(2, back.Count);
+            Assert.Equal("BOB", back[1].Name);
+            Assert.Equal(7, back[1].Age);
+            Assert.Equal(new[] { "555-1", "555-2" }, back[0].Phones);
+        }
+
+        public class FileRow
+        {
+            public string Name { get; set; }
+            public int Records { get; set; }
+        }
+
+        [Fact]
+        public void ListBecomesDataTableAndBack()
+        {
+            var files = new List<FileRow> { new FileRow { Name = "VOC", Records = 12 }, new FileRow { Name = "CUSTOMERS", Records = 3 } };
+
+            DataTable table = files.toDataTable();
+            Assert.Equal("FileRowList", table.TableName);
+            Assert.Equal(new[] { "Name", "Records" }, new[] { table.Columns[0].ColumnName, table.Columns[1].ColumnName });
+            Assert.Equal("CUSTOMERS", table.Rows[1]["Name"]);
+
+            List<FileRow> back = table.toList<FileRow>();
+            Assert.Equal(3, back[1].Records);
+            Assert.Equal("VOC", back[0].Name);
+        }
+    }
+}
