@@ -14,7 +14,7 @@ namespace U2Server
 	}
 
 	/// <summary>The state of one connection: its login, open files and select lists.</summary>
-	internal sealed class U2ServerSession
+	internal sealed partial class U2ServerSession
 	{
 		/// <summary>The store served.</summary>
 		internal readonly U2Store Store;
@@ -40,6 +40,7 @@ namespace U2Server
 		internal void Close()
 		{
 			Store.Release("", this);
+			CloseSequentialFiles();
 		}
 	}
 }

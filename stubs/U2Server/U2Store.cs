@@ -137,6 +137,12 @@ namespace U2Server
 			return Directory.Exists(lPath) ? lPath : null;
 		}
 
+		/// <summary>The path of a record's own file.</summary>
+		public string RecordPath(string pFilePath, string pId)
+		{
+			return Path.Combine(pFilePath, Escape(pId));
+		}
+
 		/// <summary>A record's bytes, or null when it is missing.</summary>
 		public byte[] Read(string pFilePath, string pId)
 		{
@@ -271,6 +277,7 @@ namespace U2Server
 			Directory.CreateDirectory(Path.Combine(lDemo, "CUSTOMERS"));
 			Directory.CreateDirectory(Path.Combine(lDemo, "D_CUSTOMERS"));
 			Directory.CreateDirectory(Path.Combine(lDemo, Escape("&SAVEDLISTS&")));
+			Directory.CreateDirectory(Path.Combine(lDemo, "_XML_"));
 			string lData = Path.Combine(lDemo, "CUSTOMERS");
 			Write(lData, "1", Record("Ann Smith", "Denver", "555-0101\u00FD555-0102"));
 			Write(lData, "2", Record("Bob Jones", "Boston", "555-0201"));

@@ -24,7 +24,6 @@ namespace U2Server
 			U2Service lService = new U2Service(m => m.ReadInteger(0));
 			Dictionary<int, U2Handler> h = lService.Handlers;
 			h[4] = LoginOrClearList;
-			h[75] = (s, q, r) => { r.WriteInteger(0, 0); r.WriteInteger(1, 0); r.WriteInteger(2, 0); };
 			h[69] = HostInfo;
 			h[34] = Open;
 			h[5] = OnFile((s, f, q, r) => { s.Files.Remove(q.ReadInteger(1)); s.Store.Release(f.Path + "\0", s); Status(r, 0); });
@@ -53,6 +52,8 @@ namespace U2Server
 			h[39] = ReadList;
 			h[23] = (s, q, r) => { SetList(s, q.ReadInteger(1), U2Store.Split(q.ReadByteArray(2), U2Store.FM).Select(U2Store.Text)); r.WriteInteger(0, 0); };
 			h[24] = GetList;
+			UniObjectsCommands.Register(h);
+			UniObjectsSequentialFiles.Register(h);
 			return lService;
 		}
 
@@ -126,6 +127,7 @@ namespace U2Server
 			else
 			{
 				pSession.Account = lAccount;
+				pSession.User = Text(pRequest, 2);
 				pReply.WriteInteger(0, 0);
 			}
 		}
@@ -195,7 +197,7 @@ namespace U2Server
 				Status(pReply, UniObjectsTokens.E_LOCKED);
 				return;
 			}
-			byte[] lRecord = pSession.Store.Read(pFile.Path, lId);
+			byte[] lRecord = pSession.Read(pFile.Path, lId);
 			if (lRecord == null)
 			{
 				Status(pReply, UniObjectsTokens.E_NOT_FOUND);
@@ -239,7 +241,7 @@ namespace U2Server
 			List<byte[]> lValues = new List<byte[]>(), lStatuses = new List<byte[]>(), lData = new List<byte[]>();
 			foreach (string lId in Ids(pRequest, 3))
 			{
-				byte[] lRecord = ReadLock(pSession, Key(pFile, lId), pRequest.ReadInteger(2)) ? pSession.Store.Read(pFile.Path, lId) : null;
+				byte[] lRecord = ReadLock(pSession, Key(pFile, lId), pRequest.ReadInteger(2)) ? pSession.Read(pFile.Path, lId) : null;
 				int lValue = lRecord != null ? 0 : pSession.Store.IsLockedByOther(Key(pFile, lId), pSession) ? UniObjectsTokens.E_LOCKED : UniObjectsTokens.E_NOT_FOUND;
 				lRecord ??= new byte[0];
 				lValues.Add(U2Store.Bytes(lValue.ToString()));
@@ -264,7 +266,7 @@ namespace U2Server
 				return;
 			}
 			byte[] lData = pRequest.ReadByteArray(lField ? 5 : 4);
-			pSession.Store.Write(pFile.Path, lId, lField ? U2Store.ReplaceField(pSession.Store.Read(pFile.Path, lId) ?? new byte[0], pRequest.ReadInteger(3), lData) : lData);
+			pSession.Write(pFile.Path, lId, lField ? U2Store.ReplaceField(pSession.Read(pFile.Path, lId) ?? new byte[0], pRequest.ReadInteger(3), lData) : lData);
 			AfterUpdate(pSession, Key(pFile, lId), lFlag, 5);
 			Status(pReply, 0);
 		}
@@ -296,14 +298,14 @@ namespace U2Server
 				}
 				if (lFields != null)
 				{
-					byte[] lRecord = pSession.Store.Read(pFile.Path, lIds[i]) ?? new byte[0];
+					byte[] lRecord = pSession.Read(pFile.Path, lIds[i]) ?? new byte[0];
 					for (int f = 0; f < lFields.Count; f++)
 					{
 						lRecord = lFields[f] == 0 ? lRecord : U2Store.ReplaceField(lRecord, lFields[f], U2Store.Field(lData, lByNumber ? lFields[f] : f + 1));
 					}
 					lData = lRecord;
 				}
-				pSession.Store.Write(pFile.Path, lIds[i], lData);
+				pSession.Write(pFile.Path, lIds[i], lData);
 				AfterUpdate(pSession, Key(pFile, lIds[i]), lFlag, 5);
 			}
 			pReply.WriteInteger(0, lCode);
@@ -321,7 +323,7 @@ namespace U2Server
 			{
 				return UniObjectsTokens.E_LOCKED;
 			}
-			pSession.Store.Delete(pFile.Path, pId);
+			pSession.Delete(pFile.Path, pId);
 			AfterUpdate(pSession, Key(pFile, pId), pFlag, 3);
 			return 0;
 		}

@@ -312,7 +312,6 @@ namespace U2.Data.Client.UO
                             {
                                 byte[] vUniCodeByteArray1 = inboundPacket.UniRPCPMessage.ReadByteArray(2);
                                 m_UniSeqReturnString = new UniDynArray(m_Session, vUniCodeByteArray1);
-                                ReadSize = m_UniSeqReturnString.ToString().Length;
                                 UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UniSequentialFile::ReadBlk() " +
                                                      m_UniSeqReturnString.ToString());
                                 UniTrace.ExitIf(UniTrace.UniTraceSwitch.TraceInfo, " UniSequentialFile::ReadBlk()");
@@ -326,7 +325,6 @@ namespace U2.Data.Client.UO
                         }
                         else
                         {
-                            ReadSize = 0;
                             UniSequentialFileException ex =
                                 new UniSequentialFileException(UniErrorMessage.GetErrorMessage(m_UniSeqReturnCode));
                             String TraceMsg = ex.Message + " Source: " + ex.Source + " Method: " + ex.TargetSite;
@@ -338,7 +336,6 @@ namespace U2.Data.Client.UO
 
                     vByteArray.CopyTo(vUniCodeByteArray, 0);
                     m_UniSeqReturnString = new UniDynArray(m_Session, vUniCodeByteArray);
-                    ReadSize = m_UniSeqReturnString.ToString().Length;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose,
                         "UniSequentialFile::ReadBlk() " + m_UniSeqReturnString.ToString());
                     UniTrace.ExitIf(UniTrace.UniTraceSwitch.TraceInfo, " UniSequentialFile::ReadBlk()");

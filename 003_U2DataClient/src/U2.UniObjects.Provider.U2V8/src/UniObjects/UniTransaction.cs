@@ -392,6 +392,7 @@ namespace U2.Data.Client.UO
                         m_UniTransactionStatus = inPacket
                             .UniRPCPMessage.ReadInteger(
                                 0);
+                        throw new UniTransactionException(UniErrorMessage.GetErrorMessage(m_UniReturnCode));
 
                     }
                     else

@@ -165,7 +165,7 @@ namespace U2.Data.Client.UO
     private DateTime m_CreationTime;
     private bool m_Pooling = false;
     private bool m_disposed = false;
-    private System.Text.Encoding m_Encoding = System.Text.Encoding.Default;
+    private System.Text.Encoding m_Encoding = System.Text.Encoding.Latin1;
     private string m_Service = "defcs";
     private int m_MaxOpenFiles = 32;
     internal System.Collections.ArrayList m_UniMarkBytes = new System.Collections.ArrayList();

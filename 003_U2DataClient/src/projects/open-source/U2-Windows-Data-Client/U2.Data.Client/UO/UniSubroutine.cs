@@ -22,10 +22,7 @@ namespace U2.Data.Client.UO
 			m_Session = pSession;
 			m_Name = pName;
 			m_Args = new byte[pNumArgs][];
-			for (int i = 0; i < pNumArgs; i++)
-			{
-				m_Args[i] = new byte[0];
-			}
+			ResetArgs();
 		}
 
 		/// <summary>
@@ -34,6 +31,17 @@ namespace U2.Data.Client.UO
 		public void SetArg(int aIndex, string aValue)
 		{
 			m_Args[aIndex] = UniCodeStringToByteArray(aValue, m_Session.UOEncoding);
+		}
+
+		/// <summary>
+		/// Sets every argument back to empty.
+		/// </summary>
+		public void ResetArgs()
+		{
+			for (int i = 0; i < m_Args.Length; i++)
+			{
+				m_Args[i] = new byte[0];
+			}
 		}
 
 		/// <summary>

@@ -1,0 +1,230 @@
+// Stand-in for a U2 (UniVerse/UniData) database server, written from the calls that the
+// UniObjects client in 003 sends: this part reads a TCL retrieval sentence against the store.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace U2Server
+{
+	/// <summary>
+	/// A TCL sentence: VERB [DICT] FILE [field ...] [WITH field [op value]] [AND|OR ...] [TO n|FROM n], where
+	/// fields are dictionary names or Fn, conditions group with parentheses and AND binds before OR.
+	/// SAVE.LIST name [FROM n] keeps the name in FileName.
+	/// </summary>
+	internal sealed class U2Query
+	{
+		private readonly U2ServerSession m_Session;
+		private readonly List<string> m_Tokens = new List<string>();
+		private int m_Next;
+		private Func<string, byte[], bool> m_Where = (id, record) => true;
+
+		/// <summary>The verb, upper case.</summary>
+		internal readonly string Verb = "";
+		/// <summary>The file named (or the list name of SAVE.LIST).</summary>
+		internal readonly string FileName = "";
+		/// <summary>The file's folder, null when it is missing.</summary>
+		internal readonly string FilePath;
+		/// <summary>The folder of the file's dictionary, or null.</summary>
+		internal readonly string DictPath;
+		/// <summary>The fields to show, in order.</summary>
+		internal readonly List<string> Fields = new List<string>();
+		/// <summary>The select list of TO n or FROM n; 0 when not named.</summary>
+		internal readonly int ListNumber;
+		/// <summary>What is wrong with the sentence, as TCL would print it; null when nothing.</summary>
+		internal readonly string Error;
+
+		/// <summary>Reads a sentence for a session.</summary>
+		internal U2Query(U2ServerSession pSession, string pSentence)
+		{
+			m_Session = pSession;
+			foreach (Match lMatch in Regex.Matches(pSentence, "\"([^\"]*)\"|'([^']*)'|[()]|[^\\s()]+"))
+			{
+				m_Tokens.Add(lMatch.Groups[1].Success ? lMatch.Groups[1].Value : lMatch.Groups[2].Success ? lMatch.Groups[2].Value : lMatch.Value);
+			}
+			Verb = Take()?.ToUpperInvariant() ?? "";
+			bool lDict = Peek("DICT");
+			if (lDict)
+			{
+				m_Next++;
+			}
+			FileName = Take() ?? "";
+			if (Verb != "SAVE.LIST")
+			{
+				FilePath = pSession.Store.FilePath(pSession.Account, FileName, lDict);
+				DictPath = lDict ? null : pSession.Store.FilePath(pSession.Account, FileName, true);
+				if (FilePath == null)
+				{
+					Error = "File \"" + FileName + "\" is not in the account.\n";
+					return;
+				}
+			}
+			while (m_Next < m_Tokens.Count && Error == null)
+			{
+				if (Peek("TO") || Peek("FROM"))
+				{
+					m_Next++;
+					int.TryParse(Take(), out ListNumber);
+				}
+				else if (Peek("WITH"))
+				{
+					m_Where = Expression();
+				}
+				else
+				{
+					string lField = Take();
+					if (Field(lField) < 0)
+					{
+						Error = "\"" + lField + "\" is not in the dictionary.\n";
+					}
+					Fields.Add(lField);
+				}
+			}
+			if (Fields.Count == 0 && DictPath != null)
+			{
+				Fields.AddRange(m_Session.Store.Ids(DictPath).Where(n => n != "@ID" && Field(n) > 0).OrderBy(Field));
+			}
+		}
+
+		private bool Peek(string pWord)
+		{
+			return m_Next < m_Tokens.Count && string.Equals(m_Tokens[m_Next], pWord, StringComparison.OrdinalIgnoreCase);
+		}
+
+		private string Take()
+		{
+			return m_Next < m_Tokens.Count ? m_Tokens[m_Next++] : null;
+		}
+
+		/// <summary>Conditions joined by OR.</summary>
+		private Func<string, byte[], bool> Expression()
+		{
+			Func<string, byte[], bool> lLeft = Term();
+			while (Peek("OR"))
+			{
+				m_Next++;
+				Func<string, byte[], bool> lLeft1 = lLeft, lRight = Term();
+				lLeft = (id, r) => lLeft1(id, r) || lRight(id, r);
+			}
+			return lLeft;
+		}
+
+		/// <summary>Conditions joined by AND.</summary>
+		private Func<string, byte[], bool> Term()
+		{
+			Func<string, byte[], bool> lLeft = Factor();
+			while (Peek("AND"))
+			{
+				m_Next++;
+				Func<string, byte[], bool> lLeft1 = lLeft, lRight = Factor();
+				lLeft = (id, r) => lLeft1(id, r) && lRight(id, r);
+			}
+			return lLeft;
+		}
+
+		/// <summary>[WITH] ( expression ) or [WITH] field [op value]: true when one of the field's values passes.</summary>
+		private Func<string, byte[], bool> Factor()
+		{
+			if (Peek("WITH"))
+			{
+				m_Next++;
+			}
+			if (Peek("("))
+			{
+				m_Next++;
+				Func<string, byte[], bool> lInner = Expression();
+				m_Next += Peek(")") ? 1 : 0;
+				return lInner;
+			}
+			string lField = Take() ?? "";
+			string lOperator = m_Next < m_Tokens.Count ? m_Tokens[m_Next].ToUpperInvariant() : "";
+			Func<string, string, bool> lTest = Operator(lOperator);
+			string lValue = "";
+			if (lTest == null)
+			{
+				lTest = (v, w) => v.Length > 0;
+			}
+			else
+			{
+				m_Next++;
+				lValue = Take() ?? "";
+			}
+			return (id, r) => U2Store.Split(Value(lField, id, r), U2Store.VM).Select(U2Store.Text).DefaultIfEmpty("").Any(v => lTest(v, lValue));
+		}
+
+		private static Func<string, string, bool> Operator(string pOperator)
+		{
+			switch (pOperator)
+			{
+				case "=": case "EQ": return (v, w) => Compare(v, w) == 0;
+				case "#": case "NE": case "<>": return (v, w) => Compare(v, w) != 0;
+				case "<": case "LT": return (v, w) => Compare(v, w) < 0;
+				case ">": case "GT": return (v, w) => Compare(v, w) > 0;
+				case "<=": case "LE": return (v, w) => Compare(v, w) <= 0;
+				case ">=": case "GE": return (v, w) => Compare(v, w) >= 0;
+				case "LIKE": return Like;
+				case "UNLIKE": return (v, w) => !Like(v, w);
+				default: return null;
+			}
+		}
+
+		/// <summary>Numbers compare as numbers, anything else as text.</summary>
+		private static int Compare(string pLeft, string pRight)
+		{
+			bool lNumbers = decimal.TryParse(pLeft, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal lLeft)
+				& decimal.TryParse(pRight, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal lRight);
+			return lNumbers ? lLeft.CompareTo(lRight) : string.CompareOrdinal(pLeft, pRight);
+		}
+
+		/// <summary>A LIKE pattern, where ... stands for any text.</summary>
+		private static bool Like(string pValue, string pPattern)
+		{
+			return Regex.IsMatch(pValue, "^" + Regex.Escape(pPattern).Replace("\\.\\.\\.", ".*") + "$", RegexOptions.Singleline);
+		}
+
+		/// <summary>
+		/// The field number of a column: 0 for @ID, the location of a D, A or S dictionary item, n for Fn; -1 when unknown.
+		/// </summary>
+		internal int Field(string pName)
+		{
+			byte[] lEntry = DictPath == null ? null : m_Session.Store.Read(DictPath, pName);
+			string lType = lEntry == null ? "" : U2Store.Text(U2Store.Field(lEntry, 1)).ToUpperInvariant();
+			if ((lType.StartsWith('D') || lType.StartsWith('A') || lType.StartsWith('S')) && int.TryParse(U2Store.Text(U2Store.Field(lEntry, 2)), out int lField))
+			{
+				return lField;
+			}
+			Match lMatch = Regex.Match(pName, "^F([0-9]+)$");
+			return pName == "@ID" ? 0 : lMatch.Success ? int.Parse(lMatch.Groups[1].Value) : -1;
+		}
+
+		/// <summary>A column's value in a record.</summary>
+		internal byte[] Value(string pName, string pId, byte[] pRecord)
+		{
+			int lField = Field(pName);
+			return lField == 0 ? U2Store.Bytes(pId) : U2Store.Field(pRecord ?? new byte[0], lField);
+		}
+
+		/// <summary>A column's heading: its dictionary heading (field 4), else its name.</summary>
+		internal string Heading(string pName)
+		{
+			byte[] lEntry = DictPath == null ? null : m_Session.Store.Read(DictPath, pName);
+			string lHeading = lEntry == null ? "" : U2Store.Text(U2Store.Field(lEntry, 4));
+			return lHeading.Length > 0 ? lHeading : pName;
+		}
+
+		/// <summary>A column's width: the number of its dictionary format (field 5, e.g. 20L), else 10.</summary>
+		internal int Width(string pName)
+		{
+			byte[] lEntry = DictPath == null ? null : m_Session.Store.Read(DictPath, pName);
+			Match lMatch = Regex.Match(lEntry == null ? "" : U2Store.Text(U2Store.Field(lEntry, 5)), "^[0-9]+");
+			return lMatch.Success ? int.Parse(lMatch.Value) : 10;
+		}
+
+		/// <summary>The ids of the file's records that pass the WITH clause, in order.</summary>
+		internal List<string> Ids()
+		{
+			return m_Session.Store.Ids(FilePath).Where(id => m_Where(id, m_Session.Read(FilePath, id))).ToList();
+		}
+	}
+}
