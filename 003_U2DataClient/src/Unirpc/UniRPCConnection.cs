@@ -54,6 +54,19 @@ namespace U2.Data.Client.Unirpc
 		{
 		}
 
+		/// <summary>
+		/// Creates the connection of a Ucinet connection.
+		/// </summary>
+		internal UniRPCConnection(U2.Data.Client.Ucinet.UciConnection pUciConnection)
+		{
+		}
+
+		/// <summary>Gets or sets whether closing keeps the socket for the next connect (it is always closed here).</summary>
+		internal bool UseSameSocketOnClose { get; set; }
+
+		/// <summary>Gets or sets the milliseconds to wait after closing.</summary>
+		internal int SleepAfterClose { get; set; }
+
 		/// <summary>Gets the packet that receives the server's reply.</summary>
 		internal UniRPCPacket InPacket
 		{

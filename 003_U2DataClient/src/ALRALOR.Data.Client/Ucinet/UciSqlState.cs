@@ -1,5 +1,4 @@
 using U2.Data.Client.U2Abstract;
-using U2.Data.Client.Util;
 
 namespace U2.Data.Client.Ucinet  {
 	/// <summary>

@@ -1282,6 +1282,15 @@ namespace U2.Data.Client
 			m_bDirty = true;
 		}
 
+		// copies the value into the native buffer of a parameter, as text
+		internal void MarshalToNative(ref U2ParamInfo paramInfo)
+		{
+			byte[] bytes = Encoding.UTF8.GetBytes(Convert.ToString(GetValue()));
+			int length = Math.Min(bytes.Length, paramInfo.iBufferSize);
+			System.Runtime.InteropServices.Marshal.Copy(bytes, 0, paramInfo.pData, length);
+			paramInfo.iDataLength = length;
+		}
+
 		// initializes the DW during the first row (for all cursor types)
 		internal void InitForResultSet()
 		{

@@ -4,7 +4,6 @@ using System.Data.Common;
 using U2.Data.Client;
 using U2.Data.Client.Ucinet;
 using U2.Data.Client.UO;
-using U2.Data.Client.Utils;
 
 namespace U2.Data.Client
 {
@@ -140,7 +139,7 @@ namespace U2.Data.Client
                                 isolevel = IsolationLevel.Serializable;
                                 break;
                             default:
-                                throw ODC.UnsupportedIsolationLevel(level);
+                                throw ODC.UnsupportedIsolationLevel((IsolationLevel)level);
 			            }
 					}
 					connection._current_isolevel = isolevel;

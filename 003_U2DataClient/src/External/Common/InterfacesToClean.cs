@@ -3,7 +3,6 @@ using U2.Data.Client;
 using U2.Data.Client.U2Abstract;
 using U2.Data.Client.Common;
 using U2.Data.ClientTypes;
-using U2.Data.Client.XXhash;
 
 namespace U2.Data.Client
 {

@@ -3,7 +3,7 @@ namespace U2.Data.Client.Ucinet
 	/// <summary>
 	/// The isolation levels a Ucinet connection sends to the server.
 	/// </summary>
-	internal enum SQL_ISOLATION
+	public enum SQL_ISOLATION
 	{
 		SQL_TXN_CURRENT = 0,
 		SQL_TXN_READ_UNCOMMITTED = 1,

@@ -60,7 +60,7 @@ namespace U2.Data.Client
 			return TraceException(new InvalidCastException("Specified cast is not valid."));
 		}
 
-		internal static Exception InvalidOperation(string message)
+		internal static Exception InvalidOperation(string message = null)
 		{
 			return TraceException(new InvalidOperationException(message));
 		}

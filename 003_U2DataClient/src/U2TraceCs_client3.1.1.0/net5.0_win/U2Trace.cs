@@ -403,41 +403,41 @@ public class U2Trace
             {
                 size = ((String)oData).Length * sizeof(char);
             }
-            if (type == U2BulkCopy.PD_TYPE_STRING)
+            if (type == U2Connection.PD_TYPE_STRING)
             {
-                type = U2BulkCopy.PD_TYPE_HEXDUMP;
+                type = U2Connection.PD_TYPE_HEXDUMP;
             }
         }
         else if (oData is System.IntPtr)
         {
             size = sizeof(System.IntPtr);
-            type = U2BulkCopy.PD_TYPE_PTR;
+            type = U2Connection.PD_TYPE_PTR;
         }
         else if (oData is System.Int16)
         {
             size = sizeof(Int16);
-            type = U2BulkCopy.PD_TYPE_SINT;
+            type = U2Connection.PD_TYPE_SINT;
         }
         else if (oData is System.Int32)
         {
             size = sizeof(Int32);
-            type = U2BulkCopy.PD_TYPE_SINT;
+            type = U2Connection.PD_TYPE_SINT;
         }
         else if (oData is System.Boolean)
         {
             oData = ((System.Boolean)oData) ? (Object)1 : (Object)0;
             size = sizeof(Int32);
-            type = U2BulkCopy.PD_TYPE_BOOL;
+            type = U2Connection.PD_TYPE_BOOL;
         }
         else if (oData is System.Single)
         {
             size = sizeof(Single);
-            type = U2BulkCopy.PD_TYPE_DECIMAL;
+            type = U2Connection.PD_TYPE_DECIMAL;
         }
         else if (oData is System.Double)
         {
             size = sizeof(Double);
-            type = U2BulkCopy.PD_TYPE_DECIMAL;
+            type = U2Connection.PD_TYPE_DECIMAL;
         }
         else if (oData is byte[])
         {
@@ -445,18 +445,18 @@ public class U2Trace
             {
                 size = ((byte[])oData).Length;
             }
-            type = U2BulkCopy.PD_TYPE_HEXDUMP;
+            type = U2Connection.PD_TYPE_HEXDUMP;
         }
         else if (oData is System.Byte)
         {
             size = sizeof(byte);
-            type = U2BulkCopy.PD_TYPE_HEXDUMP;
+            type = U2Connection.PD_TYPE_HEXDUMP;
         }
         else
         {
             oData = oData.ToString();
             size = ((String)oData).Length * sizeof(char);
-            type = U2BulkCopy.PD_TYPE_HEXDUMP;
+            type = U2Connection.PD_TYPE_HEXDUMP;
         }
     }
 

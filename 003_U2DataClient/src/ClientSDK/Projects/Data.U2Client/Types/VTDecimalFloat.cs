@@ -1,4 +1,5 @@
 namespace U2.Data.ClientTypes;
+using System;
 
 using U2.Data.Client;
 

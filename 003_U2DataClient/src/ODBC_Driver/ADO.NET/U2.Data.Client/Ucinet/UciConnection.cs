@@ -23,6 +23,7 @@ namespace U2.Data.Client.Ucinet
     using U2.Data.Client;
     using U2.Data.Client.Common;
     using U2.Data.Client.U2Abstract;
+    using U2.Data.Client.UO;
 
     public sealed class UciConnection : U2Root
     {        private U2Connection m_U2Connection = null;

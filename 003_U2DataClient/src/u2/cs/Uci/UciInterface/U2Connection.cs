@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 using U2.Data.Client.Common;
 using U2.Data.Client.Ucinet;
-using U232;
+using static U2.Data.Client.U232;
 using U2.Data.Client.UO;
 
 namespace U2.Data.Client

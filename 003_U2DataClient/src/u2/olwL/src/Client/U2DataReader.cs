@@ -15,7 +15,7 @@ using U2.Data.ClientTypes;
 using U2.Data.Client.Common;
 using U2.Data.Client.U2Metadata;
 using U2.Data.Client.Ucinet;
-using U232;
+using static U2.Data.Client.U232;
 using U2.Data.Client.NativeAccess;
 using U2.Data.Client.NativeAccess.Universe;
 using System.Linq;
@@ -34,7 +34,7 @@ namespace U2.Data.Client {
     // cannot make the class and interface IDataReader explicit
     /// <include file='CAPI_DotNet_Overview.xml' path='CAPI_DotNet_Overall/Classes/U2DataReader/Methods/ClassU2DataReader/*'/>
     public sealed class U2DataReader :	DbDataReader, 
-        IDataReader
+        IDataReader, IEnumerable
     {
         //-----------------------
         // protected/private

@@ -1442,7 +1442,7 @@ namespace U2.Data.Client.Ucinet
 						{
 							m_FetchHeader[i] = tempRet6[i];
 						}
-						this.SetInt(m_FetchHeader, m_SizeOfPERCOL, cols);
+						SetInt(m_FetchHeader, m_SizeOfPERCOL, cols);
 						offset = m_SizeOfFETCHHDR;
 						bytesRead = 0;
 						for (rows = 0; rows < m_FetchedRows; rows++)
@@ -1459,9 +1459,9 @@ namespace U2.Data.Client.Ucinet
 									valsread++;
 									fieldloc++;
 								}
-								this.SetInt(m_FetchHeader, offset, bytesRead);
-								this.SetInt(m_FetchHeader, offset + 4, k);
-								this.SetInt(m_FetchHeader, offset + 8, dsize);
+								SetInt(m_FetchHeader, offset, bytesRead);
+								SetInt(m_FetchHeader, offset + 4, k);
+								SetInt(m_FetchHeader, offset + 8, dsize);
 
 								if ((valsread < valsize) && (m_FetchData[fieldloc] == m_UciConnection.FieldMark))
 								{
