@@ -32,5 +32,35 @@ namespace BackEnd.Tests.U2
             Assert.True(U2String.Null.IsNull);
             Assert.Throws<U2NullValueException>(() => U2String.Null.Value);
         }
+
+        [Fact]
+        public void U2DateKeepsTheDayAndRefusesAnInvalidString()
+        {
+            Assert.Equal(new DateTime(2024, 2, 29), U2Date.Parse("2024-02-29 13:45").Value);
+            Assert.True(U2Date.Parse("Null").IsNull);
+            Assert.Equal("Null", U2Date.Null.ToString());
+            Assert.Throws<U2FormatException>(() => U2Date.Parse("2023-02-30"));
+            Assert.Throws<U2NullValueException>(() => (DateTime)U2Date.Null);
+        }
+
+        [Fact]
+        public void NumbersParseFormatAndKeepNull()
+        {
+            Assert.Equal(-42, (int)U2Int32.Parse("-42"));
+            Assert.Equal("12345678901", U2Int64.Parse("12345678901").ToString());
+            Assert.Equal(12.5m, (decimal)U2Decimal.Parse("12.50"));
+            Assert.True(U2Decimal.Parse("Null").IsNull);
+            Assert.Throws<U2FormatException>(() => U2Int16.Parse("forty"));
+            Assert.Throws<U2NullValueException>(() => (double)U2Double.Null);
+        }
+
+        [Fact]
+        public void U2TimeStampKeepsItsFraction()
+        {
+            U2TimeStamp stamp = U2TimeStamp.Parse("2024-05-06 07:08:09.123456");
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9).AddTicks(1234560), stamp.Value);
+            Assert.True(U2TimeStamp.Null.IsNull);
+            Assert.Throws<U2FormatException>(() => U2TimeStamp.Parse("yesterday"));
+        }
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using U2.Data.Client.U2Metadata;
-using U2.Data.Client.U2Reflection;
+using U2.Data.Client;
 using Xunit;
 
 namespace BackEnd.Tests.U2
@@ -18,17 +18,17 @@ namespace BackEnd.Tests.U2
         [Fact]
         public void MultivalueRowsBecomeObjectsAndBack()
         {
-            var reflection = new U2ReflectionClass(typeof(Customer), null);
+            var parameter = new U2Parameter();
             var customers = new List<Customer>
             {
                 new Customer { Name = "ANN", Age = 41, Phones = new List<string> { "555-1", "555-2" } },
                 new Customer { Name = "BOB", Age = 7, Phones = new List<string> { "555-3" } },
             };
 
-            string mv = reflection.POCO_To_MV(customers, 0xFE, 0xFD, true);
-            Assert.Equal("ANN\u00fe41\u00fe555-1\u00fd555-2\u00ffBOB\u00fe7\u00fe555-3", mv);
+            parameter.POCO_To_MV(customers, ThrowExceptionOnError: true);
+            Assert.Equal("ANN\u00fe41\u00fe555-1\u00fd555-2\u00ffBOB\u00fe7\u00fe555-3", parameter.Value);
 
-            List<Customer> back = reflection.MV_To_POCO<Customer>(mv, true);
+            List<Customer> back = parameter.MV_To_POCO<Customer>(ThrowExceptionOnError: true);
             Assert.Equal(2, back.Count);
             Assert.Equal("BOB", back[1].Name);
             Assert.Equal(7, back[1].Age);

@@ -4,9 +4,6 @@ using System.Text;
 using System.Data;
 using System.Collections;
 using U2.Data.Client.Ucinet;
-using U2.Data.Client.Ucinet.CsOci;
-using U2.Data.Client.Ucinet.Internal;
-using U2.Data.Client.Diagnostics;
 using U2.Data.Client;
 
 namespace U2.Data.ClientTypes
@@ -1406,7 +1403,7 @@ namespace U2.Data.ClientTypes
             this.CheckArrayState(false);
             int fieldCount = this.m_DynArray.Count;
             if (aField < 0 || aField > fieldCount) {
-                return 0;
+                return except_val;
             }
             if (aField == 0) {
                 return fieldCount - 1;
@@ -1418,7 +1415,7 @@ namespace U2.Data.ClientTypes
             }
             if (aValue == 0)
             {
-                if (valueCount == 1 && fieldList[0].ToString().Equals("[]"))
+                if (valueCount == 1 && ((ArrayList)fieldList[0]).Count == 1 && ((byte[])((ArrayList)fieldList[0])[0]).Length == 0)
                 {
                     return except_val;
                 }
@@ -1433,7 +1430,7 @@ namespace U2.Data.ClientTypes
                 }
                 if (aSubValue == 0)
                 {
-                    if (subValueCount == 1 && valueList[0].ToString().Length == 0)
+                    if (subValueCount == 1 && ((byte[])valueList[0]).Length == 0)
                     {
                         return except_val;
                     }
