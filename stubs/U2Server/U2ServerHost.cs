@@ -50,6 +50,8 @@ namespace U2Server
 		{
 			m_Store = new U2Store(pDataFolder);
 			Services["defcs"] = UniObjectsService.Create();
+			Services["uvserver"] = UciService.Create(false);
+			Services["udserver"] = UciService.Create(true);
 			m_Listener = new TcpListener(IPAddress.Loopback, pPort);
 		}
 

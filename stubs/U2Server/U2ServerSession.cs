@@ -41,6 +41,7 @@ namespace U2Server
 		{
 			Store.Release("", this);
 			CloseSequentialFiles();
+			CloseSql();
 		}
 	}
 }

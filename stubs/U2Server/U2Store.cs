@@ -236,7 +236,7 @@ namespace U2Server
 			}
 		}
 
-		private static string Escape(string pName)
+		internal static string Escape(string pName)
 		{
 			StringBuilder lBuilder = new StringBuilder();
 			foreach (byte b in Bytes(pName))

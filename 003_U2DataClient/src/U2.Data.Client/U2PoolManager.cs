@@ -359,6 +359,15 @@ namespace U2.Data.Client
 		}
 
 		/// <summary>
+		/// Replaces the value of the Database keyword (or adds it), leaving the rest of the string as it is.
+		/// </summary>
+		internal static string ReplaceConnStrDatabase(string pConnectionString, string pDatabase)
+		{
+			return Regex.IsMatch(pConnectionString, @"(^|;)\s*database\s*=", RegexOptions.IgnoreCase)
+				? ReplaceKeyword(pConnectionString, "database", "${a}" + pDatabase, false) : pConnectionString.TrimEnd(';') + ";Database=" + pDatabase;
+		}
+
+		/// <summary>
 		/// Returns whether a connection takes part in a distributed (XA) transaction; U2 connections never do.
 		/// </summary>
 		internal static bool IsXAConnection(object pConn)
@@ -434,6 +443,7 @@ namespace U2.Data.Client
 			U2DatabaseType lType = pSettings.servertype.ToUpperInvariant() == "UNIDATA" ? U2DatabaseType.Unidata : U2DatabaseType.Universe;
 			UciConnection lUci = new UciConnection(new U2InitClass() { U2DatabaseType = lType, UseIPv6 = pSettings._bUseIPv6 });
 			lUci.U2Connection = pConnection;
+			lUci.IsAsync = pConnection.m_bIsAsync;
 			lUci.HostName = pSettings.server;
 			lUci.UserName = pSettings.userid;
 			lUci.Password = pSettings.password;
@@ -445,7 +455,10 @@ namespace U2.Data.Client
 			lUci.IsCacheMetaDataOnConnection = pSettings._bCacheMetaDataOnConnection;
 			lUci.ConnectionTimeout = pSettings._iConnectionTimeout;
 			lUci.UniRPCConnection.Port = pSettings._iPort;
-			lUci.UniRPCConnection.Service = lType == U2DatabaseType.Unidata ? "udserver" : "uvserver";
+			if (pSettings._rpcservicetype.Length > 0)
+			{
+				lUci.UniRPCConnection.Service = pSettings._rpcservicetype;
+			}
 			lUci.UniRPCConnection.IsPooling = false;
 			try
 			{

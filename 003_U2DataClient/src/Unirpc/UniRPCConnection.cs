@@ -55,10 +55,11 @@ namespace U2.Data.Client.Unirpc
 		}
 
 		/// <summary>
-		/// Creates the connection of a Ucinet connection.
+		/// Creates the connection of a Ucinet connection: its service is the SQL server of its database type.
 		/// </summary>
 		internal UniRPCConnection(U2.Data.Client.Ucinet.UciConnection pUciConnection)
 		{
+			m_Service = pUciConnection.DatabaseType == U2DatabaseType.Unidata ? "udserver" : "uvserver";
 		}
 
 		/// <summary>Gets or sets whether closing keeps the socket for the next connect (it is always closed here).</summary>

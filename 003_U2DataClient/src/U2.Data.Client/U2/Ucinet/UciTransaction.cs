@@ -244,6 +244,7 @@ namespace U2.Data.Client.Ucinet
 						m_UciConnection.ProcessServerError(
 							"SS_SERVER", lServerCode);
 
+					m_UciConnection.ActiveIsolationLevel = (SQL_ISOLATION)aInPacket.UniRPCPMessage.ReadInteger(2);
 					foreach (UciStatement aUciStatement in m_UciConnection.GetUciStatements())
 					{
 						if (aUciStatement.ExecNestLevel == m_UciConnection.TxNextLevel)
@@ -268,7 +269,6 @@ namespace U2.Data.Client.Ucinet
 						}
 					}
 				
-            				m_UciConnection.ActiveIsolationLevel = (SQL_ISOLATION)aInPacket.UniRPCPMessage.ReadInteger(2);
 					m_UciConnection.TxNextLevel--;
 
 					if (m_UciConnection.TxNextLevel == 0)
@@ -380,6 +380,7 @@ namespace U2.Data.Client.Ucinet
 						m_UciConnection.ProcessServerError(
 							"SS_SERVER", lServerCode);
 
+					m_UciConnection.ActiveIsolationLevel = (SQL_ISOLATION)aInPacket.UniRPCPMessage.ReadInteger(2);
 					foreach (UciStatement aUciStatement in m_UciConnection.GetUciStatements())
 					{
 						if (aUciStatement.ExecNestLevel == m_UciConnection.TxNextLevel)
@@ -404,7 +405,6 @@ namespace U2.Data.Client.Ucinet
 						}
 					}
 				
-					m_UciConnection.ActiveIsolationLevel = (SQL_ISOLATION)aInPacket.UniRPCPMessage.ReadInteger(2);
 					m_UciConnection.TxNextLevel--;
 
 					if (m_UciConnection.TxNextLevel == 0)

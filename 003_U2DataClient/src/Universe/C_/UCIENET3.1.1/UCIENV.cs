@@ -89,7 +89,7 @@ namespace U2.Data.Client.Ucinet
 				indexData = (String)stmt2.GetUciParameterCollection()[2].GetUciParamValue();
 				stmt2.Close();
 
-				byte[] ary1 = Encoding.Convert(Encoding.Default, Encoding.Unicode, new byte[] {U2Connection.FieldMark});
+				byte[] ary1 = Encoding.Convert(U2Connection.UciEncoding, Encoding.Unicode, new byte[] {U2Connection.FieldMark});
 				string fieldMarkStr = Encoding.Unicode.GetString(ary1);
 				string[] stringSeparator = new string[] {fieldMarkStr};
 				string[] rows = indexData.Split(stringSeparator, StringSplitOptions.None);
@@ -103,7 +103,7 @@ namespace U2.Data.Client.Ucinet
 				columns.Add(new DataColumn("DatabaseLocation", typeof(string)));
 				foreach (string str in rows)
 				{
-					byte[] ary2 = Encoding.Convert(Encoding.Default, Encoding.Unicode, new byte[] {U2Connection.ValueMark});
+					byte[] ary2 = Encoding.Convert(U2Connection.UciEncoding, Encoding.Unicode, new byte[] {U2Connection.ValueMark});
 					string valueMarkStr = Encoding.Unicode.GetString(ary2);
 					string[] stringSeparator2 = new string[] {valueMarkStr};
 					String[] values = str.Split(stringSeparator2, StringSplitOptions.None);
@@ -177,7 +177,7 @@ namespace U2.Data.Client.Ucinet
 				indexData = (String)stmt2.GetUciParameterCollection()[2].GetUciParamValue();
 				stmt2.Close();
 
-				byte[] ary1 = Encoding.Convert(Encoding.Default, Encoding.Unicode, new byte[] {U2Connection.FieldMark});
+				byte[] ary1 = Encoding.Convert(U2Connection.UciEncoding, Encoding.Unicode, new byte[] {U2Connection.FieldMark});
 				string fieldMarkStr = Encoding.Unicode.GetString(ary1);
 				string[] stringSeparator = new string[] {fieldMarkStr};
 				string[] rows = indexData.Split(stringSeparator, StringSplitOptions.None);
@@ -191,7 +191,7 @@ namespace U2.Data.Client.Ucinet
 				columns.Add(new DataColumn("DatabaseLocation", typeof(string)));
 				foreach (string str in rows)
 				{
-					byte[] ary2 = Encoding.Convert(Encoding.Default, Encoding.Unicode, new byte[] {U2Connection.ValueMark});
+					byte[] ary2 = Encoding.Convert(U2Connection.UciEncoding, Encoding.Unicode, new byte[] {U2Connection.ValueMark});
 					string valueMarkStr = Encoding.Unicode.GetString(ary2);
 					string[] stringSeparator2 = new string[] {valueMarkStr};
 					String[] values = str.Split(stringSeparator2, StringSplitOptions.None);

@@ -1402,7 +1402,7 @@ namespace U2.Data.Client.Ucinet
                                 DataRow dr = mPrimaryKeyDataTable.NewRow();
                                 for (int i = 0; i < FieldCount; i++)
                                 {
-                                    dr[i] = mUciResult.GetUciData(0, i);
+                                    dr[i] = mUciResult.GetUciValue(i);
                                 }
                                 mPrimaryKeyDataTable.Rows.Add(dr);
                             }
@@ -1440,11 +1440,11 @@ namespace U2.Data.Client.Ucinet
                             {
                                 DataRow dr = mPrimaryKeyDataTable.NewRow();
                                 dr["TABLE_CATALOG"] = string.Empty;
-                                dr["TABLE_SCHEMA"] = mUciResult.GetUciData(0, 2);
-                                dr["TABLE_NAME"] = mUciResult.GetUciData(0, 3);
-                                dr["COLUMN_NAME"] = mUciResult.GetUciData(0, 4);
-                                dr["KEY_SEQ"] = mUciResult.GetUciData(0, 18);
-                                dr["PK_NAME"] = mUciResult.GetUciData(0, 19);
+                                dr["TABLE_SCHEMA"] = mUciResult.GetUciValue(2);
+                                dr["TABLE_NAME"] = mUciResult.GetUciValue(3);
+                                dr["COLUMN_NAME"] = mUciResult.GetUciValue(4);
+                                dr["KEY_SEQ"] = mUciResult.GetUciValue(18);
+                                dr["PK_NAME"] = mUciResult.GetUciValue(19);
                                 mPrimaryKeyDataTable.Rows.Add(dr);
                             }
                             mUciStatement.Close();
@@ -1508,7 +1508,7 @@ namespace U2.Data.Client.Ucinet
                             DataRow dr = m_PrimaryKeyDataTable.NewRow();
                             for (int i = 0; i < FieldCount; i++)
                             {
-                                dr[i] = mUciResult.GetUciData(0, i);
+                                dr[i] = mUciResult.GetUciValue(i);
                             }
                             m_PrimaryKeyDataTable.Rows.Add(dr);
                         }
@@ -1536,11 +1536,11 @@ namespace U2.Data.Client.Ucinet
                         {
                             DataRow dr = m_PrimaryKeyDataTable.NewRow();
                             dr["TABLE_CATALOG"] = string.Empty;
-                            dr["TABLE_SCHEMA"] = mUciResult.GetUciData(0, 2);
-                            dr["TABLE_NAME"] = mUciResult.GetUciData(0, 3);
-                            dr["COLUMN_NAME"] = mUciResult.GetUciData(0, 4);
-                            dr["KEY_SEQ"] = mUciResult.GetUciData(0, 18);
-                            dr["PK_NAME"] = mUciResult.GetUciData(0, 19);
+                            dr["TABLE_SCHEMA"] = mUciResult.GetUciValue(2);
+                            dr["TABLE_NAME"] = mUciResult.GetUciValue(3);
+                            dr["COLUMN_NAME"] = mUciResult.GetUciValue(4);
+                            dr["KEY_SEQ"] = mUciResult.GetUciValue(18);
+                            dr["PK_NAME"] = mUciResult.GetUciValue(19);
                             m_PrimaryKeyDataTable.Rows.Add(dr);
                         }
                         mUciStatement.Close();
@@ -1576,16 +1576,16 @@ namespace U2.Data.Client.Ucinet
                     if (mSchemaCollection == null)
                     {
                         mUciStatement = new UciStatement(this);
-                        if (m_U2Connection.m_bIsAsync)
+                        if (m_bIsAsync)
                         {
                             mUciStatement.m_bIsAsync = true;
                         }
                         string Stmt = string.Format("call *HS.OLEDBINFO('ACCTS', '', '', '', '', '1', '', 0, 1)");
                         mUciStatement.ExecuteDirect(Stmt);
                         UciResult mUciResult = mUciStatement.CreateResultSet();//Create a UciResult
-                        while (mUciResult.Fetch(m_U2Connection.m_bIsAsync, true))
+                        while (mUciResult.Fetch(m_bIsAsync, true))
                         {
-                            String schema = (String)mUciResult.GetUciData(0, 0);
+                            String schema = (String)mUciResult.GetUciValue(0);
                             m_SchemaCollection.Add(schema);
                         }
                         m_DictionarySchemaCollection.Add(calc_key, m_SchemaCollection);
@@ -1601,9 +1601,9 @@ namespace U2.Data.Client.Ucinet
                         string Stmt = "SELECT DISTINCT TABLE_OWNER FROM SQLTables;";
                         mUciStatement.ExecuteDirect(Stmt);
                         UciResult mUciResult = mUciStatement.CreateResultSet();//Create a UciResult
-                        while (mUciResult.Fetch(m_U2Connection.m_bIsAsync, true))
+                        while (mUciResult.Fetch(m_bIsAsync, true))
                         {
-                            String schema = (String)mUciResult.GetUciData(0, 0);
+                            String schema = (String)mUciResult.GetUciValue(0);
                             m_SchemaCollection.Add(schema);
                         }
                         mUciStatement.Close();
@@ -1635,16 +1635,16 @@ namespace U2.Data.Client.Ucinet
                     if(mTableCollection == null)
                     {
                         mUciStatement = new UciStatement(this);
-                        if (m_U2Connection.m_bIsAsync)
+                        if (m_bIsAsync)
                         {
                             mUciStatement.m_bIsAsync = true;
                         }
                         string Stmt = string.Format("call *HS.OLEDBINFO('TABS', '.', '', '', 'TABLE', '1', '', 0, 1)");
                         mUciStatement.ExecuteDirect(Stmt);
                         UciResult mUciResult = mUciStatement.CreateResultSet();//Create a UciResult
-                        while (mUciResult.Fetch(m_U2Connection.m_bIsAsync, true))
+                        while (mUciResult.Fetch(m_bIsAsync, true))
                         {
-                            String table1 = (String)mUciResult.GetUciData(0, 2);
+                            String table1 = (String)mUciResult.GetUciValue(2);
                             m_TableCollection.Add(table1);
                         }
 
@@ -1661,9 +1661,9 @@ namespace U2.Data.Client.Ucinet
                         string Stmt = "SELECT DISTINCT TABLE_NAME FROM SQLTables;";
                         mUciStatement.ExecuteDirect(Stmt);
                         UciResult mUciResult = mUciStatement.CreateResultSet();//Create a UciResult
-                        while (mUciResult.Fetch(m_U2Connection.m_bIsAsync, true))
+                        while (mUciResult.Fetch(m_bIsAsync, true))
                         {
-                            String table1 = (String)mUciResult.GetUciData(0, 0);
+                            String table1 = (String)mUciResult.GetUciValue(0);
                             m_TableCollection.Add(table1);
                         }
                         mUciStatement.Close();
@@ -2508,7 +2508,7 @@ namespace U2.Data.Client.Ucinet
                     }
                     else
                     {
-                        if (m_U2Connection.m_bIsAsync)
+                        if (m_bIsAsync)
                         {
                             m_RpcConnection.Connect();
                         }
@@ -2606,7 +2606,7 @@ namespace U2.Data.Client.Ucinet
 										
 					mOutPacket.UniRPCPMessage.WriteInteger(12,12);
 					mOutPacket.UniRPCPMessage.WriteInteger(13,0);
-					if( m_U2Connection.m_bIsAsync )
+					if( m_bIsAsync )
 					{
 						m_RpcConnection.Call();
 					}
@@ -2730,7 +2730,7 @@ namespace U2.Data.Client.Ucinet
 					mOutPacket.UniRPCPMessage.WriteByteArrayAsCHAR(2, U2Root.UniCodeStringToByteArray(lStringOptionValue, m_UciEncoding));
                     mOutPacket.UniRPCPMessage.WriteInteger(3, 18);
 					mOutPacket.UniRPCPMessage.WriteInteger(4, 0);
-					if( m_U2Connection.m_bIsAsync )
+					if( m_bIsAsync )
 					{
 						m_RpcConnection.Call();
 					}
@@ -2843,7 +2843,7 @@ namespace U2.Data.Client.Ucinet
 					mOutPacket.UniRPCPMessage.WriteInteger(1, pMaxLen);
 					mOutPacket.UniRPCPMessage.WriteInteger(2, 19);
 					mOutPacket.UniRPCPMessage.WriteInteger(3, 0); //Unused
-					if( m_U2Connection.m_bIsAsync )
+					if( m_bIsAsync )
 					{
 						m_RpcConnection.Call();
 					}
@@ -3158,7 +3158,7 @@ namespace U2.Data.Client.Ucinet
 
                         while (mUciResult.Fetch(false, true))
                         {
-                            m_edmSchemaWHO = (String)mUciResult.GetUciData(0, 0);
+                            m_edmSchemaWHO = (String)mUciResult.GetUciValue(0);
                         }
                         mUciStatement.Close();
                         m_Dictionarym_EdmSchema.Add(calc_key, m_edmSchemaWHO);
@@ -3209,7 +3209,7 @@ namespace U2.Data.Client.Ucinet
                         while (mUciResult.Fetch(false, true))
                         {
                             string[] g_Info;
-                            g_Info = ((string)mUciResult.GetUciData(0, 0)).Split(charSeparators);
+                            g_Info = ((string)mUciResult.GetUciValue(0)).Split(charSeparators);
 
                             DataRow dr = m_HSFILEINFODataTable.NewRow();
                             dr[0] = System.Text.RegularExpressions.Regex.Replace(g_Info[0], "'", "");
@@ -3298,7 +3298,7 @@ namespace U2.Data.Client.Ucinet
                     mOutPacket.UniRPCPMessage.WriteInteger(1, pReturnErrorcode);
                     mOutPacket.UniRPCPMessage.WriteInteger(2, 8);
                     mOutPacket.UniRPCPMessage.WriteInteger(3, 0);
-                    if (m_U2Connection.m_bIsAsync)
+                    if (m_bIsAsync)
                     {
                         m_RpcConnection.Call();
                     }

@@ -188,7 +188,7 @@ namespace U2.Data.Client
                     }
                 }
 
-                if (_isOpen == true)
+                if (_pConn != null)
                 {
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Info), "U2Connection:CloseAndReleaseUci=>_isOpen is True");
                     if (_pConn != null)
@@ -198,6 +198,7 @@ namespace U2.Data.Client
                         {
                             UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Info), "U2Connection:CloseAndReleaseUci=> before calling _pConnPool.Close(_pConn, bError, bFlushPool)");
                             _pConnPool.Close(_pConn, bError, bFlushPool);
+                            _pConn = null;
                             UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Info), "U2Connection:CloseAndReleaseUci=> after calling _pConnPool.Close(_pConn, bError, bFlushPool)");
                         }
                         catch (Exception eCloseConn)

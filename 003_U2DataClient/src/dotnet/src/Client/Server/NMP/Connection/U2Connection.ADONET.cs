@@ -120,7 +120,7 @@ namespace U2.Data.Client
 			{
 				string s = string.Empty;
 				pdApiEntry(31);
-				s = connectionString;
+				s = hidePassword ? RemoveConnectionStringPassword(connectionString, false) : connectionString;
 				pdApiExit1(31, 0, PD_TYPE_NMP_CONNECTIONSTRING, 0, RemoveConnectionStringPassword(s, false));
 				return s;
 			}
@@ -1085,10 +1085,8 @@ namespace U2.Data.Client
 			string constr_old = connectionString;
 			string norm_old = normalizedConnStr;
 
-			// Replacing the database name from the connection string
-			connectionString = connectionString.Replace(old_database, value);
-			//Replacing the database name from the normalized connection string
-			normalizedConnStr = normalizedConnStr.Replace(old_database.ToUpper(), value.ToUpper());
+			// Replacing the database name in the connection string, and the settings read from it
+			ConnectionString = U2PoolManager.ReplaceConnStrDatabase(connectionString, value);
 			U2Trace.FncDataPW(43, 20, connectionString);
 
             //Open New Connection
