@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using U2.Data.Client.Schema;
 using U2.Data.Client.UO;
 
 namespace U2.Data.Client

@@ -1,5 +1,4 @@
 using System;
-using U2.Data.Client.Util;
 
 namespace U2.Data.Client.Ucinet {
 	/// <summary>

@@ -78,7 +78,7 @@ namespace U2.Data.Client.U2Abstract
 		/// <summary>
 		/// Builds the message text the metadata and UniObjects classes trace and throw.
 		/// </summary>
-		internal static string GetGenericMessage(string pMessage, string pClassName, string pMethodName)
+		internal string GetGenericMessage(string pMessage, string pClassName, string pMethodName)
 		{
 			return U2_All_Resource.GENERIC_ERROR_MSG + " " + pClassName + "::" + pMethodName + " : " + pMessage;
 		}
