@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 
 namespace U2.Data.Client
 {
@@ -57,6 +59,31 @@ namespace U2.Data.Client
 		{
 			m_bDynamicCursor = pDynamicCursor;
 			SetDataType(pDescriptor);
+		}
+
+		/// <summary>
+		/// Builds the statement of an operation on a table (an INSERT of the columns that were set, with one ? marker
+		/// each) and the parameter descriptions of those columns' values.
+		/// </summary>
+		internal void GetParamInfoList(ParamsForOp pOperation, MetaData[] pMetaData, string pQuotedTableName, out int pNumParams, out U2ParamInfo[] pParamInfo, out StringBuilder pCommandText)
+		{
+			List<U2ParamInfo> lInfos = new List<U2ParamInfo>();
+			List<string> lColumns = new List<string>();
+			for (int i = 0; i < m_Wrappers.Length; i++)
+			{
+				if (m_Wrappers[i].IsSetAsDefault() || pMetaData[i].isReadOnly || pMetaData[i].isAutoIncrement)
+				{
+					continue;
+				}
+				U2ParamInfo lInfo = new U2ParamInfo();
+				lInfo.iCol = i;
+				U2DataWrapper.FillParamInfo(m_Wrappers[i], pMetaData[i], ref lInfo);
+				lInfos.Add(lInfo);
+				lColumns.Add(pMetaData[i].baseColumnName);
+			}
+			pNumParams = lInfos.Count;
+			pParamInfo = lInfos.ToArray();
+			pCommandText = new StringBuilder("INSERT INTO " + pQuotedTableName + " (" + string.Join(", ", lColumns) + ") VALUES (" + string.Join(", ", lColumns.ConvertAll(c => "?")) + ")");
 		}
 
 		/// <summary>Resets every holder for a new row of a cursor.</summary>

@@ -200,14 +200,14 @@ namespace U2.Data.Client
 			return Argument("Invalid XML command text '" + value + "'.");
 		}
 
-		internal static Exception NeedsScrollableCursor()
+		internal static Exception NeedsScrollableCursor(string method = null)
 		{
-			return InvalidOperation("The operation needs a scrollable cursor.");
+			return InvalidOperation((method == null ? "The operation" : method) + " needs a scrollable cursor.");
 		}
 
-		internal static Exception NeedsUpdatableCursor()
+		internal static Exception NeedsUpdatableCursor(string method = null)
 		{
-			return InvalidOperation("The operation needs an updatable cursor.");
+			return InvalidOperation((method == null ? "The operation" : method) + " needs an updatable cursor.");
 		}
 
 		internal static Exception NoConnectionString()
