@@ -2,7 +2,8 @@
 // adapters, DataSourceProtectorService, DashboardJsonConverterInternal) and for its file storage (DashboardFileStorage).
 // Not the maker's code: written from 002's calls. Dashboards are XML files "<id>.xml" in one folder; their JSON form maps
 // each element to an object ("@name" for attributes, "#text" for text, repeated children as arrays).
-// Requests that read a dashboard's data are not served by this stand-in yet: they answer 501. Export: DashboardImageExporter.cs.
+// Requests that read a dashboard's data: DashboardDataReader.cs; the coloring scheme, filter string, map shape file and data
+// source wizard are not served by this stand-in: they answer 501. Export: DashboardImageExporter.cs.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Text;
@@ -177,7 +178,13 @@ namespace DevExpress.DashboardWeb.Native {
             return Storage.GetDashboardIds().SelectMany(id => Storage.LoadDashboard(id).Root.Elements("DataSources").Elements());
         }
         internal static string NotAvailable() {
-            throw new NotSupportedException("Reading a dashboard's data is not available in this stand-in of the dashboard engine yet.");
+            throw new NotSupportedException("This request is not available in this stand-in of the dashboard engine.");
+        }
+        internal string ToJson(Func<DashboardFileStorage, Dictionary<string, string>, object> read, Dictionary<string, string> request) {
+            return JsonSerializer.ObjectToJson(read(Storage, request));
+        }
+        internal string ToJson(Func<DashboardFileStorage, Dictionary<string, string>, object> read, string request) {
+            return ToJson(read, DashboardDataReader.ParseRequest(request));
         }
     }
 
@@ -233,17 +240,17 @@ namespace DevExpress.DashboardWeb.Native {
         internal DataServiceAdapter(DashboardFileStorage storage, IJsonSerializer jsonSerializer, DataSourceProtectorService dataSourceProtector, bool fullClientTrustLevelAllowed)
             : base(storage, jsonSerializer, dataSourceProtector, fullClientTrustLevelAllowed) { }
 
-        public string GetItemData(Dictionary<string, string> query) { return NotAvailable(); }
-        public string GetItemData(string request) { return NotAvailable(); }
-        public string GetItemBatchData(Dictionary<string, string> query) { return NotAvailable(); }
-        public string GetItemBatchData(string request) { return NotAvailable(); }
-        public string GetParameterValues(Dictionary<string, string> query) { return NotAvailable(); }
-        public string GetParameterValues(string request) { return NotAvailable(); }
-        public string GetUnderlyingData(Dictionary<string, string> query) { return NotAvailable(); }
-        public string GetUnderlyingData(string request) { return NotAvailable(); }
+        public string GetItemData(Dictionary<string, string> query) { return ToJson(DashboardDataReader.GetItemData, query); }
+        public string GetItemData(string request) { return ToJson(DashboardDataReader.GetItemData, request); }
+        public string GetItemBatchData(Dictionary<string, string> query) { return ToJson(DashboardDataReader.GetItemBatchData, query); }
+        public string GetItemBatchData(string request) { return ToJson(DashboardDataReader.GetItemBatchData, request); }
+        public string GetParameterValues(Dictionary<string, string> query) { return ToJson(DashboardDataReader.GetParameterValues, query); }
+        public string GetParameterValues(string request) { return ToJson(DashboardDataReader.GetParameterValues, request); }
+        public string GetUnderlyingData(Dictionary<string, string> query) { return ToJson(DashboardDataReader.GetUnderlyingData, query); }
+        public string GetUnderlyingData(string request) { return ToJson(DashboardDataReader.GetUnderlyingData, request); }
         public string GetMapShapeFile(Dictionary<string, string> query) { return NotAvailable(); }
         public string GetMapShapeFile(string request) { return NotAvailable(); }
-        public string MarkDataSourcesForReload(string request) { return NotAvailable(); }
+        public string MarkDataSourcesForReload(string request) { return JsonSerializer.ObjectToJson(DashboardDataReader.MarkDataSourcesForReload()); }
 
         public ExportResponseInfo GetExportData(string request, IExportUriResolver uriResolver, Func<string, string> getContentType) {
             return DashboardImageExporter.Export(Storage, request, getContentType);
@@ -256,9 +263,9 @@ namespace DevExpress.DashboardWeb.Native {
             CheckFullClientTrust();
         }
 
-        public string GetFieldList(string request) { return NotAvailable(); }
-        public string GetDimensionUniqueValues(string request) { return NotAvailable(); }
-        public string GetDimensionFilterItems(string request) { return NotAvailable(); }
+        public string GetFieldList(string request) { return ToJson(DashboardDataReader.GetFieldList, request); }
+        public string GetDimensionUniqueValues(string request) { return ToJson(DashboardDataReader.GetDimensionUniqueValues, request); }
+        public string GetDimensionFilterItems(string request) { return ToJson(DashboardDataReader.GetDimensionUniqueValues, request); }
         public string GetDimensionFilterString(string request) { return NotAvailable(); }
         public string GetColoringScheme(string request) { return NotAvailable(); }
 

@@ -15,8 +15,11 @@ public class DashboardAppFactory : WebApplicationFactory<Program> {
     public string ContentRoot { get; } = Path.Combine(Path.GetTempPath(), "dashboard-tests-" + Guid.NewGuid().ToString("N"));
     public string DashboardsFolder => Path.Combine(ContentRoot, "App_Data", "Dashboards");
 
+    // The program's project folder, which holds its content root.
+    public static string SourceFolder { get; } = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "002_DevExpressDashboardAspNetCore", "src", "ASPNetCore", "CS", "DashboardAspNetCoreApp", "DashboardAspNetCoreApp");
+
     public DashboardAppFactory() {
-        string source = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "002_DevExpressDashboardAspNetCore", "src", "ASPNetCore", "CS", "DashboardAspNetCoreApp", "DashboardAspNetCoreApp");
+        string source = SourceFolder;
         Directory.CreateDirectory(DashboardsFolder);
         File.Copy(Path.Combine(source, "appsettings.json"), Path.Combine(ContentRoot, "appsettings.json"));
         foreach(string file in Directory.GetFiles(Path.Combine(source, "App_Data", "Dashboards")))

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Dashboard;
 
+[Collection("Dashboard")]
 public class DashboardDesignerTests : IClassFixture<DashboardAppFactory> {
     readonly DashboardAppFactory app;
 

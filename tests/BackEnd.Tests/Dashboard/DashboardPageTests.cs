@@ -17,6 +17,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Dashboard;
 
+[Collection("Dashboard")]
 public class DashboardPageTests : IClassFixture<DashboardAppFactory> {
     readonly DashboardAppFactory app;
 

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Dashboard;
 
+[Collection("Dashboard")]
 public class DashboardStorageTests : IClassFixture<DashboardAppFactory> {
     readonly DashboardAppFactory app;
 

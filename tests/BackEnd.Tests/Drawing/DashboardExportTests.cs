@@ -5,6 +5,7 @@ using BackEnd.Tests.Dashboard;
 using Xunit;
 
 namespace BackEnd.Tests.Drawing {
+    [Collection("Dashboard")]
     public class DashboardExportTests(DashboardAppFactory app) : IClassFixture<DashboardAppFactory> {
         [Fact]
         public async Task ExportDrawsTheDashboardToAPngAndRefusesOtherFormats() {

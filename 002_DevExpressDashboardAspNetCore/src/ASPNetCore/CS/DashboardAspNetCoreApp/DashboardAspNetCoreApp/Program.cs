@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System.IO;
 using DevExpress.DashboardAspNetCore;
 using DevExpress.DashboardAspNetCore.Native;
@@ -5,6 +6,7 @@ using DevExpress.DashboardWeb;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 
+DbProviderFactories.RegisterFactory("U2.Data.Client", U2.Data.Client.U2Factory.Instance);
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.AddControllersWithViews();
 builder.Services.AddSingleton<IDashboardLocalizationProvider, DashboardLocalizationProvider>();
