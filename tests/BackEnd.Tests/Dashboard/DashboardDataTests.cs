@@ -57,7 +57,7 @@ public class DashboardDataTests(DashboardDataAppFactory app) : IClassFixture<Das
         JsonNode data = await app.GetJson("/api/dashboards/data/DashboardItemGetAction?dashboardId=Sales&itemId=pieDashboardItem1");
 
         Assert.Equal("pieDashboardItem1", (string)data["itemId"]);
-        Assert.Equal(new[] { "North 2000.5", "South 1450", "West 300" }, data["rows"].AsArray().Select(row => row["REGION"] + " " + row["AMOUNT"]));
+        Assert.Equal(new[] { "North 2000.50", "South 1450.00", "West 300.00" }, data["rows"].AsArray().Select(row => row["REGION"] + " " + row["AMOUNT"]));
     }
 
     [Fact]
