@@ -1,7 +1,8 @@
 // Stand-in for a U2 (UniVerse/UniData) database server, written from the calls that the
 // Ucinet client in 003 (UciConnection, UciStatement, UciResult, UciTransaction) sends: this part is the
 // SQL service ("uvserver", "udserver"). A request names its function in its last-but-one argument.
-// The SQL itself is run by SQLite, one database file per account (<store>/<account>/sql.db).
+// The SQL itself is run by SQLite, one database file per account (<store>/<account>/sql.db); a new one is filled
+// from the account's seed.sql, if it has one.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -166,8 +167,18 @@ namespace U2Server
 			Directory.CreateDirectory(lFolder);
 			pSession.Account = lAccount;
 			pSession.User = lUser;
-			pSession.Sql = new SqliteConnection("Data Source=" + Path.Combine(lFolder, "sql.db") + ";Pooling=False");
+			string lDatabase = Path.Combine(lFolder, "sql.db");
+			bool lNew = !File.Exists(lDatabase);
+			pSession.Sql = new SqliteConnection("Data Source=" + lDatabase + ";Pooling=False");
 			pSession.Sql.Open();
+			if (lNew && File.Exists(Path.Combine(lFolder, "seed.sql")))
+			{
+				using (SqliteCommand lSeed = pSession.Sql.CreateCommand())
+				{
+					lSeed.CommandText = File.ReadAllText(Path.Combine(lFolder, "seed.sql"));
+					lSeed.ExecuteNonQuery();
+				}
+			}
 			using (SqliteCommand lCatalog = pSession.Sql.CreateCommand())
 			{
 				lCatalog.CommandText = "CREATE TEMP VIEW IF NOT EXISTS SQLTables AS SELECT $account AS TABLE_OWNER, name AS TABLE_NAME, upper(type) AS TABLE_TYPE FROM main.sqlite_master WHERE type IN ('table', 'view')";
