@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using U2.Data.Client;
+using U2.Data.Client.UO;
 using U2Server;
 using Xunit;
 
@@ -134,6 +135,18 @@ namespace BackEnd.Tests.U2
 				Run(lConnection, "INSERT INTO LEDGER VALUES (20)");
 				lUndone.Rollback();
 				Assert.Equal(10, Convert.ToInt32(Scalar(lConnection, "SELECT SUM(AMOUNT) FROM LEDGER")));
+			}
+			using (U2Connection lNative = Open(";AccessMode=Native"))
+			{
+				UniFile lFile = lNative.UniSession.CreateUniFile("CUSTOMERS");
+				U2Transaction lKept = lNative.BeginTransaction();
+				lFile.Write("77", "Kept");
+				lKept.Commit();
+				U2Transaction lUndone = lNative.BeginTransaction();
+				lFile.Write("78", "Undone");
+				lUndone.Rollback();
+				Assert.Equal("Kept", lFile.Read("77").StringValue);
+				Assert.Throws<UniFileException>(() => lFile.Read("78"));
 			}
 		}
 

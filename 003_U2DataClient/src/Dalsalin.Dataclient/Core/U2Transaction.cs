@@ -157,6 +157,10 @@ namespace U2.Data.Client
 			{
 				this.AutoCommit = false;
 			}
+			else if (_mNativeTransactionWrapper != null)
+			{
+				_mNativeTransactionWrapper.Begin();
+			}
 		} // BeginTransaction
 		
 		//---------------------------------------------------------
