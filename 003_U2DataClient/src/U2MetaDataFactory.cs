@@ -9,7 +9,7 @@ namespace U2.Data.Client
   using System.Xml;
   using System.Xml.XPath;
 
-  using U232;
+  using static U2Common;
 
   using U2.Data.Client.UO;
   using U2.Data.Client.U2Metadata;

@@ -74,6 +74,16 @@ namespace U2.Data.Client
 			internal bool _bUseIPv6;
 			internal bool _bSSL;
 			internal bool _bCacheMetaDataOnConnection = true;
+			internal string _kwCLISchema;
+			internal string _kwDbName;
+			internal string _kwSchemaList;
+			internal string _kwSysSchema;
+			internal string _kwTableType;
+			internal int _kwConvertToLong = -99999;
+			internal int _kwGraphic = -99999;
+			internal int _kwMapDate = -99999;
+			internal int _kwMapTime = -99999;
+			internal int _kwMapTimeStamp = -99999;
 
 			/// <summary>
 			/// Copies every setting to another instance.

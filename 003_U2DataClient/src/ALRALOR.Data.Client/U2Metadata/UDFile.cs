@@ -9,7 +9,6 @@ using U2.Data.Client.Common;
 using System.Net.Sockets;
 using System.Xml.Linq;
 using System.Linq;
-using U2.Data.Client.RpcProvider;
 
 
 namespace U2.Data.Client.U2Metadata

@@ -5,9 +5,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using U2.Data.Client;
-using U2.Data.Client.Settings;
 using U2.Data.Client.UO;
-using U2.Data.Client.UV;
 using U2.Data.Client.U2Reflection;
 using U2.Data.Client.Common;
 

@@ -92,6 +92,92 @@ namespace U2.Data.Client.U2Abstract
 		}
 
 		/// <summary>
+		/// Gets a session's field mark: the separator of the rows in a metadata reply.
+		/// </summary>
+		internal byte GetFMMark(U2.Data.Client.UO.UniSession pSession)
+		{
+			return pSession.GetMarkCharacter(1);
+		}
+
+		/// <summary>
+		/// Gets a session's value mark: the separator of the columns in a metadata reply.
+		/// </summary>
+		internal byte GetVMMark(U2.Data.Client.UO.UniSession pSession)
+		{
+			return pSession.GetMarkCharacter(2);
+		}
+
+		/// <summary>
+		/// Gets the value of the named column of the reader's current row, or DBNull when the result has no such column.
+		/// </summary>
+		internal static object GetItemFromReader(U2.Data.Client.U2DataReader pReader, string pColumnName)
+		{
+			for (int i = 0; i < pReader.FieldCount; i++)
+			{
+				if (string.Equals(pReader.GetName(i), pColumnName, StringComparison.OrdinalIgnoreCase))
+				{
+					return pReader.GetValue(i);
+				}
+			}
+			return DBNull.Value;
+		}
+
+		/// <summary>
+		/// Gets the named column of the reader's current row as a string, or an empty string for null or a missing column.
+		/// </summary>
+		internal static string GetStringFromReader(U2.Data.Client.U2DataReader pReader, string pColumnName)
+		{
+			object lValue = GetItemFromReader(pReader, pColumnName);
+			return lValue is DBNull ? string.Empty : Convert.ToString(lValue);
+		}
+
+		/// <summary>
+		/// Gets the named column of the reader's current row as a number, or 0 for null or a missing column.
+		/// </summary>
+		internal static int GetIntFromReader(U2.Data.Client.U2DataReader pReader, string pColumnName)
+		{
+			object lValue = GetItemFromReader(pReader, pColumnName);
+			return lValue is DBNull ? 0 : Convert.ToInt32(lValue);
+		}
+
+		/// <summary>
+		/// Runs a query with its ? parameters on a connection and hands each row to pRow.
+		/// </summary>
+		internal static void ReadRows(U2.Data.Client.U2Connection pCon, string pCommandText, Action<U2.Data.Client.U2DataReader> pRow, params string[] pValues)
+		{
+			using (U2.Data.Client.U2Command lU2Command = pCon.CreateCommand())
+			{
+				lU2Command.CommandText = pCommandText;
+				foreach (string lValue in pValues)
+				{
+					lU2Command.Parameters.Add(new U2.Data.Client.U2Parameter("p" + lU2Command.Parameters.Count, lValue));
+				}
+				using (U2.Data.Client.U2DataReader lReader = lU2Command.ExecuteReader())
+				{
+					while (lReader.Read())
+					{
+						pRow(lReader);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Copies each property of pSource to the writable property of pTarget with the same name and type.
+		/// </summary>
+		internal static void CopyProperties(object pSource, object pTarget)
+		{
+			foreach (System.Reflection.PropertyInfo lProperty in pTarget.GetType().GetProperties())
+			{
+				System.Reflection.PropertyInfo lSource = pSource.GetType().GetProperty(lProperty.Name);
+				if (lSource != null && lSource.PropertyType == lProperty.PropertyType && lProperty.CanWrite)
+				{
+					lProperty.SetValue(pTarget, lSource.GetValue(pSource));
+				}
+			}
+		}
+
+		/// <summary>
 		/// Releases the resources held by the object.
 		/// </summary>
 		public void Dispose()

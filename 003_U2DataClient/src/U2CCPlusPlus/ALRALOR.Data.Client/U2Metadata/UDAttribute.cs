@@ -713,7 +713,7 @@ namespace U2.Data.Client.U2Metadata
                 lFieldList.Add(6);
                 lFieldList.Add(7);
 
-                UniRecords lRecord = lDictionary.ReadRecords(lRecordIds.ToArray(), lFieldList.ToArray(), 0);
+                UniDataSet lRecord = lDictionary.ReadRecords(lRecordIds.ToArray(), lFieldList.ToArray(), 0);
 
 
                 UniDynArray lDyn = new UniDynArray(pUniSession, lRecord.TotalRecordData);

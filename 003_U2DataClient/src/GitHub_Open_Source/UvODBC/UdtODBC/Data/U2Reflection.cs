@@ -20,6 +20,10 @@ namespace U2.Data.Client.U2Reflection
         private Type m_ClassType;
         private object m_ClassObject;
 
+        public U2ReflectionClass(Type pClassType) : this(pClassType, null)
+        {
+        }
+
         public U2ReflectionClass(Type pClassType, object pClassObject)
         {
             m_ClassType = pClassType;

@@ -1,3 +1,4 @@
+using System.Data;
 using System.Data.Common;
 
 namespace U2.Data.Client
@@ -23,6 +24,33 @@ namespace U2.Data.Client
 		{
 			get { return (U2Command)base.SelectCommand; }
 			set { base.SelectCommand = value; }
+		}
+
+		/// <summary>
+		/// Fills a data set from the XML that the select command's query writes when run with TOXML:
+		/// one table a record element, and one a multivalued association.
+		/// </summary>
+		public void FillWithTOXML(DataSet pDataSet)
+		{
+			U2Command lCommand = SelectCommand;
+			string lCommandText = lCommand.CommandText;
+			System.Text.StringBuilder lXml = new System.Text.StringBuilder();
+			try
+			{
+				lCommand.CommandText = lCommandText + " TOXML";
+				using (U2DataReader lReader = lCommand.ExecuteReader())
+				{
+					while (lReader.Read())
+					{
+						lXml.Append(lReader.GetString(0));
+					}
+				}
+			}
+			finally
+			{
+				lCommand.CommandText = lCommandText;
+			}
+			pDataSet.ReadXml(new System.IO.StringReader(lXml.ToString()));
 		}
 	}
 }
