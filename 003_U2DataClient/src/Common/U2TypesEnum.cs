@@ -194,7 +194,10 @@ namespace U2.Data.Client
 		SQLDD_NBINARY					= 119,
 		SQLDD_VARBINARY					= 120,
 		SQLDD_NVARBINARY				= 121,
-		Length						    = 122
+		Length						    = 122,
+		SQLDD_LOBCHARS					= 124,	// character large object, read as UTF-16
+		SQLDD_LOBLONG					= 126,	// long binary large object
+		SQLDD_UNKNOWN					= 128	// type not known, read as bytes
     }
 
 }  //namespace U2.Data.Client

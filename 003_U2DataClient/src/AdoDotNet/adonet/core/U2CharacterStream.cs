@@ -16,5 +16,23 @@ namespace U2.Data.Client
                 return base.Length / 2;
             }
         }
+
+        // Returns all the characters of the column.
+        internal unsafe string GetString()
+        {
+            char[] aChars = new char[Length];
+            ReadChars( 0, aChars, 0, aChars.Length );
+            return new string( aChars );
+        }
+
+        // Copies characters from iDataIndex into the buffer and returns how many were copied.
+        internal unsafe int ReadChars( int iDataIndex, char[] targetBuffer, int iTargetIndex, int iCharsToRead )
+        {
+            if( 0 == iCharsToRead ) {
+                return 0;
+            }
+            fixed( char * pTargetBuffer = &targetBuffer[iTargetIndex] )
+                return this.Read( iDataIndex * 2, (byte *) pTargetBuffer, 0, iCharsToRead * 2 ) / 2;
+        }
 	}
 }

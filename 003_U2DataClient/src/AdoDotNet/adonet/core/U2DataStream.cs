@@ -31,6 +31,8 @@ namespace U2.Data.Client {
         internal static uint PD_TYPE_NMP_CONNECTIONSTRING = (0x20 | 0x1);
 
         private U2Connection m_connection;
+        private U2Command m_command;
+        private SQLCTypes m_cType = SQLCTypes.SQL_C_BINARY;
         private int m_iCol = 0;
         private IntPtr m_hStmt = IntPtr.Zero;
         protected byte[] m_buffer;
@@ -42,6 +44,7 @@ namespace U2.Data.Client {
         protected U2DataStream( int iCol, ushort ddTypeIn, U2Command command ) {
             m_iCol = iCol + 1;
             m_connection = command.Connection;
+            m_command = command;
             m_hStmt = command.GetStatementHandle();
 
             DDTypes ddType = (DDTypes) ( ddTypeIn & (ushort) 0xFFFE );
@@ -50,7 +53,9 @@ namespace U2.Data.Client {
             case DDTypes.SQLDD_LOBBYTES:
             case DDTypes.SQLDD_LOBLONG:
             case DDTypes.SQLDD_UNKNOWN:
+            break;
             case DDTypes.SQLDD_LOBCHARS:
+            m_cType = SQLCTypes.SQL_C_WCHAR;
             break;
             }
         }
@@ -69,8 +74,31 @@ namespace U2.Data.Client {
             }
         }
 
+        // Reads iBytesToRead bytes of the column from iDataIndex into the target (none: only the length and
+        // the first buffer are read); the value comes from the row the command's reader is on.
         protected unsafe int Read( int iDataIndex, byte * pTargetBuffer, int iTargetIndex, int iBytesToRead ) {
-            return 0;
+            if( null == m_buffer ) {
+                U2DataReader reader = m_command.OpenReader;
+                if( null == reader || reader.IsClosed ) {
+                    throw ADP.DataReaderNoData();
+                }
+                if( SQLCTypes.SQL_C_WCHAR == m_cType ) {
+                    m_buffer = System.Text.Encoding.Unicode.GetBytes( reader.GetString( m_iCol - 1 ) );
+                }
+                else {
+                    m_buffer = new byte[reader.GetBytes( m_iCol - 1, 0, null, 0, 0 )];
+                    reader.GetBytes( m_iCol - 1, 0, m_buffer, 0, m_buffer.Length );
+                }
+                m_iLobLength = m_buffer.Length;
+                m_iBufferLength = Math.Min( m_iLobLength, NMP_LOB_BUFFER_SIZE );
+            }
+            int iCount = Math.Max( 0, Math.Min( iBytesToRead, m_iLobLength - iDataIndex ) );
+            if( null != pTargetBuffer && iCount > 0 ) {
+                System.Runtime.InteropServices.Marshal.Copy( m_buffer, iDataIndex, new IntPtr( pTargetBuffer + iTargetIndex ), iCount );
+                m_iBytesRetrieved = iDataIndex + iCount;
+                m_iBufferPos = m_iBytesRetrieved;
+            }
+            return iCount;
         }
 
         internal void Close() {

@@ -1169,8 +1169,8 @@ namespace U2.Data.Client.Ucinet
 			{
 				long charsRead;
 				ArraySegment<byte> bytes = m_Data2[pRow, pCol];
-				int byteCount = bytes.Array.Length;
-				char[] tempArray = System.Text.Encoding.UTF8.GetString(bytes.Array).ToCharArray();
+				int byteCount = bytes.Count;
+				char[] tempArray = ArraySegmentToUniCodeString(bytes, m_UciConnection.UciEncoding).ToCharArray();
 				if (buffer == null)
 				{
 					return tempArray.Length;
@@ -1190,7 +1190,7 @@ namespace U2.Data.Client.Ucinet
 				}
 				else
 				{
-					charsRead = length - dataIndex;
+					charsRead = Math.Min(length, tempArray.Length - dataIndex);
 					if (charsRead < 0)
 					{
 						charsRead = 0;
@@ -1241,7 +1241,7 @@ namespace U2.Data.Client.Ucinet
 			{
 				long bytesRead;
 				ArraySegment<byte> bytes = m_Data2[pRow, pCol];
-				int byteCount = bytes.Array.Length;
+				int byteCount = bytes.Count;
 				if (buffer == null)
 				{
 					return byteCount;
@@ -1257,16 +1257,16 @@ namespace U2.Data.Client.Ucinet
 					{
 						bytesRead = 0;
 					}
-					Array.Copy(bytes.Array, dataIndex, buffer, bufferIndex, bytesRead);
+					Array.Copy(bytes.Array, bytes.Offset + dataIndex, buffer, bufferIndex, bytesRead);
 				}
 				else
 				{
-					bytesRead = length - dataIndex;
+					bytesRead = Math.Min(length, byteCount - dataIndex);
 					if (bytesRead < 0)
 					{
 						bytesRead = 0;
 					}
-					Array.Copy(bytes.Array, dataIndex, buffer, bufferIndex, bytesRead);
+					Array.Copy(bytes.Array, bytes.Offset + dataIndex, buffer, bufferIndex, bytesRead);
 				}
 				return bytesRead;
 			}
