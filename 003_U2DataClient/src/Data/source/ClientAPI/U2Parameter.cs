@@ -16,12 +16,15 @@ namespace U2.Data.Client
 		private U2Type m_U2Type = U2Type.VarChar;
 		private bool m_bTypeSet;
 		private int m_Size;
-		private byte m_Precision;
-		private byte m_Scale;
+		internal byte m_iPrecision;
+		internal byte m_iScale;
 		private bool m_IsNullable;
 		private string m_SourceColumn = string.Empty;
 		private bool m_SourceColumnNullMapping;
 		private DataRowVersion m_SourceVersion = DataRowVersion.Current;
+
+		/// <summary>Gets or sets the position of the parameter among a procedure's arguments.</summary>
+		internal int OrdinalPosition { get; set; }
 
 		/// <summary>
 		/// Creates a parameter with no name and no value.
@@ -64,8 +67,8 @@ namespace U2.Data.Client
 		{
 			m_Direction = pDirection;
 			m_IsNullable = pIsNullable;
-			m_Precision = pPrecision;
-			m_Scale = pScale;
+			m_iPrecision = pPrecision;
+			m_iScale = pScale;
 			m_SourceColumn = pSourceColumn ?? string.Empty;
 			m_SourceVersion = pSourceVersion;
 			m_Value = pValue;
@@ -152,15 +155,15 @@ namespace U2.Data.Client
 		/// <summary>Gets or sets the precision.</summary>
 		public override byte Precision
 		{
-			get { return m_Precision; }
-			set { m_Precision = value; }
+			get { return m_iPrecision; }
+			set { m_iPrecision = value; }
 		}
 
 		/// <summary>Gets or sets the scale.</summary>
 		public override byte Scale
 		{
-			get { return m_Scale; }
-			set { m_Scale = value; }
+			get { return m_iScale; }
+			set { m_iScale = value; }
 		}
 
 		/// <summary>Gets or sets the source column of a DataSet.</summary>

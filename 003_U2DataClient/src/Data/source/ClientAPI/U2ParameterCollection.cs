@@ -183,5 +183,20 @@ namespace U2.Data.Client
 		{
 			this[pParameterName] = (U2Parameter)pValue;
 		}
+
+		/// <summary>Returns the binding information of the parameters, in order (columns numbered from 1).</summary>
+		internal U2ParamInfo[] GetParamInfoList()
+		{
+			U2ParamInfo[] lInfo = new U2ParamInfo[Count];
+			for (int i = 0; i < lInfo.Length; i++)
+			{
+				lInfo[i].iDirection = (byte)m_Items[i].Direction;
+				lInfo[i].iSize = m_Items[i].Size;
+				lInfo[i].iPrecision = m_Items[i].Precision;
+				lInfo[i].iScale = m_Items[i].Scale;
+				lInfo[i].iCol = i + 1;
+			}
+			return lInfo;
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 
 namespace U2.Data.Client
 {
@@ -13,13 +14,52 @@ namespace U2.Data.Client
 		/// <summary>
 		/// Reads the column names of a reader.
 		/// </summary>
-		internal FieldNameLookup(U2DataReader pReader, int pDefaultLocaleID)
+		internal FieldNameLookup(IDataReader pReader, int pDefaultLocaleID)
 		{
 			m_Names = new string[pReader.FieldCount];
 			for (int i = 0; i < m_Names.Length; i++)
 			{
 				m_Names[i] = pReader.GetName(i);
 			}
+		}
+
+		/// <summary>
+		/// Reads the column names of a table.
+		/// </summary>
+		internal FieldNameLookup(DataColumnCollection pColumns, int pDefaultLocaleID)
+		{
+			m_Names = new string[pColumns.Count];
+			for (int i = 0; i < m_Names.Length; i++)
+			{
+				m_Names[i] = pColumns[i].ColumnName;
+			}
+		}
+
+		/// <summary>
+		/// Reads the column names of a row's table.
+		/// </summary>
+		internal FieldNameLookup(DataRow pRow, int pDefaultLocaleID) : this(pRow.Table.Columns, pDefaultLocaleID)
+		{
+		}
+
+		/// <summary>Gets the number of columns.</summary>
+		internal int Length
+		{
+			get { return m_Names.Length; }
+		}
+
+		/// <summary>Gets the name of a column.</summary>
+		internal string this[int pIndex]
+		{
+			get { return m_Names[pIndex]; }
+		}
+
+		/// <summary>
+		/// Returns the name of a column, or null when there is no such column.
+		/// </summary>
+		internal string GetColumnName(int pIndex)
+		{
+			return pIndex >= 0 && pIndex < m_Names.Length ? m_Names[pIndex] : null;
 		}
 
 		/// <summary>

@@ -4013,7 +4013,7 @@ namespace U2.Data.Client {
                     {
                         return false;
                     }
-                    if (IsBehavior(CommandBehavior.SequentialAccess))
+                    if (IsBehavior(CommandBehavior.SingleRow))
                     {
                         if (_isRead)
                         {

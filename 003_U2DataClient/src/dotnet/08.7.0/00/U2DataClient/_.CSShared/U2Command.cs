@@ -21,6 +21,7 @@ namespace U2.Data.Client
 		internal bool _bIsXmlCommand;
 		internal string _xmlRoot;
 		internal int m_iRowsAffected = -1;
+		internal bool _bRetValFound;
 		private string m_CommandText = string.Empty;
 		private CommandType m_CommandType = CommandType.Text;
 		private int m_CommandTimeout = 30;
@@ -162,6 +163,16 @@ namespace U2.Data.Client
 		internal U2DataReader OpenReader
 		{
 			get { return m_OpenReader; }
+		}
+
+		/// <summary>Gets the text as sent to the server: a stored procedure's name is sent as a CALL.</summary>
+		internal string AdjustedCommandText
+		{
+			get
+			{
+				return m_CommandType == CommandType.StoredProcedure && !m_CommandText.TrimStart().StartsWith("CALL", StringComparison.OrdinalIgnoreCase)
+					? "CALL " + m_CommandText : m_CommandText;
+			}
 		}
 
 		/// <summary>Gets the rows to skip and the rows to return, or null for all rows.</summary>
@@ -321,9 +332,7 @@ namespace U2.Data.Client
 					object lValue = lParameter.Value ?? DBNull.Value;
 					lParameters.Add(new UciParameter(i, lParameter.ParameterName, lParameter.Direction, lParameter.DbType, lValue, lParameter.Size > 0 ? lParameter.Size : 255));
 				}
-				string lText = m_CommandType == CommandType.StoredProcedure && !m_CommandText.TrimStart().StartsWith("CALL", StringComparison.OrdinalIgnoreCase)
-					? "CALL " + m_CommandText : m_CommandText;
-				lStatement.ExecuteDirect(lText);
+				lStatement.ExecuteDirect(AdjustedCommandText);
 				m_iRowsAffected = lStatement.RecordsAffected;
 				foreach (UciParameter lOut in lParameters)
 				{

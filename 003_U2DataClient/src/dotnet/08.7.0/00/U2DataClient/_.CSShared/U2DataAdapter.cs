@@ -19,11 +19,30 @@ namespace U2.Data.Client
 			SelectCommand = pSelectCommand;
 		}
 
+		/// <summary>Raised before a row's change is sent; a U2CommandBuilder writes the command here.</summary>
+		public event U2RowUpdatingEventHandler RowUpdating;
+
 		/// <summary>Gets or sets the command that selects the rows.</summary>
 		public new U2Command SelectCommand
 		{
 			get { return (U2Command)base.SelectCommand; }
 			set { base.SelectCommand = value; }
+		}
+
+		/// <summary>Creates the arguments of the RowUpdating event.</summary>
+		protected override RowUpdatingEventArgs CreateRowUpdatingEvent(DataRow pRow, IDbCommand pCommand, StatementType pStatementType, DataTableMapping pTableMapping)
+		{
+			return new U2RowUpdatingEventArgs(pRow, pCommand, pStatementType, pTableMapping);
+		}
+
+		/// <summary>Raises the RowUpdating event.</summary>
+		protected override void OnRowUpdating(RowUpdatingEventArgs pValue)
+		{
+			U2RowUpdatingEventHandler lHandler = RowUpdating;
+			if (lHandler != null)
+			{
+				lHandler(this, (U2RowUpdatingEventArgs)pValue);
+			}
 		}
 
 		/// <summary>

@@ -1,0 +1,38 @@
+using System;
+using System.Data;
+using U2.Data.Client;
+using Xunit;
+
+namespace BackEnd.Tests.U2
+{
+	/// <summary>
+	/// A DataTable's changes written back by U2DataAdapter.Update, with the statements U2CommandBuilder writes.
+	/// </summary>
+	public sealed class AdoAdapterTests : AdoServerTests
+	{
+		[Fact]
+		public void UpdateWritesTheTableChanges()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Run(lConnection, "CREATE TABLE PARTS (ID INTEGER, NAME VARCHAR(20))");
+				Run(lConnection, "INSERT INTO PARTS VALUES (1, 'bolt')");
+				Run(lConnection, "INSERT INTO PARTS VALUES (2, 'nut')");
+				U2DataAdapter lAdapter = new U2DataAdapter(new U2Command("SELECT ID, NAME FROM PARTS", lConnection));
+				U2CommandBuilder lBuilder = new U2CommandBuilder(lAdapter);
+				DataTable lTable = new DataTable();
+				Assert.Equal(2, lAdapter.Fill(lTable));
+				lTable.Rows[0]["NAME"] = "screw";
+				lTable.Rows[1].Delete();
+				lTable.Rows.Add(3, "washer");
+				Assert.Equal(3, lAdapter.Update(lTable));
+				Assert.Equal("INSERT INTO PARTS (ID, NAME) VALUES (?, ?)", lBuilder.GetInsertCommand().CommandText);
+				DataTable lAfter = new DataTable();
+				lAdapter.Fill(lAfter);
+				Assert.Equal("1 screw;3 washer", string.Join(";", Array.ConvertAll(lAfter.Select("", "ID"), r => r["ID"] + " " + r["NAME"])));
+				lConnection.Close();
+				Assert.Throws<InvalidOperationException>(() => U2CommandBuilder.DeriveParameters(lAdapter.SelectCommand));
+			}
+		}
+	}
+}
