@@ -2048,8 +2048,8 @@ namespace U2.Data.Client
         indexes.Columns.Add(new DataColumn("TYPE", typeof(short)));
         indexes.Columns.Add(new DataColumn("ASC_OR_DESC", typeof(string)));
         indexes.Columns.Add(new DataColumn("CARDINALITY", typeof(int)));
-        indexes.Columns.Add(new DataColumn("PAGES ", typeof(int)));
-        indexes.Columns.Add(new DataColumn(" FILTER_CONDITION", typeof(string)));
+        indexes.Columns.Add(new DataColumn("PAGES", typeof(int)));
+        indexes.Columns.Add(new DataColumn("FILTER_CONDITION", typeof(string)));
         indexes.Columns["TABLE_CAT"].ColumnName = U2MetaDataColumnNames.TableCatalog;
         indexes.Columns["TABLE_SCHEM"].ColumnName = U2MetaDataColumnNames.TableSchema;
         indexes.Columns["KEY_SEQ"].ColumnName = "ORDINAL_POSITION";

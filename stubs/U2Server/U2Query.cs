@@ -19,6 +19,9 @@ namespace U2Server
 		private readonly List<string> m_Tokens = new List<string>();
 		private int m_Next;
 		private Func<string, byte[], bool> m_Where = (id, record) => true;
+		private readonly bool m_Dict;
+		/// <summary>The fields of a dictionary item, as the dictionary of a dictionary (DICT.DICT) names them: field 1 to 7.</summary>
+		private static readonly string[] s_DictFields = { "TYP", "LOC", "CONV", "NAME", "FORMAT", "SM", "ASSOC" };
 
 		/// <summary>The verb, upper case.</summary>
 		internal readonly string Verb = "";
@@ -48,6 +51,7 @@ namespace U2Server
 			if (lDict)
 			{
 				m_Next++;
+				m_Dict = true;
 			}
 			FileName = Take() ?? "";
 			if (Verb != "SAVE.LIST")
@@ -84,6 +88,10 @@ namespace U2Server
 			if (Fields.Count == 0 && DictPath != null)
 			{
 				Fields.AddRange(m_Session.Store.Ids(DictPath).Where(n => n != "@ID" && Field(n) > 0).OrderBy(Field));
+			}
+			else if (Fields.Count == 0 && lDict)
+			{
+				Fields.AddRange(s_DictFields);
 			}
 		}
 
@@ -184,10 +192,16 @@ namespace U2Server
 		}
 
 		/// <summary>
-		/// The field number of a column: 0 for @ID, the location of a D, A or S dictionary item, n for Fn; -1 when unknown.
+		/// The field number of a column: 0 for @ID, the location of a D, A or S dictionary item (of DICT.DICT on a
+		/// dictionary), n for Fn; -1 when unknown.
 		/// </summary>
 		internal int Field(string pName)
 		{
+			int lDictField = m_Dict ? Array.IndexOf(s_DictFields, pName.ToUpperInvariant()) : -1;
+			if (lDictField >= 0)
+			{
+				return lDictField + 1;
+			}
 			byte[] lEntry = DictPath == null ? null : m_Session.Store.Read(DictPath, pName);
 			string lType = lEntry == null ? "" : U2Store.Text(U2Store.Field(lEntry, 1)).ToUpperInvariant();
 			if ((lType.StartsWith('D') || lType.StartsWith('A') || lType.StartsWith('S')) && int.TryParse(U2Store.Text(U2Store.Field(lEntry, 2)), out int lField))

@@ -253,7 +253,7 @@ namespace U2Server
 			return lBuilder.ToString();
 		}
 
-		private static string Unescape(string pName)
+		internal static string Unescape(string pName)
 		{
 			List<byte> lBytes = new List<byte>();
 			for (int i = 0; i < pName.Length; i++)

@@ -463,12 +463,21 @@ namespace U2Server
 		/// </summary>
 		private static UciColumnInfo ColumnOf(SqliteDataReader pReader, int pIndex, bool pHasRow, string pDeclared)
 		{
-			UciColumnInfo lColumn = new UciColumnInfo() { Name = pReader.GetName(pIndex), Precision = 254 };
 			string lDeclared = (pDeclared ?? pReader.GetDataTypeName(pIndex)).ToUpperInvariant();
 			if (lDeclared.Length == 0 || (pHasRow && lDeclared == "BLOB"))
 			{
 				lDeclared = pHasRow && !pReader.IsDBNull(pIndex) ? pReader.GetFieldType(pIndex) == typeof(long) ? "INTEGER" : pReader.GetFieldType(pIndex) == typeof(double) ? "DOUBLE" : "VARCHAR" : "VARCHAR";
 			}
+			return TypeOf(pReader.GetName(pIndex), lDeclared);
+		}
+
+		/// <summary>
+		/// The U2 type of a column of a name from its declared type (VARCHAR when it names none of the above).
+		/// </summary>
+		internal static UciColumnInfo TypeOf(string pName, string pDeclared)
+		{
+			UciColumnInfo lColumn = new UciColumnInfo() { Name = pName, Precision = 254 };
+			string lDeclared = pDeclared.ToUpperInvariant();
 			int[] lSize = SizeOf(lDeclared);
 			if (lDeclared.Contains("SMALLINT"))
 			{
@@ -648,9 +657,8 @@ namespace U2Server
 		}
 
 		/// <summary>
-		/// Runs the catalog subroutines that the client calls: HS.OLEDBINFO ('ACCTS': the accounts, 'TABS': the tables
-		/// of this account's database) as a result set, and XTOOLSUB (option 0: how many accounts; 1: each account with
-		/// its folder, in the third argument).
+		/// Runs the subroutines that the client calls: HS.OLEDBINFO (UciCatalog) as a result set, the others
+		/// (U2Xml's, XTOOLSUB) with the call's arguments, which they may change.
 		/// </summary>
 		private static void RunCall(U2ServerSession pSession, UciCursor pCursor)
 		{
@@ -666,57 +674,25 @@ namespace U2Server
 			}
 			pCursor.Columns.Clear();
 			pCursor.Rows.Clear();
-			List<string> lAccounts = new List<string>();
-			foreach (string lFolder in Directory.GetDirectories(pSession.Store.Root))
+			if (UciCatalog.Run(pSession, pCursor, lArgs))
 			{
-				lAccounts.Add(Path.GetFileName(lFolder));
+				return;
 			}
-			lAccounts.Sort(StringComparer.Ordinal);
-			if (pCursor.CallName == "HS.OLEDBINFO" && lArgs.Count > 0 && lArgs[0].ToUpperInvariant() == "ACCTS")
-			{
-				pCursor.Columns.Add(new UciColumnInfo() { Name = "SCHEMA_NAME", SqlType = SQL_VARCHAR, Precision = 254 });
-				foreach (string lAccount in lAccounts)
-				{
-					pCursor.Rows.Enqueue(new List<byte[]> { s_Latin1.GetBytes(lAccount) });
-				}
-			}
-			else if (pCursor.CallName == "HS.OLEDBINFO" && lArgs.Count > 0 && lArgs[0].ToUpperInvariant() == "TABS")
-			{
-				foreach (string lName in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE" })
-				{
-					pCursor.Columns.Add(new UciColumnInfo() { Name = lName, SqlType = SQL_VARCHAR, Precision = 254 });
-				}
-				using (SqliteCommand lTables = pSession.Sql.CreateCommand())
-				{
-					lTables.CommandText = "SELECT name, type FROM sqlite_master WHERE type IN ('table', 'view') ORDER BY name";
-					using (SqliteDataReader lReader = lTables.ExecuteReader())
-					{
-						while (lReader.Read())
-						{
-							pCursor.Rows.Enqueue(new List<byte[]> { new byte[0], s_Latin1.GetBytes(pSession.Account), s_Latin1.GetBytes(lReader.GetString(0)), s_Latin1.GetBytes(lReader.GetString(1).ToUpperInvariant()) });
-						}
-					}
-				}
-			}
-			else if (pCursor.CallName == "XTOOLSUB" && lArgs.Count >= 3)
-			{
-				if (lArgs[0] == "1")
-				{
-					List<string> lRows = new List<string>();
-					foreach (string lAccount in lAccounts)
-					{
-						lRows.Add(lAccount + (char)U2Store.VM + Path.Combine(pSession.Store.Root, lAccount));
-					}
-					lArgs[2] = string.Join(((char)U2Store.FM).ToString(), lRows);
-				}
-				else
-				{
-					lArgs[2] = lAccounts.Count.ToString(CultureInfo.InvariantCulture);
-				}
-			}
-			else
+			Action<U2ServerSession, string[]> lSubroutine = U2Xml.Subroutine(pCursor.CallName, out int lArgCount) ?? UciCatalog.Subroutine(pCursor.CallName, out lArgCount);
+			if (lSubroutine == null)
 			{
 				throw new SqliteException("Subroutine " + pCursor.CallName + " is not cataloged.", 1);
+			}
+			string[] lValues = new string[Math.Max(lArgCount, lArgs.Count)];
+			lArgs.CopyTo(lValues);
+			for (int i = lArgs.Count; i < lValues.Length; i++)
+			{
+				lValues[i] = string.Empty;
+			}
+			lSubroutine(pSession, lValues);
+			for (int i = 0; i < lArgs.Count; i++)
+			{
+				lArgs[i] = lValues[i];
 			}
 		}
 	}

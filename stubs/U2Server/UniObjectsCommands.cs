@@ -226,7 +226,7 @@ namespace U2Server
 			{
 				lArgs[i] = U2Store.Text(pRequest.ReadByteArray(3 + i));
 			}
-			Action<U2ServerSession, string[]> lSubroutine = U2Xml.Subroutine(lName, out int lArgCount);
+			Action<U2ServerSession, string[]> lSubroutine = U2Xml.Subroutine(lName, out int lArgCount) ?? UciCatalog.Subroutine(lName, out lArgCount);
 			if (lSubroutine == null || lArgCount != lArgs.Length)
 			{
 				pReply.WriteInteger(0, lSubroutine == null ? (int)UniObjectsTokens.E_SR_NOT_FOUND : (int)UniObjectsTokens.E_WRONG_NUMBER_ARGUMENTS);

@@ -119,7 +119,7 @@ namespace U2Server
 				pReply.WriteInteger(0, UniObjectsTokens.E_UVS_LOGIN_FAILED);
 				pReply.WriteByteArray(1, U2Store.Bytes("Login failed: wrong user name or password"));
 			}
-			else if (!pSession.Store.AccountExists(lAccount))
+			else if (!pSession.Store.AccountExists(lAccount) && !string.Equals(lAccount, "uv", StringComparison.OrdinalIgnoreCase))
 			{
 				pReply.WriteInteger(0, UniObjectsTokens.E_UVR_CANNOT_FIND_UV_ACCOUNT);
 				pReply.WriteByteArray(1, U2Store.Bytes("No such account: " + lAccount));

@@ -23,7 +23,7 @@ namespace U2.Data.Client.U2Metadata
 		}
 
 		/// <summary>
-		/// Opens a session on the account's server and account.
+		/// Opens a session on the account's server and account: the session of a native U2Connection, as the pool hands it out.
 		/// </summary>
 		/// <param name="pU2Account">The account, with its server, port, user, password and server type.</param>
 		/// <returns>The connected session.</returns>
@@ -96,15 +96,15 @@ namespace U2.Data.Client.U2Metadata
 
 		private static UniSession OpenSession(string pServer, string pPort, string pUserName, string pPassword, string pAccount, string pServerType, string pRpcServiceType)
 		{
-			string lConnectionString = GetConnectionString(pServer, pPort, pUserName, pPassword, pAccount, pServerType);
+			string lConnectionString = GetConnectionString(pServer, pPort, pUserName, pPassword, pAccount, pServerType) + ";AccessMode=Native";
 			if (!string.IsNullOrEmpty(pRpcServiceType))
 			{
-				lConnectionString += ";rpcservicetype=" + pRpcServiceType;
+				lConnectionString += ";RpcServiceType=" + pRpcServiceType;
 			}
-			UniSession lSession = new UniSession(lConnectionString);
-			lSession.Connect();
-			m_ActiveSession = lSession;
-			return lSession;
+			U2Connection lConnection = new U2Connection(lConnectionString);
+			lConnection.Open();
+			m_ActiveSession = lConnection.UniSession;
+			return m_ActiveSession;
 		}
 
 		private static U2Connection OpenConnection(string pServer, string pPort, string pUserName, string pPassword, string pAccount, string pServerType)

@@ -1,0 +1,277 @@
+// Stand-in for a U2 (UniVerse/UniData) database server, written from the calls that the metadata layer of 003
+// (U2MetaDataFactory, UciConnection, UVTable, UVColumn, UVSchema) sends: this part is the catalog subroutine
+// *HS.OLEDBINFO, computed from the account folders of the store and the SQLite catalog of the account's database.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace U2Server
+{
+	/// <summary>The account XTOOLSUB option 2 opened for the options after it.</summary>
+	internal sealed partial class U2ServerSession
+	{
+		internal string ToolAccount;
+	}
+
+	/// <summary>
+	/// CALL *HS.OLEDBINFO(kind, schema, table, column, table type, ...) as a result set, with the column names of
+	/// the ODBC catalog functions: 'ACCTS' the schemas (the accounts), 'TABS' the tables and views, 'COLS' their
+	/// columns, 'KEYS' their primary key columns. Schema, table and column are LIKE patterns (% and _); an empty one,
+	/// or "." for the schema, is this session's account. Only the session's own account has tables.
+	/// </summary>
+	internal static class UciCatalog
+	{
+		private const int SQL_INTEGER = 4, SQL_VARCHAR = 12;
+		private const byte SQL_NULL = 128;
+		private static readonly Encoding s_Latin1 = Encoding.Latin1;
+
+		/// <summary>
+		/// Answers the call when it is *HS.OLEDBINFO of a kind listed above; false for any other call.
+		/// </summary>
+		internal static bool Run(U2ServerSession pSession, UciCursor pCursor, List<string> pArgs)
+		{
+			if (pCursor.CallName != "HS.OLEDBINFO" || pArgs.Count == 0)
+			{
+				return false;
+			}
+			string lKind = pArgs[0].ToUpperInvariant();
+			string lSchema = Arg(pArgs, 1);
+			string lTable = Arg(pArgs, 2);
+			string lColumn = Arg(pArgs, 3);
+			string lType = Arg(pArgs, 4).ToUpperInvariant();
+			switch (lKind)
+			{
+				case "ACCTS":
+					AddColumns(pCursor, "TABLE_SCHEM");
+					List<string> lAccounts = new List<string>();
+					foreach (string lFolder in Directory.GetDirectories(pSession.Store.Root))
+					{
+						lAccounts.Add(Path.GetFileName(lFolder));
+					}
+					lAccounts.Sort(StringComparer.Ordinal);
+					foreach (string lAccount in lAccounts)
+					{
+						AddRow(pCursor, lAccount);
+					}
+					return true;
+				case "TABS":
+					AddColumns(pCursor, "TABLE_CAT", "TABLE_SCHEM", "TABLE_NAME", "TABLE_TYPE", "REMARKS");
+					foreach (string[] lEntry in Tables(pSession, lSchema, lTable))
+					{
+						if (lType.Length == 0 || lType.Contains(lEntry[1]))
+						{
+							AddRow(pCursor, string.Empty, pSession.Account, lEntry[0], lEntry[1], null);
+						}
+					}
+					return true;
+				case "COLS":
+					AddColumns(pCursor, "TABLE_CAT", "TABLE_SCHEM", "TABLE_NAME", "COLUMN_NAME", "DATA_TYPE:I", "TYPE_NAME", "COLUMN_SIZE:I", "BUFFER_LENGTH:I",
+						"DECIMAL_DIGITS:I", "NUM_PREC_RADIX:I", "NULLABLE:I", "REMARKS", "COLUMN_DEF", "SQL_DATA_TYPE:I", "SQL_DATETIME_SUB:I", "CHAR_OCTET_LENGTH:I", "ORDINAL_POSITION:I", "IS_NULLABLE");
+					foreach (string[] lEntry in Tables(pSession, lSchema, lTable))
+					{
+						AddColumnRows(pSession, pCursor, lEntry[0], lColumn);
+					}
+					return true;
+				case "KEYS":
+					AddColumns(pCursor, "TABLE_CAT", "TABLE_SCHEM", "TABLE_NAME", "COLUMN_NAME", "KEY_SEQ:I", "PK_NAME");
+					foreach (string[] lEntry in Tables(pSession, lSchema, lTable))
+					{
+						AddKeyRows(pSession, pCursor, lEntry[0]);
+					}
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		/// <summary>The subroutine of this part cataloged under a name (without its *), with its argument count; null when none.</summary>
+		internal static Action<U2ServerSession, string[]> Subroutine(string pName, out int pArgCount)
+		{
+			pArgCount = 4;
+			return pName == "XTOOLSUB" ? XToolSub : null;
+		}
+
+		/// <summary>
+		/// XTOOLSUB(option, account, output, status): option 0 initializes (output: how many accounts); 1 lists the
+		/// accounts (output: name VM folder, a field each); 2 opens the account named in the second argument for the
+		/// options after it; 3 lists that account's files (output: name VM type VM file folder VM dictionary folder, a
+		/// field each; the session's account when none was opened). Status is 0, or 1 with the message in output.
+		/// </summary>
+		private static void XToolSub(U2ServerSession pSession, string[] pArgs)
+		{
+			List<string> lRows = new List<string>();
+			string lAccount = pSession.ToolAccount ?? pSession.Account;
+			switch (pArgs[0])
+			{
+				case "0":
+				case "1":
+					foreach (string lFolder in Directory.GetDirectories(pSession.Store.Root))
+					{
+						lRows.Add(U2Store.Unescape(Path.GetFileName(lFolder)) + (char)U2Store.VM + lFolder);
+					}
+					lRows.Sort(StringComparer.Ordinal);
+					pArgs[2] = pArgs[0] == "0" ? lRows.Count.ToString(CultureInfo.InvariantCulture) : string.Join(((char)U2Store.FM).ToString(), lRows);
+					break;
+				case "2":
+					if (!pSession.Store.AccountExists(pArgs[1]))
+					{
+						pArgs[2] = "No such account: " + pArgs[1];
+						pArgs[3] = "1";
+						return;
+					}
+					pSession.ToolAccount = pArgs[1];
+					break;
+				case "3":
+					string lRoot = pSession.Store.FilePath(lAccount, string.Empty, false);
+					foreach (string lFolder in Directory.GetDirectories(lRoot))
+					{
+						string lName = U2Store.Unescape(Path.GetFileName(lFolder));
+						if (!lName.StartsWith("D_", StringComparison.Ordinal))
+						{
+							lRows.Add(lName + (char)U2Store.VM + "F" + (char)U2Store.VM + lFolder + (char)U2Store.VM + pSession.Store.FilePath(lAccount, lName, true));
+						}
+					}
+					lRows.Sort(StringComparer.Ordinal);
+					pArgs[2] = string.Join(((char)U2Store.FM).ToString(), lRows);
+					break;
+				default:
+					pArgs[2] = "Unknown option " + pArgs[0];
+					pArgs[3] = "1";
+					return;
+			}
+			pArgs[3] = "0";
+		}
+
+		/// <summary>The tables and views (name, TABLE or VIEW) of the session's database whose name matches; none when the schema names another account.</summary>
+		private static List<string[]> Tables(U2ServerSession pSession, string pSchema, string pTable)
+		{
+			List<string[]> lTables = new List<string[]>();
+			if (pSchema.Length > 0 && pSchema != "." && !Like(pSession.Account, pSchema))
+			{
+				return lTables;
+			}
+			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
+			{
+				lCommand.CommandText = "SELECT name, type FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite_%' ORDER BY name";
+				using (SqliteDataReader lReader = lCommand.ExecuteReader())
+				{
+					while (lReader.Read())
+					{
+						if (pTable.Length == 0 || Like(lReader.GetString(0), pTable))
+						{
+							lTables.Add(new[] { lReader.GetString(0), lReader.GetString(1).ToUpperInvariant() });
+						}
+					}
+				}
+			}
+			return lTables;
+		}
+
+		/// <summary>One row a column of a table, typed as a SELECT of the table describes it.</summary>
+		private static void AddColumnRows(U2ServerSession pSession, UciCursor pCursor, string pTable, string pColumn)
+		{
+			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
+			{
+				lCommand.CommandText = "SELECT name, type, \"notnull\", dflt_value, pk FROM pragma_table_info($table) ORDER BY cid";
+				lCommand.Parameters.AddWithValue("$table", pTable);
+				int lOrdinal = 0;
+				using (SqliteDataReader lReader = lCommand.ExecuteReader())
+				{
+					while (lReader.Read())
+					{
+						lOrdinal++;
+						string lName = lReader.GetString(0);
+						if (pColumn.Length > 0 && !Like(lName, pColumn))
+						{
+							continue;
+						}
+						UciColumnInfo lInfo = UciService.TypeOf(lName, lReader.GetString(1));
+						bool lNullable = lReader.GetInt32(2) == 0 && lReader.GetInt32(4) == 0;
+						string lSize = lInfo.Precision.ToString(CultureInfo.InvariantCulture);
+						bool lNumber = lInfo.SqlType >= 2 && lInfo.SqlType <= 8;
+						AddRow(pCursor, string.Empty, pSession.Account, pTable, lName, Text(lInfo.SqlType), TypeName(lInfo.SqlType), lSize, lSize,
+							lNumber ? Text(lInfo.Scale) : null, lNumber ? "10" : null, lNullable ? "1" : "0", null, lReader.IsDBNull(3) ? null : lReader.GetString(3),
+							Text(lInfo.SqlType), null, lNumber ? null : lSize, Text(lOrdinal), lNullable ? "YES" : "NO");
+					}
+				}
+			}
+		}
+
+		/// <summary>One row a primary key column of a table, in key order; the key is named after the table.</summary>
+		private static void AddKeyRows(U2ServerSession pSession, UciCursor pCursor, string pTable)
+		{
+			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
+			{
+				lCommand.CommandText = "SELECT name, pk FROM pragma_table_info($table) WHERE pk > 0 ORDER BY pk";
+				lCommand.Parameters.AddWithValue("$table", pTable);
+				using (SqliteDataReader lReader = lCommand.ExecuteReader())
+				{
+					while (lReader.Read())
+					{
+						AddRow(pCursor, string.Empty, pSession.Account, pTable, lReader.GetString(0), Text(lReader.GetInt32(1)), pTable + "_PK");
+					}
+				}
+			}
+		}
+
+		/// <summary>The type name of an SQL type code, as the result columns are described.</summary>
+		private static string TypeName(int pSqlType)
+		{
+			switch (pSqlType)
+			{
+				case 1: return "CHAR";
+				case 3: return "DECIMAL";
+				case 4: return "INTEGER";
+				case 5: return "SMALLINT";
+				case 8: return "DOUBLE";
+				case 9: return "DATE";
+				case 10: return "TIME";
+				case 11: return "TIMESTAMP";
+				default: return "VARCHAR";
+			}
+		}
+
+		/// <summary>Whether a name matches a LIKE pattern (% any run, _ any one character), whatever its case.</summary>
+		private static bool Like(string pName, string pPattern)
+		{
+			string lRegex = "^" + Regex.Escape(pPattern).Replace("%", ".*").Replace("_", ".") + "$";
+			return Regex.IsMatch(pName, lRegex, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		}
+
+		/// <summary>Adds the result columns; a name ending in ":I" is an INTEGER column, the others VARCHAR.</summary>
+		private static void AddColumns(UciCursor pCursor, params string[] pNames)
+		{
+			foreach (string lName in pNames)
+			{
+				bool lInteger = lName.EndsWith(":I", StringComparison.Ordinal);
+				pCursor.Columns.Add(new UciColumnInfo() { Name = lInteger ? lName.Substring(0, lName.Length - 2) : lName, SqlType = lInteger ? SQL_INTEGER : SQL_VARCHAR, Precision = lInteger ? 10 : 254 });
+			}
+		}
+
+		/// <summary>Adds a row of texts; null is the SQL null.</summary>
+		private static void AddRow(UciCursor pCursor, params string[] pValues)
+		{
+			List<byte[]> lRow = new List<byte[]>();
+			foreach (string lValue in pValues)
+			{
+				lRow.Add(lValue == null ? new[] { SQL_NULL } : s_Latin1.GetBytes(lValue));
+			}
+			pCursor.Rows.Enqueue(lRow);
+		}
+
+		/// <summary>An argument of the call; a missing one, or a bound null (the SQL null byte), is empty.</summary>
+		private static string Arg(List<string> pArgs, int pIndex)
+		{
+			return pArgs.Count > pIndex && pArgs[pIndex] != ((char)SQL_NULL).ToString() ? pArgs[pIndex] : string.Empty;
+		}
+
+		private static string Text(int pValue)
+		{
+			return pValue.ToString(CultureInfo.InvariantCulture);
+		}
+	}
+}

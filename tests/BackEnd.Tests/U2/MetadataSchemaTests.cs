@@ -1,0 +1,75 @@
+using System;
+using System.Data;
+using System.Linq;
+using U2.Data.Client;
+using Xunit;
+
+namespace BackEnd.Tests.U2
+{
+	/// <summary>
+	/// U2Connection.GetSchema against the stand-in: the collections built by the client, and those read from the server's catalog.
+	/// </summary>
+	public sealed class MetadataSchemaTests : AdoServerTests
+	{
+		private static string[] Column(DataTable pTable, string pName)
+		{
+			return pTable.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[pName])).ToArray();
+		}
+
+		[Fact]
+		public void ClientCollectionsListWhatTheProviderKnows()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Assert.Contains("Columns", Column(lConnection.GetSchema(), "CollectionName"));
+				Assert.Contains("CALL", Column(lConnection.GetSchema("ReservedWords"), "ReservedWord"));
+				Assert.Contains("VARCHAR", Column(lConnection.GetSchema("DataTypes"), "SQL_TYPE_NAME"));
+				Assert.Contains("Tables", Column(lConnection.GetSchema("Restrictions"), "CollectionName"));
+			}
+		}
+
+		[Fact]
+		public void TablesViewsAndSchemasComeFromTheCatalog()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Run(lConnection, "CREATE TABLE ITEMS (ID INTEGER PRIMARY KEY, NAME VARCHAR(20))");
+				Run(lConnection, "CREATE TABLE ORDERS (ID INTEGER PRIMARY KEY)");
+				Run(lConnection, "CREATE VIEW NAMES AS SELECT NAME FROM ITEMS");
+				DataTable lTables = lConnection.GetSchema("Tables");
+				Assert.Equal(new[] { "ITEMS", "ORDERS" }, Column(lTables, "TABLE_NAME"));
+				Assert.Equal(new[] { "DEMO", "DEMO" }, Column(lTables, "TABLE_SCHEMA"));
+				Assert.Equal(new[] { "ITEMS" }, Column(lConnection.GetSchema("Tables", new[] { null, null, "IT%" }), "TABLE_NAME"));
+				Assert.Equal(new[] { "NAMES" }, Column(lConnection.GetSchema("Views"), "TABLE_NAME"));
+				Assert.Contains("DEMO", Column(lConnection.GetSchema("Schemas"), "TABLE_SCHEMA"));
+			}
+		}
+
+		[Fact]
+		public void ColumnsAndKeysDescribeATable()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Run(lConnection, "CREATE TABLE ITEMS (ID INTEGER PRIMARY KEY, NAME VARCHAR(20), PRICE DECIMAL(10,2))");
+				DataTable lColumns = lConnection.GetSchema("Columns", new[] { null, null, "ITEMS" });
+				Assert.Equal(new[] { "ID", "NAME", "PRICE" }, Column(lColumns, "COLUMN_NAME"));
+				Assert.Equal(new[] { "INTEGER", "VARCHAR", "DECIMAL" }, Column(lColumns, "DATA_TYPE_NAME"));
+				Assert.Equal(new[] { "10", "20", "10" }, Column(lColumns, "COLUMN_SIZE"));
+				Assert.Equal("2", Column(lColumns, "Scale")[2]);
+				Assert.Equal(new[] { "NO", "YES", "YES" }, Column(lColumns, "IS_NULLABLE"));
+				Assert.Equal(new[] { "Integer", "VarChar", "Decimal" }, Column(lColumns, "PROVIDER_TYPE_NAME"));
+				Assert.Equal(new[] { "ID" }, Column(lConnection.GetSchema("PrimaryKeys", new[] { null, null, "ITEMS" }), "COLUMN_NAME"));
+				Assert.Equal(new[] { "ID" }, Column(lConnection.GetSchema("Indexes", new[] { null, null, "ITEMS" }), "COLUMN_NAME"));
+			}
+		}
+
+		[Fact]
+		public void AnUnknownCollectionIsRefused()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Assert.Throws<ArgumentException>(() => lConnection.GetSchema("Sequences"));
+			}
+		}
+	}
+}
