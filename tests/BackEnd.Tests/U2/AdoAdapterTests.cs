@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Xml.Linq;
 using U2.Data.Client;
 using Xunit;
 
@@ -32,6 +33,21 @@ namespace BackEnd.Tests.U2
 				Assert.Equal("1 screw;3 washer", string.Join(";", Array.ConvertAll(lAfter.Select("", "ID"), r => r["ID"] + " " + r["NAME"])));
 				lConnection.Close();
 				Assert.Throws<InvalidOperationException>(() => U2CommandBuilder.DeriveParameters(lAdapter.SelectCommand));
+			}
+		}
+
+		[Fact]
+		public void QueryRowsComeAsAnXmlStream()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Run(lConnection, "CREATE TABLE PARTS (ID INTEGER, NAME VARCHAR(20))");
+				Run(lConnection, "INSERT INTO PARTS VALUES (1, 'bolt')");
+				U2Command lCommand = new U2Command("SELECT ID, NAME FROM PARTS", lConnection);
+				lCommand._xmlRoot = "Part";
+				Assert.Equal("bolt", XDocument.Load(lCommand.ExecuteStream()).Root.Element("Part").Element("NAME").Value);
+				U2InternalXmlCommand lXmlCommand = new U2InternalXmlCommand(lConnection);
+				Assert.ThrowsAny<ArgumentException>(() => lXmlCommand.RootTag = "<Part>");
 			}
 		}
 	}

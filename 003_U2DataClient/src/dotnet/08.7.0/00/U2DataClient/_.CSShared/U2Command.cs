@@ -278,14 +278,23 @@ namespace U2.Data.Client
 		/// </summary>
 		public XmlReader ExecuteXmlReader()
 		{
+			return XmlReader.Create(ExecuteStream());
+		}
+
+		/// <summary>
+		/// Executes the query and returns its rows as XML, as ExecuteXmlReader reads them, in a stream (UTF-8).
+		/// </summary>
+		internal System.IO.Stream ExecuteStream()
+		{
 			DataTable lTable = new DataTable(string.IsNullOrEmpty(_xmlRoot) ? "Row" : _xmlRoot);
 			using (U2DataReader lReader = ExecuteReader())
 			{
 				lTable.Load(lReader);
 			}
-			System.IO.StringWriter lWriter = new System.IO.StringWriter();
-			lTable.WriteXml(lWriter);
-			return XmlReader.Create(new System.IO.StringReader(lWriter.ToString()));
+			System.IO.MemoryStream lStream = new System.IO.MemoryStream();
+			lTable.WriteXml(lStream);
+			lStream.Position = 0;
+			return lStream;
 		}
 
 		/// <summary>
