@@ -9,7 +9,6 @@ using U2.Data.Client;
 using U2.Data.Client.UO;
 using U2.Data.Client.Common;
 using U2.Data.Client.U2Metadata;
-using U2.Data.Client.DbcWrapper;
 
 namespace U2.Data.Client.EDMDesigner
 {

@@ -21,6 +21,14 @@ namespace U2.Data.Client.NativeAccess
 		/// <summary>Gets the attributes (columns) of the file the command reads.</summary>
 		internal List<U2Metadata.U2Attribute> U2AttributeList { get; set; }
 
+		/// <summary>Gets the attributes (dictionary items) of a file of the command's session.</summary>
+		internal List<U2Metadata.U2Attribute> GetAllAttributes(string pFileName)
+		{
+			U2Metadata.U2File lFile = new U2Metadata.U2File();
+			lFile.Name = pFileName;
+			return new U2Metadata.U2MetaData().GetAttributes(m_Command.Connection.UniSession, lFile);
+		}
+
 		/// <summary>Describes the columns of a reader on a native connection.</summary>
 		internal void BuildMetaDataInfoNative(U2DataReader pReader)
 		{

@@ -21,6 +21,8 @@ namespace U2.Data.Client
 		internal bool _bIsXmlCommand;
 		internal string _xmlRoot;
 		internal int m_iRowsAffected = -1;
+		internal EFInfo _EFInfo;
+		internal DataSet U2CacheDataSetNative;
 		internal bool _bRetValFound;
 		private string m_CommandText = string.Empty;
 		private CommandType m_CommandType = CommandType.Text;
