@@ -25,5 +25,21 @@ namespace U2.Data.Client.U2Metadata
 		{
 			return new List<U2Subroutine>();
 		}
+
+		/// <summary>
+		/// Gets the subroutines as the Entity Data Model designer lists them (none are listed on UniData).
+		/// </summary>
+		public List<U2Subroutine> GetStoredProcedures(U2Connection pCon)
+		{
+			return new List<U2Subroutine>();
+		}
+
+		/// <summary>
+		/// Gets the subroutines of a schema as the Entity Data Model designer lists them (none are listed on UniData).
+		/// </summary>
+		public List<U2Subroutine> GetStoredProcedures(U2Connection pCon, string pSchema)
+		{
+			return new List<U2Subroutine>();
+		}
 	}
 }

@@ -25,5 +25,13 @@ namespace U2.Data.Client.U2Metadata
 		{
 			return new List<U2SubroutineParams>();
 		}
+
+		/// <summary>
+		/// Gets the arguments of a subroutine as the Entity Data Model designer lists them (none on UniData).
+		/// </summary>
+		public List<U2SubroutineParams> GetStoredProcedureParameter(U2Connection pCon, string pSchema, string pSubroutineName)
+		{
+			return new List<U2SubroutineParams>();
+		}
 	}
 }

@@ -45,6 +45,22 @@ namespace U2.Data.Client.U2Metadata
 		}
 
 		/// <summary>
+		/// Gets the columns of the tables whose schema, name and column name match the patterns.
+		/// </summary>
+		public List<U2Column> GetColumns(U2Connection pCon, string pSchema, string pTableName, string pColumnName)
+		{
+			return GetColumns(pCon, string.Empty, pSchema, pTableName, pColumnName);
+		}
+
+		/// <summary>
+		/// Gets the columns of every table whose name matches the pattern ("%" for all) in a schema.
+		/// </summary>
+		public List<U2Column> GetColumnsForAllTables(U2Connection pCon, string pSchema, string pTableName, string pColumnName)
+		{
+			return GetColumns(pCon, string.Empty, pSchema, pTableName, pColumnName);
+		}
+
+		/// <summary>
 		/// Gets the columns of the views whose schema, name and column name match the patterns.
 		/// </summary>
 		/// <param name="pCon">An open connection.</param>

@@ -60,6 +60,14 @@ namespace U2.Data.Client.U2Metadata
 			return lSubroutines;
 		}
 
+		/// <summary>
+		/// Gets the subroutines of a schema over SQL, as the Entity Data Model designer lists them.
+		/// </summary>
+		public List<U2Subroutine> GetStoredProcedures(U2Connection pCon, string pSchema)
+		{
+			return GetSubroutines(pCon, null, pSchema, U2AccessMode.Uci);
+		}
+
 		private static U2Subroutine NewSubroutine(string pName, string pSchema)
 		{
 			U2Subroutine lSubroutine = new U2Subroutine();

@@ -47,6 +47,16 @@ namespace U2.Data.Client.U2Metadata
 			}
 		}
 
+		/// <summary>
+		/// Gets the arguments of a subroutine over SQL, as the Entity Data Model designer lists them.
+		/// </summary>
+		public List<U2SubroutineParams> GetStoredProcedureParameter(U2Connection pCon, string pSchema, string pSubroutineName)
+		{
+			U2Subroutine lSubroutine = new U2Subroutine();
+			lSubroutine.Name = pSubroutineName;
+			return GetSubroutineParams(pCon, null, pSchema, lSubroutine, U2AccessMode.Uci);
+		}
+
 		private static List<U2SubroutineParams> NewParams(string pSchema, string pSubroutineName, string pArgs)
 		{
 			List<U2SubroutineParams> lParams = new List<U2SubroutineParams>();

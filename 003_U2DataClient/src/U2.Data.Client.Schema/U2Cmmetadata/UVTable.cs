@@ -27,6 +27,14 @@ namespace U2.Data.Client.U2Metadata
 		}
 
 		/// <summary>
+		/// Gets the tables of a type whose schema and name match the patterns.
+		/// </summary>
+		public List<U2Table> GetTables(U2Connection pCon, string pSchema, string pTableName, string pTableType)
+		{
+			return GetTables(pCon, string.Empty, pSchema, pTableName, pTableType);
+		}
+
+		/// <summary>
 		/// Makes a U2Table of a catalog row (TABLE_CAT, TABLE_SCHEM, TABLE_NAME, TABLE_TYPE, REMARKS).
 		/// </summary>
 		internal static U2Table NewTable(U2DataReader pReader)

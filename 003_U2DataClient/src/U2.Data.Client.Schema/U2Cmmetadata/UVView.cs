@@ -10,6 +10,14 @@ namespace U2.Data.Client.U2Metadata
 		/// <summary>
 		/// Gets the views whose schema and name match the patterns.
 		/// </summary>
+		public List<U2View> GetViews(U2Connection pCon, string pSchema, string pViewName, string pTableType)
+		{
+			return GetViews(pCon, string.Empty, pSchema, pViewName, pTableType);
+		}
+
+		/// <summary>
+		/// Gets the views whose schema and name match the patterns.
+		/// </summary>
 		/// <param name="pCon">An open connection.</param>
 		/// <param name="pCatalog">The catalog (UniVerse has none).</param>
 		/// <param name="pSchema">The schema pattern ("." for the connection's account).</param>

@@ -551,9 +551,9 @@ namespace U2.Data.Client.EDMDesigner
             String lTable = String.Empty;
             DataTable dt = new DataTable("Tables");
 
-            if (m_ArgumentSchemaList.Count > 0)
+            if (m_ArgumentTableList.Count > 0)
             {
-                lTable = m_ArgumentSchemaList[0];
+                lTable = m_ArgumentTableList[0];
             }
             else
             {

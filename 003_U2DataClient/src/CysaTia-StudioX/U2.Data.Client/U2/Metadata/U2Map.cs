@@ -53,6 +53,11 @@ namespace U2.Data.Client.U2Metadata
 
         // List to Data Table
 
+        public static DataTable toDataTable<T>(List<T> list)
+        {
+            return toDataTable((IList)list);
+        }
+
         public static DataTable toDataTable(this IList list)
         {
             DataTable table = null;

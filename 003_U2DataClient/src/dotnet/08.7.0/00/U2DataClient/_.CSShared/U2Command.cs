@@ -180,6 +180,11 @@ namespace U2.Data.Client
 		/// <summary>Gets the rows to skip and the rows to return, or null for all rows.</summary>
 		internal string[] RowsToSkipAndLimit { get; set; }
 
+		/// <summary>
+		/// Gets or sets what the command selects.
+		/// </summary>
+		internal U2SelectionType SelectionType { get; set; }
+
 		/// <summary>Gets or sets the connection (DbCommand).</summary>
 		protected override DbConnection DbConnection
 		{
