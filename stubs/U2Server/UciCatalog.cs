@@ -1,6 +1,7 @@
 // Stand-in for a U2 (UniVerse/UniData) database server, written from the calls that the metadata layer of 003
-// (U2MetaDataFactory, UciConnection, UVTable, UVColumn, UVSchema) sends: this part is the catalog subroutine
-// *HS.OLEDBINFO, computed from the account folders of the store and the SQLite catalog of the account's database.
+// (U2MetaDataFactory, UciConnection, UVTable, UVColumn, UVSchema, UVSubroutine) sends: this part is the catalog
+// subroutines *HS.OLEDBINFO and XTOOLSUB and the catalog space &MAP&, computed from the account folders of the
+// store, the SQLite catalog of the account's database and the stand-in's cataloged subroutines.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -86,6 +87,42 @@ namespace U2Server
 				default:
 					return false;
 			}
+		}
+
+		/// <summary>The subroutines the stand-in catalogs globally (U2Xml's and this part's).</summary>
+		private static readonly string[] s_Cataloged = { "GETXMLSUB", "DBTOXMLXMAP", "XMLTODBXMAP", "XTOOLSUB" };
+
+		/// <summary>
+		/// Makes the catalog space &amp;MAP&amp; a table of the session's database: one row a cataloged subroutine, with
+		/// its NAME, WHO cataloged it (uv, the system account, for the stand-in's own), ARGS (how many arguments it
+		/// takes) and VAR and CONSTANTS, which the stand-in does not count (null).
+		/// </summary>
+		internal static void CreateMap(U2ServerSession pSession)
+		{
+			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
+			{
+				lCommand.CommandText = "CREATE TEMP TABLE IF NOT EXISTS \"&MAP&\" (NAME VARCHAR(254), WHO VARCHAR(254), ARGS INTEGER, VAR INTEGER, CONSTANTS INTEGER); DELETE FROM \"&MAP&\"";
+				lCommand.ExecuteNonQuery();
+				lCommand.CommandText = "INSERT INTO \"&MAP&\" (NAME, WHO, ARGS) VALUES ($name, 'uv', $args)";
+				foreach (string lName in s_Cataloged)
+				{
+					int lArgCount;
+					if (U2Xml.Subroutine(lName, out lArgCount) == null)
+					{
+						Subroutine(lName, out lArgCount);
+					}
+					lCommand.Parameters.Clear();
+					lCommand.Parameters.AddWithValue("$name", lName);
+					lCommand.Parameters.AddWithValue("$args", lArgCount);
+					lCommand.ExecuteNonQuery();
+				}
+			}
+		}
+
+		/// <summary>A statement with &amp;MAP&amp; quoted as SQLite names it.</summary>
+		internal static string QuoteMap(string pSql)
+		{
+			return Regex.Replace(pSql, "(?<![\"\\w])&MAP&", "\"&MAP&\"");
 		}
 
 		/// <summary>The subroutine of this part cataloged under a name (without its *), with its argument count; null when none.</summary>

@@ -185,6 +185,7 @@ namespace U2Server
 				lCatalog.CommandText = lCatalog.CommandText.Replace("$account", "'" + lAccount.Replace("'", "''") + "'");
 				lCatalog.ExecuteNonQuery();
 			}
+			UciCatalog.CreateMap(pSession);
 			string[] lRelease = U2ServerHost.RELEASE.Split('.');
 			Done(pReply, 0);
 			pReply.WriteInteger(2, 1);
@@ -237,7 +238,7 @@ namespace U2Server
 		/// </summary>
 		private static void Prepare(U2ServerSession pSession, UciCursor pCursor, UniRPCPMessage pRequest, UniRPCPMessage pReply)
 		{
-			string lSql = Text(pRequest, 1).Trim().TrimEnd(';').Trim();
+			string lSql = UciCatalog.QuoteMap(Text(pRequest, 1).Trim().TrimEnd(';').Trim());
 			pCursor.Command?.Dispose();
 			pCursor.Command = null;
 			pCursor.Values.Clear();

@@ -64,6 +64,19 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void ProceduresAndTheirParametersComeFromTheCatalogSpace()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				DataTable lProcedures = lConnection.GetSchema("Procedures");
+				Assert.Contains("XTOOLSUB", Column(lProcedures, "PROCEDURE_NAME"));
+				Assert.All(Column(lProcedures, "PROCEDURE_TYPE_NAME"), t => Assert.Equal("SQL_PT_PROCEDURE", t));
+				DataTable lParameters = lConnection.GetSchema("ProcedureParameters", new[] { null, "uv", "GETXMLSUB" });
+				Assert.Equal(new[] { "Arg1", "Arg2", "Arg3", "Arg4", "Arg5", "Arg6" }, Column(lParameters, "COLUMN_NAME"));
+			}
+		}
+
+		[Fact]
 		public void AnUnknownCollectionIsRefused()
 		{
 			using (U2Connection lConnection = Open())

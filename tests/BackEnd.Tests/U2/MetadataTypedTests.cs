@@ -63,5 +63,15 @@ namespace BackEnd.Tests.U2
 			Assert.Equal(20, lColumns[1].MaxLength);
 			Assert.Equal("ID", Assert.Single(lMetaData.GetPrimaryKeys(lAccount, lSchema, "ITEMS")).Name);
 		}
+
+		[Fact]
+		public void SubroutinesAndTheirArgumentsOverSql()
+		{
+			U2MetaData lMetaData = new U2MetaData();
+			U2Account lAccount = Account();
+			U2Schema lSchema = new U2Schema(lAccount);
+			U2Subroutine lSubroutine = Assert.Single(lMetaData.GetSubroutines(lAccount, lSchema, U2AccessMode.Uci), s => s.Name == "XTOOLSUB");
+			Assert.Equal(new[] { "Arg1", "Arg2", "Arg3", "Arg4" }, lMetaData.GetSubroutineParams(lAccount, lSchema, lSubroutine, U2AccessMode.Uci).Select(p => p.Name));
+		}
 	}
 }
