@@ -72,10 +72,7 @@ namespace U2Server
 				case "COLS":
 					AddColumns(pCursor, "TABLE_CAT", "TABLE_SCHEM", "TABLE_NAME", "COLUMN_NAME", "DATA_TYPE:I", "TYPE_NAME", "COLUMN_SIZE:I", "BUFFER_LENGTH:I",
 						"DECIMAL_DIGITS:I", "NUM_PREC_RADIX:I", "NULLABLE:I", "REMARKS", "COLUMN_DEF", "SQL_DATA_TYPE:I", "SQL_DATETIME_SUB:I", "CHAR_OCTET_LENGTH:I", "ORDINAL_POSITION:I", "IS_NULLABLE");
-					foreach (string[] lEntry in Tables(pSession, lSchema, lTable))
-					{
-						AddColumnRows(pSession, pCursor, lEntry[0], lColumn);
-					}
+					AddColumnRows(pSession, pCursor, Tables(pSession, lSchema, lTable), lColumn);
 					return true;
 				case "KEYS":
 					AddColumns(pCursor, "TABLE_CAT", "TABLE_SCHEM", "TABLE_NAME", "COLUMN_NAME", "KEY_SEQ:I", "PK_NAME");
@@ -93,12 +90,13 @@ namespace U2Server
 		private static readonly string[] s_Cataloged = { "GETXMLSUB", "DBTOXMLXMAP", "XMLTODBXMAP", "XTOOLSUB" };
 
 		/// <summary>
-		/// Makes the catalog space &amp;MAP&amp; a table of the session's database: one row a cataloged subroutine, with
+		/// Makes the catalog space &amp;MAP&amp; a table of the session's database (and DECODE one of its functions): one row a cataloged subroutine, with
 		/// its NAME, WHO cataloged it (uv, the system account, for the stand-in's own), ARGS (how many arguments it
 		/// takes) and VAR and CONSTANTS, which the stand-in does not count (null).
 		/// </summary>
 		internal static void CreateMap(U2ServerSession pSession)
 		{
+			pSession.Sql.CreateFunction("DECODE", (object[] pArgs) => Decode(pArgs));
 			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
 			{
 				lCommand.CommandText = "CREATE TEMP TABLE IF NOT EXISTS \"&MAP&\" (NAME VARCHAR(254), WHO VARCHAR(254), ARGS INTEGER, VAR INTEGER, CONSTANTS INTEGER); DELETE FROM \"&MAP&\"";
@@ -119,10 +117,76 @@ namespace U2Server
 			}
 		}
 
-		/// <summary>A statement with &amp;MAP&amp; quoted as SQLite names it.</summary>
-		internal static string QuoteMap(string pSql)
+		/// <summary>DECODE(value, search, result, ..., default), as UniData SQL has it: the result of the first search equal to the value.</summary>
+		private static object Decode(object[] pArgs)
 		{
+			for (int i = 1; i + 1 < pArgs.Length; i += 2)
+			{
+				if (Equals(Convert.ToString(pArgs[0], CultureInfo.InvariantCulture), Convert.ToString(pArgs[i], CultureInfo.InvariantCulture)))
+				{
+					return pArgs[i + 1];
+				}
+			}
+			return pArgs.Length % 2 == 0 ? pArgs[pArgs.Length - 1] : null;
+		}
+
+		/// <summary>
+		/// Readies a statement's catalog tables: &amp;MAP&amp; quoted as SQLite names it, and the UniData catalog tables
+		/// SQLColumns and SQLSpecialColumns, when it names them, filled afresh from the database's tables.
+		/// </summary>
+		internal static string Prepare(U2ServerSession pSession, string pSql)
+		{
+			if (pSql.Contains("SQLColumns", StringComparison.OrdinalIgnoreCase) || pSql.Contains("SQLSpecialColumns", StringComparison.OrdinalIgnoreCase))
+			{
+				FillColumnTables(pSession);
+			}
 			return Regex.Replace(pSql, "(?<![\"\\w])&MAP&", "\"&MAP&\"");
+		}
+
+		/// <summary>
+		/// Fills SQLColumns (one row a column: owner, table, column, SQL type and its name, length, scale, radix,
+		/// nullable, remarks, default, octet length, 0-based position) and SQLSpecialColumns (one row a primary
+		/// key column, with its KEY_SEQ) for the session's account.
+		/// </summary>
+		private static void FillColumnTables(U2ServerSession pSession)
+		{
+			UciCursor lCursor = new UciCursor();
+			AddColumnRows(pSession, lCursor, Tables(pSession, string.Empty, string.Empty));
+			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
+			{
+				lCommand.CommandText = "CREATE TEMP TABLE IF NOT EXISTS SQLColumns (TABLE_OWNER VARCHAR(254), TABLE_NAME VARCHAR(254), COLUMN_NAME VARCHAR(254), DATA_TYPE INTEGER, TYPE_NAME VARCHAR(254), "
+					+ "LENGTH INTEGER, SCALE INTEGER, RADIX INTEGER, NULLABLE INTEGER, REMARKS VARCHAR(254), COLUMN_DEFAULT VARCHAR(254), CHAR_OCTET_LENGTH INTEGER, COLUMN_POSITION INTEGER); "
+					+ "CREATE TEMP TABLE IF NOT EXISTS SQLSpecialColumns (TABLE_OWNER VARCHAR(254), TABLE_NAME VARCHAR(254), COLUMN_NAME VARCHAR(254), KEY_SEQ INTEGER); "
+					+ "DELETE FROM SQLColumns; DELETE FROM SQLSpecialColumns";
+				lCommand.ExecuteNonQuery();
+				lCommand.CommandText = "INSERT INTO SQLColumns VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, NULL, $10, $11, $12 - 1)";
+				int[] lFrom = { 1, 2, 3, 4, 5, 6, 8, 9, 10, 12, 15, 16 };
+				foreach (List<byte[]> lRow in lCursor.Rows)
+				{
+					lCommand.Parameters.Clear();
+					for (int i = 0; i < lFrom.Length; i++)
+					{
+						byte[] lValue = lRow[lFrom[i]];
+						lCommand.Parameters.AddWithValue("$" + (i + 1), lValue.Length == 1 && lValue[0] == SQL_NULL ? DBNull.Value : (object)s_Latin1.GetString(lValue));
+					}
+					lCommand.ExecuteNonQuery();
+				}
+				lCursor.Rows.Clear();
+				foreach (string[] lEntry in Tables(pSession, string.Empty, string.Empty))
+				{
+					AddKeyRows(pSession, lCursor, lEntry[0]);
+				}
+				lCommand.CommandText = "INSERT INTO SQLSpecialColumns VALUES ($1, $2, $3, $4)";
+				foreach (List<byte[]> lRow in lCursor.Rows)
+				{
+					lCommand.Parameters.Clear();
+					for (int i = 1; i <= 4; i++)
+					{
+						lCommand.Parameters.AddWithValue("$" + i, s_Latin1.GetString(lRow[i]));
+					}
+					lCommand.ExecuteNonQuery();
+				}
+			}
 		}
 
 		/// <summary>The subroutine of this part cataloged under a name (without its *), with its argument count; null when none.</summary>
@@ -208,7 +272,15 @@ namespace U2Server
 			return lTables;
 		}
 
-		/// <summary>One row a column of a table, typed as a SELECT of the table describes it.</summary>
+		/// <summary>One row a column of each table (all columns when pColumn is empty), typed as a SELECT of the table describes it.</summary>
+		private static void AddColumnRows(U2ServerSession pSession, UciCursor pCursor, List<string[]> pTables, string pColumn = "")
+		{
+			foreach (string[] lEntry in pTables)
+			{
+				AddColumnRows(pSession, pCursor, lEntry[0], pColumn);
+			}
+		}
+
 		private static void AddColumnRows(U2ServerSession pSession, UciCursor pCursor, string pTable, string pColumn)
 		{
 			using (SqliteCommand lCommand = pSession.Sql.CreateCommand())

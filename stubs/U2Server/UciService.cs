@@ -181,7 +181,7 @@ namespace U2Server
 			}
 			using (SqliteCommand lCatalog = pSession.Sql.CreateCommand())
 			{
-				lCatalog.CommandText = "CREATE TEMP VIEW IF NOT EXISTS SQLTables AS SELECT $account AS TABLE_OWNER, name AS TABLE_NAME, upper(type) AS TABLE_TYPE FROM main.sqlite_master WHERE type IN ('table', 'view')";
+				lCatalog.CommandText = "CREATE TEMP VIEW IF NOT EXISTS SQLTables AS SELECT $account AS TABLE_OWNER, name AS TABLE_NAME, upper(type) AS TABLE_TYPE, NULL AS REMARKS FROM main.sqlite_master WHERE type IN ('table', 'view')";
 				lCatalog.CommandText = lCatalog.CommandText.Replace("$account", "'" + lAccount.Replace("'", "''") + "'");
 				lCatalog.ExecuteNonQuery();
 			}
@@ -238,7 +238,7 @@ namespace U2Server
 		/// </summary>
 		private static void Prepare(U2ServerSession pSession, UciCursor pCursor, UniRPCPMessage pRequest, UniRPCPMessage pReply)
 		{
-			string lSql = UciCatalog.QuoteMap(Text(pRequest, 1).Trim().TrimEnd(';').Trim());
+			string lSql = UciCatalog.Prepare(pSession, Text(pRequest, 1).Trim().TrimEnd(';').Trim());
 			pCursor.Command?.Dispose();
 			pCursor.Command = null;
 			pCursor.Values.Clear();

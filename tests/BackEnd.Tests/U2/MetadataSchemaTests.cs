@@ -64,6 +64,22 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void UniDataCollectionsComeFromItsSqlCatalogTables()
+		{
+			using (U2Connection lConnection = new U2Connection(ConnectionString().Replace("UNIVERSE", "UNIDATA")))
+			{
+				lConnection.Open();
+				Run(lConnection, "CREATE TABLE ITEMS (ID INTEGER PRIMARY KEY, NAME VARCHAR(20))");
+				Assert.Equal(new[] { "ITEMS" }, Column(lConnection.GetSchema("Tables"), "TABLE_NAME"));
+				DataTable lColumns = lConnection.GetSchema("Columns", new[] { null, null, "ITEMS" });
+				Assert.Equal(new[] { "ID", "NAME" }, Column(lColumns, "COLUMN_NAME"));
+				Assert.Equal(new[] { "1", "2" }, Column(lColumns, "ORDINAL_POSITION"));
+				Assert.Equal(new[] { "NO", "YES" }, Column(lColumns, "IS_NULLABLE"));
+				Assert.Equal(new[] { "ID" }, Column(lConnection.GetSchema("PrimaryKeys", new[] { null, null, "ITEMS" }), "COLUMN_NAME"));
+			}
+		}
+
+		[Fact]
 		public void ProceduresAndTheirParametersComeFromTheCatalogSpace()
 		{
 			using (U2Connection lConnection = Open())
