@@ -189,6 +189,36 @@ namespace U2Server
 			}
 		}
 
+		/// <summary>
+		/// Writes the account's VOC file as the files of the account stand: a record a file (F, its folder, its
+		/// dictionary's folder), and the dictionary items TYPE, FILE.NAME and DICT.NAME (fields 1 to 3) and NAME (the id).
+		/// </summary>
+		internal static void WriteVoc(U2ServerSession pSession)
+		{
+			string lRoot = pSession.Store.FilePath(pSession.Account, string.Empty, false);
+			if (lRoot == null)
+			{
+				return;
+			}
+			Directory.CreateDirectory(Path.Combine(lRoot, "VOC"));
+			Directory.CreateDirectory(Path.Combine(lRoot, "D_VOC"));
+			string lVoc = pSession.Store.FilePath(pSession.Account, "VOC", false);
+			string lDict = pSession.Store.FilePath(pSession.Account, "VOC", true);
+			string[] lItems = { "NAME", "0", "TYPE", "1", "FILE.NAME", "2", "DICT.NAME", "3" };
+			for (int i = 0; i < lItems.Length; i += 2)
+			{
+				pSession.Store.Write(lDict, lItems[i], U2Store.Bytes("D" + (char)U2Store.FM + lItems[i + 1] + (char)U2Store.FM + (char)U2Store.FM + lItems[i] + (char)U2Store.FM + "20L" + (char)U2Store.FM + "S"));
+			}
+			foreach (string lFolder in Directory.GetDirectories(lRoot))
+			{
+				string lName = U2Store.Unescape(Path.GetFileName(lFolder));
+				if (!lName.StartsWith("D_", StringComparison.Ordinal) && lName != "VOC")
+				{
+					pSession.Store.Write(lVoc, lName, U2Store.Bytes("F" + (char)U2Store.FM + lFolder + (char)U2Store.FM + (pSession.Store.FilePath(pSession.Account, lName, true) ?? string.Empty)));
+				}
+			}
+		}
+
 		/// <summary>The subroutine of this part cataloged under a name (without its *), with its argument count; null when none.</summary>
 		internal static Action<U2ServerSession, string[]> Subroutine(string pName, out int pArgCount)
 		{

@@ -128,6 +128,7 @@ namespace U2Server
 			{
 				pSession.Account = lAccount;
 				pSession.User = Text(pRequest, 2);
+				UciCatalog.WriteVoc(pSession);
 				pReply.WriteInteger(0, 0);
 			}
 		}

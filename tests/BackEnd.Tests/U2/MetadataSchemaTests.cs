@@ -93,6 +93,17 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void NativeConnectionsListFilesAndTheirDictionaries()
+		{
+			using (U2Connection lConnection = Open(";AccessMode=Native"))
+			{
+				Assert.Contains("CUSTOMERS", Column(lConnection.GetSchema("Tables"), "TABLE_NAME"));
+				DataTable lColumns = lConnection.GetSchema("Columns", new[] { null, null, "CUSTOMERS" });
+				Assert.Equal(new[] { "@ID", "CITY", "NAME", "PHONES" }, Column(lColumns, "COLUMN_NAME"));
+			}
+		}
+
+		[Fact]
 		public void AnUnknownCollectionIsRefused()
 		{
 			using (U2Connection lConnection = Open())

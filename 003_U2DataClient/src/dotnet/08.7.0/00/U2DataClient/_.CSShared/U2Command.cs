@@ -247,6 +247,10 @@ namespace U2.Data.Client
 		/// </summary>
 		public override int ExecuteNonQuery()
 		{
+			if (_connection != null && _connection._dbcWrapper._bIsNativeConnection && m_CommandType == CommandType.StoredProcedure)
+			{
+				return CallSubroutineNative();
+			}
 			using (U2DataReader lReader = ExecuteReaderObject(CommandBehavior.Default, "ExecuteNonQuery", false))
 			{
 				return m_iRowsAffected;
@@ -262,6 +266,28 @@ namespace U2.Data.Client
 			{
 				return lReader.Read() ? lReader.GetValue(0) : null;
 			}
+		}
+
+		/// <summary>
+		/// Runs a stored procedure of a native connection: the cataloged subroutine the command names, called with the
+		/// parameters' values as its arguments; the arguments it leaves go back to the parameters that are not input only.
+		/// </summary>
+		private int CallSubroutineNative()
+		{
+			U2.Data.Client.UO.UniSubroutine lSubroutine = _connection.UniSession.CreateUniSubroutine(m_CommandText.Trim(), m_Parameters.Count);
+			for (int i = 0; i < m_Parameters.Count; i++)
+			{
+				lSubroutine.SetArg(i, Convert.ToString(m_Parameters[i].Value));
+			}
+			lSubroutine.Call();
+			for (int i = 0; i < m_Parameters.Count; i++)
+			{
+				if (m_Parameters[i].Direction != ParameterDirection.Input)
+				{
+					m_Parameters[i].Value = lSubroutine.GetArg(i);
+				}
+			}
+			return -1;
 		}
 
 		/// <summary>
