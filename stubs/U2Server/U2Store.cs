@@ -130,6 +130,19 @@ namespace U2Server
 			return pAccount.Length > 0 && Directory.Exists(Path.Combine(m_Root, Escape(pAccount)));
 		}
 
+		/// <summary>The name of the account whose folder has a name, whatever its case; the name itself when there is none.</summary>
+		public string FindAccount(string pAccount)
+		{
+			foreach (string lExisting in Directory.GetDirectories(m_Root))
+			{
+				if (string.Equals(Path.GetFileName(lExisting), Escape(pAccount), StringComparison.OrdinalIgnoreCase))
+				{
+					return Unescape(Path.GetFileName(lExisting));
+				}
+			}
+			return pAccount;
+		}
+
 		/// <summary>The folder of a file or of its dictionary, or null when there is none.</summary>
 		public string FilePath(string pAccount, string pFile, bool pDict)
 		{

@@ -151,13 +151,7 @@ namespace U2Server
 				Fail(pSession, pReply, E_LOGIN, "Login failed: wrong user name or password for " + lUser);
 				return;
 			}
-			foreach (string lExisting in Directory.GetDirectories(pSession.Store.Root))
-			{
-				if (string.Equals(Path.GetFileName(lExisting), U2Store.Escape(lAccount), StringComparison.OrdinalIgnoreCase))
-				{
-					lAccount = Path.GetFileName(lExisting);
-				}
-			}
+			lAccount = pSession.Store.FindAccount(lAccount);
 			string lFolder = Path.Combine(pSession.Store.Root, U2Store.Escape(lAccount));
 			if (!pSession.Store.AccountExists(lAccount) && !string.Equals(lAccount, "uv", StringComparison.OrdinalIgnoreCase))
 			{

@@ -114,6 +114,7 @@ namespace U2Server
 				lPassword[i] ^= 4;
 			}
 			string lAccount = Text(pRequest, 4);
+			lAccount = pSession.Store.FindAccount(lAccount);
 			if (!pSession.Store.CheckUser(Text(pRequest, 2), U2Store.Text(lPassword)))
 			{
 				pReply.WriteInteger(0, UniObjectsTokens.E_UVS_LOGIN_FAILED);

@@ -73,5 +73,23 @@ namespace BackEnd.Tests.U2
 			U2Subroutine lSubroutine = Assert.Single(lMetaData.GetSubroutines(lAccount, lSchema, U2AccessMode.Uci), s => s.Name == "XTOOLSUB");
 			Assert.Equal(new[] { "Arg1", "Arg2", "Arg3", "Arg4" }, lMetaData.GetSubroutineParams(lAccount, lSchema, lSubroutine, U2AccessMode.Uci).Select(p => p.Name));
 		}
+
+		[Fact]
+		public void UniDataAccountsFilesAndColumns()
+		{
+			using (U2Connection lConnection = new U2Connection(ConnectionString().Replace("UNIVERSE", "UNIDATA")))
+			{
+				lConnection.Open();
+				Run(lConnection, "CREATE TABLE ITEMS (ID INTEGER PRIMARY KEY, NAME VARCHAR(20))");
+			}
+			U2MetaData lMetaData = new U2MetaData();
+			Assert.Equal("demo", Assert.Single(lMetaData.GetAccounts("127.0.0.1:" + m_Server.Port, "demo", "demo", "unidata", "")).AccountName);
+			U2Account lAccount = Account();
+			lAccount.ServerType = "unidata";
+			U2Schema lSchema = new U2Schema(lAccount);
+			Assert.Contains("CUSTOMERS", lMetaData.GetFiles(lAccount, lSchema).Select(f => f.Name));
+			List<U2Column> lColumns = lMetaData.GetColumns(lAccount, lSchema, "ITEMS", "");
+			Assert.Equal(new[] { ("ID", 10), ("NAME", 20) }, lColumns.Select(c => (c.Name, c.MaxLength)));
+		}
 	}
 }
