@@ -83,11 +83,17 @@ namespace BackEnd.Tests.U2
 				Run(lConnection, "CREATE TABLE ITEMS (ID INTEGER PRIMARY KEY, NAME VARCHAR(20))");
 			}
 			U2MetaData lMetaData = new U2MetaData();
+			using (U2Connection lConnection = new U2Connection(ConnectionString().Replace("UNIVERSE", "UNIDATA")))
+			{
+				lConnection.Open();
+				Assert.Equal("ID", Assert.Single(lMetaData.GetPrimaryKeys(lConnection, "ITEMS")).Name);
+			}
 			Assert.Equal("demo", Assert.Single(lMetaData.GetAccounts("127.0.0.1:" + m_Server.Port, "demo", "demo", "unidata", "")).AccountName);
 			U2Account lAccount = Account();
 			lAccount.ServerType = "unidata";
 			U2Schema lSchema = new U2Schema(lAccount);
 			Assert.Contains("CUSTOMERS", lMetaData.GetFiles(lAccount, lSchema).Select(f => f.Name));
+			Assert.Contains("CUSTOMERS", lMetaData.GetFilesUsingUci(lAccount, lSchema).Select(f => f.Name));
 			List<U2Column> lColumns = lMetaData.GetColumns(lAccount, lSchema, "ITEMS", "");
 			Assert.Equal(new[] { ("ID", 10), ("NAME", 20) }, lColumns.Select(c => (c.Name, c.MaxLength)));
 		}

@@ -226,7 +226,7 @@ namespace U2.Data.Client.U2Metadata {
      UVFile ll_UVFile = new UVFile();
      lU2File_collection = ll_UVFile.GetFilesUsingUci(con, pU2Account, pU2Schema);
     }
-    else if (pU2Account.ServerType == "udcs") {
+    else if (pU2Account.ServerType == "udcs" || pU2Account.ServerType == "unidata") {
      UDFile ll_UDFile = new UDFile();
      U2.Data.Client.UO.UniSession ll_UniSession = GetActiveSession(pU2Account);
      lU2File_collection = ll_UDFile.GetFiles(ll_UniSession, pU2Account, pU2Schema);
@@ -475,7 +475,7 @@ namespace U2.Data.Client.U2Metadata {
      lU2PrimaryKey_collection = ll_UVPrimaryKey.GetPrimaryKeys(pConnection, pSchemaName, pTableName);
     }
    }
-   else if (pConnection.ServerType == "udcs" || pConnection.ServerType == "unidata") {
+   else if (pConnection.ServerType == "udcs" || string.Compare(pConnection.ServerType, "unidata", true) == 0) {
     UDPrimaryKey ll_UDPrimaryKey = new UDPrimaryKey();
     lU2PrimaryKey_collection = ll_UDPrimaryKey.GetPrimaryKeys(pConnection, "", pSchemaName, pTableName);
    }
