@@ -363,6 +363,10 @@ namespace U2.Data.Client
 			UniTrace.EnterIf(UniTrace.GetTraceCond(TraceLevel.Info), "U2Command::" + pMethod + " " + m_CommandText);
 			ValidateCommand(pMethod);
 			m_Canceling = false;
+			if (U2Helper.IsNativeConnection(this))
+			{
+				return ExecuteReaderNative(pBehavior);
+			}
 			UciStatement lStatement = GetStatementHandleUci(true);
 			try
 			{
@@ -394,6 +398,22 @@ namespace U2.Data.Client
 			lReader.FirstResult();
 			m_OpenReader = lReader;
 			UniTrace.ExitIf(UniTrace.GetTraceCond(TraceLevel.Info), "U2Command::" + pMethod);
+			return lReader;
+		}
+
+		/// <summary>
+		/// Runs the query on a native connection through the native provider of the server type, and opens a reader
+		/// on the rows it read.
+		/// </summary>
+		private U2DataReader ExecuteReaderNative(CommandBehavior pBehavior)
+		{
+			U2.Data.Client.NativeAccess.NativeProvider lProvider = _connection.eServerType == U2ServerTypes.U2_UD
+				? new U2.Data.Client.NativeAccess.Unidata.UD_NativeProvider(this)
+				: new U2.Data.Client.NativeAccess.Universe.UV_NativeProvider(this);
+			U2DataReader lReader = new U2DataReader(IntPtr.Zero, IntPtr.Zero, this, pBehavior, _cmdWrapper, IntPtr.Zero, IntPtr.Zero);
+			lReader.NativeDataTableReader = lProvider.ExecuteReaderNative();
+			lReader.FirstResult();
+			m_OpenReader = lReader;
 			return lReader;
 		}
 
