@@ -9,8 +9,8 @@ using Xunit;
 namespace BackEnd.Tests.U2
 {
 	/// <summary>
-	/// Starts the U2 server stand-in in-process on a free port over a fresh store (account DEMO, user demo/demo)
-	/// and opens U2Connections to it.
+	/// Starts the U2 server stand-in in-process on a free port over a fresh store (account DEMO, user demo/demo),
+	/// for the ADO.NET, metadata and UniObjects tests.
 	/// </summary>
 	public abstract class AdoServerTests : IDisposable
 	{

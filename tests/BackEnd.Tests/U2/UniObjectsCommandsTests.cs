@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.IO;
 using U2.Data.Client.UO;
-using U2Server;
 using Xunit;
 
 namespace BackEnd.Tests.U2
@@ -11,22 +9,8 @@ namespace BackEnd.Tests.U2
 	/// Commands, subroutines, sequential files, transactions, XML, NLS, conversions, task locks and @variables,
 	/// run through UniSession against the U2 server stand-in started in-process over a fresh demo store.
 	/// </summary>
-	public sealed class UniObjectsCommandsTests : IDisposable
+	public sealed class UniObjectsCommandsTests : AdoServerTests
 	{
-		private readonly string m_Data = Path.Combine(Path.GetTempPath(), "u2c-" + Guid.NewGuid().ToString("N"));
-		private readonly U2ServerHost m_Server;
-
-		public UniObjectsCommandsTests()
-		{
-			m_Server = U2ServerHost.Start(0, m_Data);
-		}
-
-		public void Dispose()
-		{
-			m_Server.Dispose();
-			Directory.Delete(m_Data, true);
-		}
-
 		private UniSession Connect()
 		{
 			UniSession lSession = new UniSession("servertype=UNIVERSE;server=127.0.0.1;port=" + m_Server.Port + ";uid=demo;pwd=demo;database=DEMO");

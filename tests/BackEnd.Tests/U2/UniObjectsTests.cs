@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using U2.Data.Client;
 using U2.Data.Client.UO;
 using U2Server;
@@ -11,23 +10,10 @@ namespace BackEnd.Tests.U2
 	/// UniObjects jobs run through UniSession against the U2 server stand-in, started in-process on a free port
 	/// over a fresh store (the demo account DEMO, user demo/demo, file CUSTOMERS with records 1-3 and its dictionary).
 	/// </summary>
-	public sealed class UniObjectsTests : IDisposable
+	public sealed class UniObjectsTests : AdoServerTests
 	{
 		private const string FM = "\u00FE";
 		private const string VM = "\u00FD";
-		private readonly string m_Data = Path.Combine(Path.GetTempPath(), "u2-" + Guid.NewGuid().ToString("N"));
-		private readonly U2ServerHost m_Server;
-
-		public UniObjectsTests()
-		{
-			m_Server = U2ServerHost.Start(0, m_Data);
-		}
-
-		public void Dispose()
-		{
-			m_Server.Dispose();
-			Directory.Delete(m_Data, true);
-		}
 
 		private UniSession Open(string pPassword = "demo")
 		{
