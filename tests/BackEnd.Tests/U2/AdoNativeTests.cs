@@ -34,6 +34,41 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void ASelectOverANativeConnectionIsSortedByItsOrderBy()
+		{
+			using (U2Connection lConnection = Open(";AccessMode=Native"))
+			{
+				Assert.Equal(new[] { "Cy Brown", "Bob Jones", "Ann Smith" }, Read(lConnection, "SELECT NAME FROM CUSTOMERS ORDER BY NAME DESC"));
+			}
+		}
+
+		[Fact]
+		public void InsertUpdateAndDeleteOverANativeConnectionWriteTheFilesRecords()
+		{
+			using (U2Connection lConnection = Open(";AccessMode=Native"))
+			{
+				Assert.Equal(1, Run(lConnection, "INSERT INTO CUSTOMERS (\"@ID\", NAME, CITY) VALUES ('4', 'Di Green', 'Boston')"));
+				Assert.Equal(2, Run(lConnection, "UPDATE CUSTOMERS SET CITY = 'Salem' WHERE CITY = 'Boston'"));
+				Assert.Equal(1, Run(lConnection, "DELETE FROM CUSTOMERS WHERE NAME = 'Cy Brown'"));
+				Assert.Equal(3, Run(lConnection, "UPDATE CUSTOMERS SET PHONES = ''"));
+				Assert.Equal(new[] { "1|Denver", "2|Salem", "4|Salem" }, Read(lConnection, "SELECT \"@ID\", CITY FROM CUSTOMERS"));
+			}
+		}
+
+		[Fact]
+		public void NativeWritesInATransactionThatRollsBackAreUndone()
+		{
+			using (U2Connection lConnection = Open(";AccessMode=Native"))
+			{
+				U2Transaction lTransaction = lConnection.BeginTransaction();
+				Assert.Equal(1, Run(lConnection, "UPDATE CUSTOMERS SET CITY = 'Salem' WHERE \"@ID\" = '1'"));
+				Assert.Equal(new[] { "Salem" }, Read(lConnection, "SELECT CITY FROM CUSTOMERS WHERE NAME = 'Ann Smith'"));
+				lTransaction.Rollback();
+				Assert.Equal(new[] { "Denver" }, Read(lConnection, "SELECT CITY FROM CUSTOMERS WHERE NAME = 'Ann Smith'"));
+			}
+		}
+
+		[Fact]
 		public void ASelectThatDoesNotParseIsRefusedWithWhereItStops()
 		{
 			using (U2Connection lConnection = Open(";AccessMode=Native"))
@@ -43,6 +78,24 @@ namespace BackEnd.Tests.U2
 				Exception lError = Assert.ThrowsAny<Exception>(() => lCommand.ExecuteReader());
 				Assert.Contains("Line:1", lError.Message);
 			}
+		}
+
+		private static List<string> Read(U2Connection pConnection, string pSql)
+		{
+			List<string> lRows = new List<string>();
+			using (U2DataReader lReader = new U2Command(pSql, pConnection).ExecuteReader())
+			{
+				while (lReader.Read())
+				{
+					string[] lValues = new string[lReader.FieldCount];
+					for (int i = 0; i < lValues.Length; i++)
+					{
+						lValues[i] = lReader.GetString(i);
+					}
+					lRows.Add(string.Join("|", lValues));
+				}
+			}
+			return lRows;
 		}
 	}
 }

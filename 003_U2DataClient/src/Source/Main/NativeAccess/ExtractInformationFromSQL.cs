@@ -292,8 +292,8 @@ namespace U2.Data.Client.NativeAccess
             lRetValue.ColumnNames = lColNames.ToString();
 
             var lWhereClause = lUpdateStatement.UpdateSpecification.WhereClause;
-            var lWhereClauseFirst = lWhereClause.FirstTokenIndex;
-            var lWhereClauseLast = lWhereClause.LastTokenIndex;
+            var lWhereClauseFirst = lWhereClause?.FirstTokenIndex ?? -1;
+            var lWhereClauseLast = lWhereClause?.LastTokenIndex ?? -1;
 
             StringBuilder lWhereClauseSB = new StringBuilder();
             StringBuilder lWhereClauseWithValue = new StringBuilder();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using U2.Data.Client.Common;
 using U2.Data.Client.UO;
 
 namespace U2.Data.Client.NativeAccess
@@ -39,65 +40,162 @@ namespace U2.Data.Client.NativeAccess
 		}
 
 		/// <summary>
-		/// Runs the command's SELECT: reads the records of its file (those its WHERE clause keeps, selected by a RetrieVe
-		/// SELECT ... WITH sentence) through the session's select list, one row a record,
+		/// Runs the command's statement, turned into native syntax (ParseNativeSyntax), through the session. A SELECT reads
+		/// the records of its file (those its WHERE clause keeps) into the command's U2CacheDataSetNative, one row a record,
 		/// one column a selected attribute (its field, or the record id at location 0; null where the dictionary item
-		/// gives no field number). The command's NativeCommandInfo holds the file, the fields and the attributes; the rows
-		/// are kept in its U2CacheDataSetNative.
+		/// gives no field number), sorted by its ORDER BY; the command's NativeCommandInfo holds the file, the fields and
+		/// the attributes. UPDATE, INSERT and DELETE write the records (Write) and give a reader of no columns.
 		/// </summary>
 		internal DataTableReader ExecuteReaderNative()
 		{
 			ParseNativeSyntax lSyntax = new ParseNativeSyntax(m_Command, this);
-			NativeCommandInfo lInfo = m_Command._cmdWrapper.m_NativeCommandInfo;
-			lInfo.Action = lSyntax.GetActionName();
-			lInfo.FileName = lSyntax.GetFileName();
-			lInfo.Fields = lSyntax.GetAttributesName() ?? new string[0];
-			lInfo.U2AttributeList = U2AttributeList;
-
-			DataTable lTable = new DataTable(lInfo.FileName);
-			int[] lLocations = new int[lInfo.Fields.Length];
-			for (int i = 0; i < lInfo.Fields.Length; i++)
+			string lFileName = lSyntax.GetFileName();
+			if (U2AttributeList == null)
 			{
-				U2Metadata.U2Attribute lAttribute = U2AttributeList.Find(p => p.Name == lInfo.Fields[i]);
-				if (lAttribute == null || !int.TryParse(lAttribute.Location, out lLocations[i]))
-				{
-					lLocations[i] = -1;
-				}
-				lTable.Columns.Add(lInfo.Fields[i], typeof(string));
+				GetAllAttributes(lFileName);
 			}
-
+			m_Command.m_iRowsAffected = -1;
 			UniSession lSession = m_Command.Connection.UniSession;
-			UniFile lFile = lSession.CreateUniFile(lInfo.FileName);
-			UniSelectList lList = lSession.CreateUniSelectList(0);
-			string lWhere = lSyntax.GetWhereName().Trim();
+			UniFile lFile = lSession.CreateUniFile(lFileName);
+			try
+			{
+				if (lSyntax.GetActionName() != "Select")
+				{
+					m_Command.m_iRowsAffected = Write(lSyntax, lSession, lFile);
+					return new DataTable().CreateDataReader();
+				}
+				NativeCommandInfo lInfo = m_Command._cmdWrapper.m_NativeCommandInfo;
+				lInfo.Action = lSyntax.GetActionName();
+				lInfo.FileName = lFileName;
+				lInfo.Fields = lSyntax.GetAttributesName() ?? new string[0];
+				lInfo.U2AttributeList = U2AttributeList;
+
+				DataTable lTable = new DataTable(lInfo.FileName);
+				int[] lLocations = new int[lInfo.Fields.Length];
+				for (int i = 0; i < lInfo.Fields.Length; i++)
+				{
+					lLocations[i] = GetLocation(lInfo.Fields[i]);
+					lTable.Columns.Add(lInfo.Fields[i], typeof(string));
+				}
+				foreach (string lId in SelectIds(lSyntax, lSession, lFile))
+				{
+					UniDynArray lRecord = lFile.Read(lId);
+					DataRow lRow = lTable.NewRow();
+					for (int i = 0; i < lLocations.Length; i++)
+					{
+						if (lLocations[i] >= 0)
+						{
+							lRow[i] = lLocations[i] == 0 ? lId : lRecord.Extract(lLocations[i]).StringValue;
+						}
+					}
+					lTable.Rows.Add(lRow);
+				}
+				string lSort = lSyntax.GetSortExpression().Trim();
+				if (lSort.Length > 0)
+				{
+					lTable.DefaultView.Sort = lSort;
+					lTable = lTable.DefaultView.ToTable();
+				}
+
+				m_Command.U2CacheDataSetNative = new DataSet();
+				m_Command.U2CacheDataSetNative.Tables.Add(lTable);
+				return m_Command.U2CacheDataSetNative.CreateDataReader();
+			}
+			finally
+			{
+				lFile.Close();
+			}
+		}
+
+		/// <summary>
+		/// Carries out an UPDATE, INSERT or DELETE through the file: an UPDATE writes each of its attributes' values to its
+		/// field (the dictionary's location) of each record its WHERE clause selects, a DELETE deletes those records, an
+		/// INSERT writes one record, its id the value of the column at location 0 (@ID or the dictionary's key). Returns
+		/// the records written or deleted.
+		/// </summary>
+		private int Write(ParseNativeSyntax pSyntax, UniSession pSession, UniFile pFile)
+		{
+			string lAction = pSyntax.GetActionName();
+			Dictionary<string, int> lFields = new Dictionary<string, int>();
+			Dictionary<string, string> lValues = pSyntax.GetAttributesNameKeyValue(m_Command);
+			foreach (string lName in lValues.Keys)
+			{
+				lFields[lName] = GetLocation(lName);
+				if (lFields[lName] < 0)
+				{
+					throw U2Helper.GetU2Exception("\"" + lName + "\" is no field of the dictionary of " + pSyntax.GetFileName() + ".");
+				}
+			}
+			if (lAction == "Insert")
+			{
+				UniDynArray lRecord = pSession.CreateUniDynArray();
+				string lId = null;
+				foreach (KeyValuePair<string, string> lValue in lValues)
+				{
+					if (lFields[lValue.Key] == 0)
+					{
+						lId = lValue.Value;
+					}
+					else
+					{
+						lRecord.Replace(lFields[lValue.Key], lValue.Value);
+					}
+				}
+				pFile.Write(lId, lRecord);
+				return 1;
+			}
+			List<string> lIds = SelectIds(pSyntax, pSession, pFile);
+			foreach (string lId in lIds)
+			{
+				if (lAction == "Delete")
+				{
+					pFile.DeleteRecord(lId);
+					continue;
+				}
+				foreach (KeyValuePair<string, string> lValue in lValues)
+				{
+					pFile.WriteField(lId, lFields[lValue.Key], lValue.Value);
+				}
+			}
+			return lIds.Count;
+		}
+
+		/// <summary>
+		/// The ids of the records of the file that the statement's WHERE clause keeps (selected by a RetrieVe
+		/// SELECT ... WITH sentence), or of all its records, through the session's select list 0.
+		/// </summary>
+		private List<string> SelectIds(ParseNativeSyntax pSyntax, UniSession pSession, UniFile pFile)
+		{
+			UniSelectList lList = pSession.CreateUniSelectList(0);
+			string lWhere = pSyntax.GetWhereName().Trim();
 			if (lWhere.Length == 0)
 			{
-				lList.Select(lFile);
+				lList.Select(pFile);
 			}
 			else
 			{
-				UniCommand lSelect = lSession.CreateUniCommand();
-				lSelect.Command = "SELECT " + lInfo.FileName + " WITH " + lWhere;
+				UniCommand lSelect = pSession.CreateUniCommand();
+				lSelect.Command = "SELECT " + pSyntax.GetFileName() + " WITH " + lWhere;
 				lSelect.Execute();
 			}
+			List<string> lIds = new List<string>();
 			for (string lId = lList.Next(); !lList.LastRecordRead; lId = lList.Next())
 			{
-				UniDynArray lRecord = lFile.Read(lId);
-				DataRow lRow = lTable.NewRow();
-				for (int i = 0; i < lLocations.Length; i++)
-				{
-					if (lLocations[i] >= 0)
-					{
-						lRow[i] = lLocations[i] == 0 ? lId : lRecord.Extract(lLocations[i]).StringValue;
-					}
-				}
-				lTable.Rows.Add(lRow);
+				lIds.Add(lId);
 			}
-			lFile.Close();
+			return lIds;
+		}
 
-			m_Command.U2CacheDataSetNative = new DataSet();
-			m_Command.U2CacheDataSetNative.Tables.Add(lTable);
-			return m_Command.U2CacheDataSetNative.CreateDataReader();
+		/// <summary>The field of an attribute: its dictionary item's location (0 the record id, as @ID), or -1.</summary>
+		private int GetLocation(string pName)
+		{
+			U2Metadata.U2Attribute lAttribute = U2AttributeList.Find(p => p.Name == pName);
+			int lLocation;
+			if (lAttribute == null || !int.TryParse(lAttribute.Location, out lLocation))
+			{
+				return pName == "@ID" ? 0 : -1;
+			}
+			return lLocation;
 		}
 	}
 }
