@@ -95,6 +95,14 @@ namespace U2Server
 			}
 		}
 
+		/// <summary>A query over a file's folders with no sentence, for the calls that name the file alone.</summary>
+		internal U2Query(U2ServerSession pSession, string pFilePath, string pDictPath)
+		{
+			m_Session = pSession;
+			FilePath = pFilePath;
+			DictPath = pDictPath;
+		}
+
 		private bool Peek(string pWord)
 		{
 			return m_Next < m_Tokens.Count && string.Equals(m_Tokens[m_Next], pWord, StringComparison.OrdinalIgnoreCase);
@@ -178,7 +186,7 @@ namespace U2Server
 		}
 
 		/// <summary>Numbers compare as numbers, anything else as text.</summary>
-		private static int Compare(string pLeft, string pRight)
+		internal static int Compare(string pLeft, string pRight)
 		{
 			bool lNumbers = decimal.TryParse(pLeft, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal lLeft)
 				& decimal.TryParse(pRight, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal lRight);
@@ -217,6 +225,114 @@ namespace U2Server
 		{
 			int lField = Field(pName);
 			return lField == 0 ? U2Store.Bytes(pId) : U2Store.Field(pRecord ?? new byte[0], lField);
+		}
+
+		/// <summary>The expression of an I (or UniData V) dictionary item, or null when the name is no such item.</summary>
+		internal string IDescriptor(string pName)
+		{
+			byte[] lEntry = DictPath == null ? null : m_Session.Store.Read(DictPath, pName);
+			string lType = lEntry == null ? "" : U2Store.Text(U2Store.Field(lEntry, 1)).ToUpperInvariant();
+			return lType.StartsWith('I') || lType.StartsWith('V') ? U2Store.Text(U2Store.Field(lEntry, 2)) : null;
+		}
+
+		/// <summary>
+		/// A dictionary item's value for a record: an I-descriptor evaluated, else the field that Field names.
+		/// Throws FormatException naming what is not in the dictionary.
+		/// </summary>
+		internal string ItemValue(string pName, string pId, byte[] pRecord, int pDepth = 0)
+		{
+			string lExpression = IDescriptor(pName);
+			if ((lExpression == null && Field(pName) < 0) || pDepth > 32)
+			{
+				throw new FormatException(pName);
+			}
+			return lExpression == null ? U2Store.Text(Value(pName, pId, pRecord)) : Evaluate(lExpression, pId, pRecord, pDepth + 1);
+		}
+
+		/// <summary>
+		/// Evaluates an I-descriptor for a record: dictionary names (an I item in turn evaluated), Fn, @ID, numbers,
+		/// quoted text, parentheses, unary minus, * and / before + and - (numbers, 4 decimals), then : (concatenation),
+		/// OCONV(x, code) and ICONV(x, code) through U2Conversion. Throws FormatException at what it does not know.
+		/// </summary>
+		private string Evaluate(string pExpression, string pId, byte[] pRecord, int pDepth)
+		{
+			List<string> lTokens = Regex.Matches(pExpression, "\"[^\"]*\"|'[^']*'|[0-9]+(\\.[0-9]+)?|[A-Za-z@][A-Za-z0-9_.@$%]*|\\S").Select(m => m.Value).ToList();
+			int lNext = 0;
+			string Take()
+			{
+				return lNext < lTokens.Count ? lTokens[lNext++] : throw new FormatException(pExpression);
+			}
+			bool Next(string pToken)
+			{
+				bool lFound = lNext < lTokens.Count && lTokens[lNext] == pToken;
+				lNext += lFound ? 1 : 0;
+				return lFound;
+			}
+			decimal Number(string pValue)
+			{
+				return decimal.TryParse(pValue, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal lNumber) ? lNumber : 0;
+			}
+			string Format(decimal pNumber)
+			{
+				return Math.Round(pNumber, 4).ToString("0.####", CultureInfo.InvariantCulture);
+			}
+			string Concatenation()
+			{
+				string lLeft = Sum();
+				while (Next(":"))
+				{
+					lLeft += Sum();
+				}
+				return lLeft;
+			}
+			string Sum()
+			{
+				string lLeft = Product();
+				for (bool lPlus; (lPlus = Next("+")) || Next("-");)
+				{
+					decimal lRight = Number(Product());
+					lLeft = Format(lPlus ? Number(lLeft) + lRight : Number(lLeft) - lRight);
+				}
+				return lLeft;
+			}
+			string Product()
+			{
+				string lLeft = Primary();
+				for (bool lTimes; (lTimes = Next("*")) || Next("/");)
+				{
+					decimal lRight = Number(Primary());
+					lLeft = Format(lTimes ? Number(lLeft) * lRight : lRight == 0 ? 0 : Number(lLeft) / lRight);
+				}
+				return lLeft;
+			}
+			string Primary()
+			{
+				string lToken = Take();
+				if (Regex.IsMatch(lToken, "^(\"[^\"]*\"|'[^']*'|[0-9.]+)$"))
+				{
+					return lToken[0] == '"' || lToken[0] == '\'' ? lToken[1..^1] : lToken;
+				}
+				if (lToken == "-")
+				{
+					return Format(-Number(Primary()));
+				}
+				if (lToken == "(")
+				{
+					string lInner = Concatenation();
+					return Next(")") ? lInner : throw new FormatException(pExpression);
+				}
+				string lFunction = lToken.ToUpperInvariant();
+				if ((lFunction == "OCONV" || lFunction == "ICONV") && Next("("))
+				{
+					string lData = Concatenation();
+					string lCode = Next(",") ? Concatenation() : throw new FormatException(pExpression);
+					U2Conversion.Convert(lData, lCode, lFunction == "OCONV", out string lResult);
+					return Next(")") ? lResult : throw new FormatException(pExpression);
+				}
+				return ItemValue(lToken, pId, pRecord, pDepth);
+			}
+			string lValue = Concatenation();
+			return lNext == lTokens.Count ? lValue : throw new FormatException(pExpression);
 		}
 
 		/// <summary>A column's heading: its dictionary heading (field 4), else its name.</summary>

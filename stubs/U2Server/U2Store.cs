@@ -197,6 +197,16 @@ namespace U2Server
 		}
 
 		/// <summary>
+		/// The dictionary items a file is indexed on (its alternate keys): the lines of the text file I_&lt;file&gt;
+		/// beside the file's folder; none when there is no such file.
+		/// </summary>
+		public List<string> Indexes(string pFilePath)
+		{
+			string lPath = Path.Combine(Path.GetDirectoryName(pFilePath), "I_" + Path.GetFileName(pFilePath));
+			return File.Exists(lPath) ? File.ReadAllLines(lPath, Encoding.Latin1).Where(l => l.Length > 0).ToList() : new List<string>();
+		}
+
+		/// <summary>
 		/// Takes a lock for an owner: shared locks may be held together, an exclusive one alone.
 		/// Returns false when another owner holds it, unless pWait, which waits for its release.
 		/// </summary>

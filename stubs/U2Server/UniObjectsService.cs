@@ -52,9 +52,28 @@ namespace U2Server
 			h[39] = ReadList;
 			h[23] = (s, q, r) => { SetList(s, q.ReadInteger(1), U2Store.Split(q.ReadByteArray(2), U2Store.FM).Select(U2Store.Text)); r.WriteInteger(0, 0); };
 			h[24] = GetList;
+			h[29] = IType;
+			h[27] = OnFile(AlternateKeyInfo);
+			h[49] = OnFile(SelectAlternateKey);
 			UniObjectsCommands.Register(h);
 			UniObjectsSequentialFiles.Register(h);
+			foreach (int lFunction in h.Keys.ToList())
+			{
+				U2Handler lHandler = h[lFunction];
+				h[lFunction] = (s, q, r) => { lHandler(s, q, r); Remember(s, lFunction, r); };
+			}
+			h[85] = (s, q, r) => { r.WriteInteger(0, 0); r.WriteByteArray(1, U2Store.Bytes(s.LastError)); };
 			return lService;
+		}
+
+		/// <summary>Keeps the text of a call that failed (any return code but 0 and the end of a list) for 85, LastServerError.</summary>
+		private static void Remember(U2ServerSession pSession, int pFunction, UniRPCPMessage pReply)
+		{
+			int lCode = pReply.ReadInteger(0);
+			if (lCode != 0 && lCode != UniObjectsTokens.E_NO_MORE_ROWS)
+			{
+				pSession.LastError = "Function " + pFunction + " failed: " + UniErrorMessage.GetErrorMessage(lCode);
+			}
 		}
 
 		private static string Text(UniRPCPMessage pMessage, int pIndex)
@@ -350,6 +369,76 @@ namespace U2Server
 		{
 			bool lAll = Ids(pRequest, 3).Select(id => ReadLock(pSession, Key(pFile, id), pRequest.ReadInteger(2))).ToList().All(b => b);
 			pReply.WriteInteger(0, lAll ? 0 : SOME_FAILED);
+		}
+
+		/// <summary>
+		/// 29 (B file, B id, B dictionary item): I code, B the I-descriptor's value for the record. A file or record
+		/// missing gets E_ENOENT or E_NOT_FOUND; a name that is no I-descriptor, or one naming what the dictionary
+		/// lacks, E_NOT_I_TYPE.
+		/// </summary>
+		private static void IType(U2ServerSession pSession, UniRPCPMessage pRequest, UniRPCPMessage pReply)
+		{
+			string lFile = Text(pRequest, 1), lId = Text(pRequest, 2), lItem = Text(pRequest, 3);
+			U2Query lQuery = new U2Query(pSession, pSession.Store.FilePath(pSession.Account, lFile, false), pSession.Store.FilePath(pSession.Account, lFile, true));
+			byte[] lRecord = lQuery.FilePath == null ? null : pSession.Read(lQuery.FilePath, lId);
+			if (lRecord == null)
+			{
+				pReply.WriteInteger(0, lQuery.FilePath == null ? UniObjectsTokens.E_ENOENT : UniObjectsTokens.E_NOT_FOUND);
+				return;
+			}
+			try
+			{
+				string lValue = lQuery.IDescriptor(lItem) != null ? lQuery.ItemValue(lItem, lId, lRecord) : throw new FormatException(lItem);
+				pReply.WriteInteger(0, 0);
+				pReply.WriteByteArray(1, U2Store.Bytes(lValue));
+			}
+			catch (FormatException)
+			{
+				pReply.WriteInteger(0, UniObjectsTokens.E_NOT_I_TYPE);
+			}
+		}
+
+		/// <summary>27 (I handle, I length, C name): I code, B the dictionary item of an alternate key (an item the file is indexed on); E_NOT_FOUND when it is none.</summary>
+		private static void AlternateKeyInfo(U2ServerSession pSession, U2OpenFile pFile, UniRPCPMessage pRequest, UniRPCPMessage pReply)
+		{
+			string lName = new string(pRequest.ReadCharArray(3));
+			byte[] lEntry = pFile.DictPath == null ? null : pSession.Store.Read(pFile.DictPath, lName);
+			if (lEntry == null || !pSession.Store.Indexes(pFile.Path).Contains(lName))
+			{
+				pReply.WriteInteger(0, UniObjectsTokens.E_NOT_FOUND);
+				return;
+			}
+			pReply.WriteInteger(0, 0);
+			pReply.WriteByteArray(1, lEntry);
+		}
+
+		/// <summary>
+		/// 49 (I handle, I list, B alternate key, I length (-1: no value), C value): I code, I status (1 when nothing
+		/// was selected). With a value, the ids of the records whose key holds it among its values; without, the key's
+		/// values, each once, in order. A name the file is not indexed on gets E_NOT_FOUND, one that cannot be
+		/// evaluated E_NOT_I_TYPE.
+		/// </summary>
+		private static void SelectAlternateKey(U2ServerSession pSession, U2OpenFile pFile, UniRPCPMessage pRequest, UniRPCPMessage pReply)
+		{
+			string lName = Text(pRequest, 3), lValue = new string(pRequest.ReadCharArray(5));
+			U2Query lQuery = new U2Query(pSession, pFile.Path, pFile.DictPath);
+			List<string> lSelected = new List<string>();
+			int lCode = pSession.Store.Indexes(pFile.Path).Contains(lName) ? 0 : UniObjectsTokens.E_NOT_FOUND;
+			try
+			{
+				foreach (string lId in lCode == 0 ? pSession.Store.Ids(pFile.Path) : new List<string>())
+				{
+					List<string> lValues = U2Store.Split(U2Store.Bytes(lQuery.ItemValue(lName, lId, pSession.Read(pFile.Path, lId))), U2Store.VM).Select(U2Store.Text).ToList();
+					lSelected.AddRange(pRequest.ReadInteger(4) < 0 ? lValues : lValues.Contains(lValue) ? new[] { lId } : new string[0]);
+				}
+			}
+			catch (FormatException)
+			{
+				lCode = UniObjectsTokens.E_NOT_I_TYPE;
+			}
+			SetList(pSession, pRequest.ReadInteger(2), pRequest.ReadInteger(4) < 0 ? lSelected.Distinct().OrderBy(v => v, Comparer<string>.Create(U2Query.Compare)) : lSelected);
+			pReply.WriteInteger(0, lCode);
+			pReply.WriteInteger(1, lSelected.Count == 0 ? 1 : 0);
 		}
 
 		/// <summary>40 (I list): I code, B next id; E_NO_MORE_ROWS when the list is empty.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using U2.Data.Client;
 using U2.Data.Client.UO;
 using U2Server;
@@ -146,6 +147,43 @@ namespace BackEnd.Tests.U2
 			lRecord.Delete(1);
 			lFile.Write("1", lRecord);
 			Assert.Equal("Dallas" + FM + "555-0100" + VM + "555-0101" + VM + "555-0102", lFile.Read("1").StringValue);
+		}
+
+		[Fact]
+		public void ITypesAndAlternateKeysComeFromTheDictionary()
+		{
+			UniSession lSession = Open();
+			UniDictionary lDict = lSession.CreateUniDictionary("CUSTOMERS");
+			lDict.Write("LABEL", "I" + FM + "NAME : \" (\" : CITY : \")\"");
+			lDict.Write("DUE", "I" + FM + "OCONV(F4 + 2 * (3 - 2.5), \"D2/\")");
+			File.WriteAllText(Path.Combine(m_Data, "DEMO", "I_CUSTOMERS"), "CITY\nPHONES\n");
+			UniFile lFile = lSession.CreateUniFile("CUSTOMERS");
+			lFile.Write("4", "Di Green" + FM + "Boston" + FM + FM + "20000");
+			Assert.Equal("Ann Smith (Denver)", lFile.iType("1", "LABEL").StringValue);
+			Assert.Equal("10/04/22", lFile.iType("4", "DUE").StringValue);
+			Assert.Equal("D" + FM + "2" + FM + FM + "City" + FM + "15L" + FM + "S", lFile.GetAkInfo("CITY").StringValue);
+			UniSelectList lList = lSession.CreateUniSelectList(1);
+			lList.SelectAlternateKey(lFile, "CITY");
+			Assert.Equal(new[] { "Austin", "Boston", "Denver" }, lList.ReadListAsStringArray());
+			lList.SelectMatchingAK(lFile, "CITY", "Boston");
+			Assert.Equal(new[] { "2", "4" }, lList.ReadListAsStringArray());
+			lList.SelectMatchingAK(lFile, "PHONES", "555-0102");
+			Assert.Equal("1", lList.Next());
+		}
+
+		[Fact]
+		public void ITypeAndAlternateKeyMistakesAreReported()
+		{
+			UniSession lSession = Open();
+			lSession.CreateUniDictionary("CUSTOMERS").Write("BAD", "I" + FM + "NAME : NOPE");
+			UniFile lFile = lSession.CreateUniFile("CUSTOMERS");
+			Assert.Contains("not an I-Type", Assert.Throws<UniFileException>(() => lFile.iType("1", "NOPE")).Message);
+			Assert.Throws<UniFileException>(() => lFile.iType("1", "BAD"));
+			Assert.Throws<UniFileException>(() => lFile.GetAkInfo("CITY"));
+			Assert.Equal("Function 27 failed: [U2][UCINET-UO][ErrorCode=30001] This Record was not found", lSession.LastServerError);
+			UniSelectList lList = lSession.CreateUniSelectList(1);
+			lList.SelectMatchingAK(lFile, "CITY", "Boston");
+			Assert.True(lList.LastRecordRead);
 		}
 
 		[Fact]
