@@ -2,8 +2,12 @@
 // adapters, DataSourceProtectorService, DashboardJsonConverterInternal) and for its file storage (DashboardFileStorage).
 // Not the maker's code: written from 002's calls. Dashboards are XML files "<id>.xml" in one folder; their JSON form maps
 // each element to an object ("@name" for attributes, "#text" for text, repeated children as arrays).
-// Requests that read a dashboard's data: DashboardDataReader.cs; the coloring scheme, filter string, map shape file and data
-// source wizard are not served by this stand-in: they answer 501. Export: DashboardImageExporter.cs.
+// Requests that read a dashboard's data, its filter strings, map shape files and the data source wizard's tables:
+// DashboardDataReader.cs. Export: DashboardImageExporter.cs. Requests whose body is a dashboard's JSON:
+//   palette          -> ["#RRGGBB",...]: the distinct colors of its color scheme entries
+//   coloring scheme  -> [{"dataSource","dataMember","dimensionKeys":[{"dataMember","value"},...],"color":"#RRGGBB"},...]: its
+//                       color scheme entries (<ColorScheme><Entry DataSource DataMember Color><DimensionKeys><DimensionKey>
+//                       <Definition DataMember/><Value Value/>), colors ARGB numbers in the XML
 using System;
 using System.Collections.Generic;
 using System.Drawing.Text;
@@ -44,6 +48,14 @@ namespace DevExpress.DashboardWeb {
             Directory.CreateDirectory(folder);
             dashboard.Save(GetPath(id));
             return id;
+        }
+        // A file that a dashboard names relative to the dashboards folder, such as a map's shape file.
+        internal string GetFilePath(string relativePath) {
+            string root = Path.GetFullPath(folder) + Path.DirectorySeparatorChar;
+            string path = Path.GetFullPath(Path.Combine(root, relativePath));
+            if(!path.StartsWith(root, StringComparison.Ordinal) || !File.Exists(path))
+                throw new FileNotFoundException($"The file '{relativePath}' is not found in the dashboards folder.");
+            return path;
         }
         string GetExistingPath(string id) {
             string path = GetPath(id);
@@ -177,9 +189,6 @@ namespace DevExpress.DashboardWeb.Native {
         internal IEnumerable<XElement> LoadDataSources() {
             return Storage.GetDashboardIds().SelectMany(id => Storage.LoadDashboard(id).Root.Elements("DataSources").Elements());
         }
-        internal static string NotAvailable() {
-            throw new NotSupportedException("This request is not available in this stand-in of the dashboard engine.");
-        }
         internal string ToJson(Func<DashboardFileStorage, Dictionary<string, string>, object> read, Dictionary<string, string> request) {
             return JsonSerializer.ObjectToJson(read(Storage, request));
         }
@@ -248,8 +257,8 @@ namespace DevExpress.DashboardWeb.Native {
         public string GetParameterValues(string request) { return ToJson(DashboardDataReader.GetParameterValues, request); }
         public string GetUnderlyingData(Dictionary<string, string> query) { return ToJson(DashboardDataReader.GetUnderlyingData, query); }
         public string GetUnderlyingData(string request) { return ToJson(DashboardDataReader.GetUnderlyingData, request); }
-        public string GetMapShapeFile(Dictionary<string, string> query) { return NotAvailable(); }
-        public string GetMapShapeFile(string request) { return NotAvailable(); }
+        public string GetMapShapeFile(Dictionary<string, string> query) { return ToJson(DashboardDataReader.GetMapShapeFile, query); }
+        public string GetMapShapeFile(string request) { return ToJson(DashboardDataReader.GetMapShapeFile, request); }
         public string MarkDataSourcesForReload(string request) { return JsonSerializer.ObjectToJson(DashboardDataReader.MarkDataSourcesForReload()); }
 
         public ExportResponseInfo GetExportData(string request, IExportUriResolver uriResolver, Func<string, string> getContentType) {
@@ -266,8 +275,7 @@ namespace DevExpress.DashboardWeb.Native {
         public string GetFieldList(string request) { return ToJson(DashboardDataReader.GetFieldList, request); }
         public string GetDimensionUniqueValues(string request) { return ToJson(DashboardDataReader.GetDimensionUniqueValues, request); }
         public string GetDimensionFilterItems(string request) { return ToJson(DashboardDataReader.GetDimensionUniqueValues, request); }
-        public string GetDimensionFilterString(string request) { return NotAvailable(); }
-        public string GetColoringScheme(string request) { return NotAvailable(); }
+        public string GetDimensionFilterString(string request) { return ToJson(DashboardDataReader.GetDimensionFilterString, request); }
 
         // The request is {"item": {"<ItemType>": {...}}, "itemType": "<NewItemType>"}: the item keeps its attributes and data
         // items, and its data items become hidden dimensions and measures, to be bound anew in the new item's own sections.
@@ -288,12 +296,29 @@ namespace DevExpress.DashboardWeb.Native {
         }
         // The palette is the distinct colors (ARGB numbers in the XML) of the dashboard's color scheme entries, as #RRGGBB.
         public string GetDashboardPalette(string dashboardJson) {
-            XDocument dashboard = DashboardJsonConverterInternal.JsonToXml(dashboardJson, DataSourceProtector);
-            var colors = dashboard.Root.Elements("ColorScheme").Elements("Entry").Attributes("Color")
-                .Select(color => "#" + (int.Parse(color.Value, CultureInfo.InvariantCulture) & 0xFFFFFF).ToString("X6"))
+            var colors = GetColorSchemeEntries(dashboardJson).Attributes("Color")
+                .Select(ToHtmlColor)
                 .Distinct()
                 .ToList();
             return JsonSerializer.ObjectToJson(colors);
+        }
+        public string GetColoringScheme(string dashboardJson) {
+            var entries = GetColorSchemeEntries(dashboardJson).Select(entry => new Dictionary<string, object> {
+                { "dataSource", (string)entry.Attribute("DataSource") },
+                { "dataMember", (string)entry.Attribute("DataMember") },
+                { "dimensionKeys", entry.Elements("DimensionKeys").Elements("DimensionKey").Select(key => new Dictionary<string, object> {
+                    { "dataMember", (string)key.Element("Definition")?.Attribute("DataMember") },
+                    { "value", (string)key.Element("Value")?.Attribute("Value") }
+                }).ToList() },
+                { "color", entry.Attribute("Color") is XAttribute color ? ToHtmlColor(color) : null }
+            }).ToList();
+            return JsonSerializer.ObjectToJson(entries);
+        }
+        IEnumerable<XElement> GetColorSchemeEntries(string dashboardJson) {
+            return DashboardJsonConverterInternal.JsonToXml(dashboardJson, DataSourceProtector).Root.Elements("ColorScheme").Elements("Entry");
+        }
+        static string ToHtmlColor(XAttribute color) {
+            return "#" + (int.Parse(color.Value, CultureInfo.InvariantCulture) & 0xFFFFFF).ToString("X6");
         }
         public string GetAvailableFontFamilies(Dictionary<string, string> query) {
             using(var fonts = new InstalledFontCollection())
@@ -307,7 +332,7 @@ namespace DevExpress.DashboardWeb.Native {
             CheckFullClientTrust();
         }
 
-        public string Execute(string request) { return NotAvailable(); }
+        public string Execute(string request) { return ToJson(DashboardDataReader.GetTables, request); }
 
         // The connections the dashboards' data sources name, as far as the runtime provider (appsettings.json) resolves them.
         public string GetConnectionStrings() {

@@ -14,14 +14,23 @@
 //   dimension unique values, filter items  {"dashboardId","dataSource","dataMember","field"} -> [value,...], distinct, sorted
 //   parameter values  {"dashboardId","parameterName"} -> [value,...]: the distinct values of the column that the dashboard's
 //                     <Parameter Name="..." DataSource="..." DataMember="..." ValueMember="..."/> names
+//   dimension filter string  {"dashboardId","dataSource","dataMember","field","values":[value,...]} ->
+//                     {"filterString":"[<column>] In ('a', 'b', 1)"}: string values quoted (a quote doubled), others as written
+//   map shape file    {"dashboardId","itemId"} -> {"shp":"<base64>","dbf":"<base64>"}: the file that the map item's
+//                     <CustomShapefile Url="..."/> names relative to the dashboards folder, and the .dbf beside it if there is one
+//   data source wizard  {"connectionName"} -> [{"name":"<table>","columns":[{"name":"<column>","type":"<provider's type name>"},...]},...]:
+//                     the connection's GetSchema("Tables") and GetSchema("Columns") (TABLE_NAME, COLUMN_NAME, DATA_TYPE_NAME)
 //   mark for reload   any request -> {}: the kept results are dropped
 // Data sources are named by their ComponentName, queries (a data member of a data source) by their Name.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
 using DevExpress.Data.Entity;
@@ -79,6 +88,33 @@ namespace DevExpress.DashboardWeb.Native {
                 ?? throw new KeyNotFoundException($"The dashboard has no parameter '{name}'.");
             return GetDistinctValues(Query(dashboard, (string)parameter.Attribute("DataSource"), (string)parameter.Attribute("DataMember")), (string)parameter.Attribute("ValueMember"));
         }
+        public static object GetDimensionFilterString(DashboardFileStorage storage, Dictionary<string, string> request) {
+            QueryResult result = Query(LoadDashboard(storage, request), Get(request, "dataSource"), Get(request, "dataMember"));
+            string column = result.Columns[result.IndexOf(Get(request, "field"))];
+            IEnumerable<string> values = JsonNode.Parse(Get(request, "values")).AsArray()
+                .Select(value => value?.GetValueKind() == JsonValueKind.String ? "'" + ((string)value).Replace("'", "''") + "'" : value?.ToJsonString() ?? "null");
+            return new Dictionary<string, object> { { "filterString", $"[{column}] In ({string.Join(", ", values)})" } };
+        }
+        public static object GetMapShapeFile(DashboardFileStorage storage, Dictionary<string, string> request) {
+            XDocument dashboard = LoadDashboard(storage, request);
+            string itemId = Get(request, "itemId");
+            string url = (string)FindItem(dashboard, itemId).Element("CustomShapefile")?.Attribute("Url") ?? throw new KeyNotFoundException($"The item '{itemId}' has no shape file.");
+            string path = storage.GetFilePath(url);
+            var answer = new Dictionary<string, object> { { "shp", Convert.ToBase64String(File.ReadAllBytes(path)) } };
+            if(File.Exists(Path.ChangeExtension(path, ".dbf")))
+                answer["dbf"] = Convert.ToBase64String(File.ReadAllBytes(Path.ChangeExtension(path, ".dbf")));
+            return answer;
+        }
+        public static object GetTables(DashboardFileStorage storage, Dictionary<string, string> request) {
+            using(DbConnection connection = Open(GetConnection(Get(request, "connectionName")))) {
+                DataRow[] columns = connection.GetSchema("Columns").Rows.Cast<DataRow>().ToArray();
+                return connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(table => new Dictionary<string, object> {
+                    { "name", table["TABLE_NAME"] },
+                    { "columns", columns.Where(column => Equals(column["TABLE_NAME"], table["TABLE_NAME"]))
+                        .Select(column => new Dictionary<string, object> { { "name", column["COLUMN_NAME"] }, { "type", column["DATA_TYPE_NAME"] } }).ToList() }
+                }).ToList();
+            }
+        }
         public static object MarkDataSourcesForReload() {
             results.Clear();
             return new Dictionary<string, object>();
@@ -131,21 +167,27 @@ namespace DevExpress.DashboardWeb.Native {
             XElement query = dataSource.Elements("Query").FirstOrDefault(q => (string)q.Attribute("Name") == queryName)
                 ?? throw new KeyNotFoundException($"The data source '{dataSourceName}' has no query '{queryName}'.");
             string sql = query.Element("Sql")?.Value ?? throw new NotSupportedException($"The query '{queryName}' holds no SQL: only custom SQL queries are run in this stand-in.");
-            string connectionName = (string)dataSource.Element("Connection")?.Attribute("Name");
-            IConnectionStringInfo connection = DashboardRuntimeConnectionStringsProvider.GetConnectionStringInfo(connectionName)
-                ?? throw new KeyNotFoundException($"The connection '{connectionName}' is not found.");
+            IConnectionStringInfo connection = GetConnection((string)dataSource.Element("Connection")?.Attribute("Name"));
             return results.GetOrAdd(connection.RunTimeConnectionString + "\n" + sql, _ => Run(connection, sql));
         }
-        static QueryResult Run(IConnectionStringInfo connectionInfo, string sql) {
+        static IConnectionStringInfo GetConnection(string connectionName) {
+            return DashboardRuntimeConnectionStringsProvider.GetConnectionStringInfo(connectionName)
+                ?? throw new KeyNotFoundException($"The connection '{connectionName}' is not found.");
+        }
+        static DbConnection Open(IConnectionStringInfo connectionInfo) {
             var connectionString = new DbConnectionStringBuilder { ConnectionString = connectionInfo.RunTimeConnectionString };
             string providerName = connectionInfo.ProviderName;
             if(string.IsNullOrEmpty(providerName) && connectionString.TryGetValue("ProviderName", out object name)) {
                 providerName = (string)name;
                 connectionString.Remove("ProviderName");
             }
-            using(DbConnection connection = DbProviderFactories.GetFactory(providerName).CreateConnection()) {
-                connection.ConnectionString = connectionString.ConnectionString;
-                connection.Open();
+            DbConnection connection = DbProviderFactories.GetFactory(providerName).CreateConnection();
+            connection.ConnectionString = connectionString.ConnectionString;
+            connection.Open();
+            return connection;
+        }
+        static QueryResult Run(IConnectionStringInfo connectionInfo, string sql) {
+            using(DbConnection connection = Open(connectionInfo)) {
                 using(DbCommand command = connection.CreateCommand()) {
                     command.CommandText = sql;
                     using(DbDataReader reader = command.ExecuteReader()) {

@@ -116,6 +116,38 @@ public class DashboardDataTests(DashboardDataAppFactory app) : IClassFixture<Das
     }
 
     [Fact]
+    public async Task TheFilterStringNamesTheColumnAndQuotesTheValues() {
+        JsonNode filter = await PostJson("DimensionFilterStringAction", "{\"dashboardId\":\"Sales\",\"dataSource\":\"sqlDataSource1\",\"dataMember\":\"Orders\",\"field\":\"customer\",\"values\":[\"Coral Foods\",\"O'Brien\"]}");
+
+        Assert.Equal("[CUSTOMER] In ('Coral Foods', 'O''Brien')", (string)filter["filterString"]);
+    }
+
+    [Fact]
+    public async Task TheDataSourceWizardListsTheTablesOfTheConnectionWithTheirColumns() {
+        JsonNode tables = await PostJson("DataSourceWizardAction", "{\"connectionName\":\"SalesConnection\"}");
+
+        Assert.Equal(new[] { "ORDERS", "PRODUCTS" }, tables.AsArray().Select(table => (string)table["name"]));
+        Assert.Equal(new[] { "REGION", "CUSTOMER", "AMOUNT" }, tables[0]["columns"].AsArray().Select(column => (string)column["name"]));
+        Assert.Equal("DECIMAL", (string)tables[0]["columns"][2]["type"]);
+    }
+
+    [Fact]
+    public async Task AnUnknownFieldShapeFileOrConnectionIsRefused() {
+        string dashboard = "{\"Dashboard\":{\"Title\":{\"@Text\":\"NoMap\"},\"Items\":{\"ChoroplethMap\":[{\"@ComponentName\":\"map1\",\"CustomShapefile\":{\"@Url\":\"maps/none.shp\"}},{\"@ComponentName\":\"map2\"}]}}}";
+        (await app.Post("/api/dashboards/dashboards", dashboard)).EnsureSuccessStatusCode();
+
+        HttpResponseMessage field = await app.Post("/api/dashboards/data/DimensionFilterStringAction", "{\"dashboardId\":\"Sales\",\"dataSource\":\"sqlDataSource1\",\"dataMember\":\"Orders\",\"field\":\"PRICE\",\"values\":[1]}");
+        HttpResponseMessage missingFile = await app.CreateClient().GetAsync("/api/dashboards/data/GetMapShapeFileAction?dashboardId=NoMap&itemId=map1");
+        HttpResponseMessage noFile = await app.Post("/api/dashboards/data/GetMapShapeFileAction", "{\"dashboardId\":\"NoMap\",\"itemId\":\"map2\"}");
+        HttpResponseMessage connection = await app.Post("/api/dashboards/data/DataSourceWizardAction", "{\"connectionName\":\"UnknownConnection\"}");
+
+        Assert.Equal(HttpStatusCode.BadRequest, field.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, missingFile.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, noFile.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, connection.StatusCode);
+    }
+
+    [Fact]
     public async Task ADataSourceWhoseConnectionIsUnknownIsRefused() {
         string dashboard = "{\"Dashboard\":{\"Title\":{\"@Text\":\"Nowhere\"},\"DataSources\":{\"SqlDataSource\":{\"@ComponentName\":\"sqlDataSource1\",\"Connection\":{\"@Name\":\"UnknownConnection\"},\"Query\":{\"@Name\":\"Orders\",\"Sql\":{\"#text\":\"SELECT REGION FROM ORDERS\"}}}},"
             + "\"Items\":{\"Grid\":{\"@ComponentName\":\"grid1\",\"@DataSource\":\"sqlDataSource1\",\"@DataMember\":\"Orders\"}}}}";

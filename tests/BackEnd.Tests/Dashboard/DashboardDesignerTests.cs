@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -49,6 +51,32 @@ public class DashboardDesignerTests : IClassFixture<DashboardAppFactory> {
         HttpResponseMessage response = await app.Post("/api/dashboards/data/GetDashboardPaletteAction", dashboard.ToJsonString());
 
         Assert.Equal("[\"#008000\",\"#CC9900\"]", await response.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task TheColoringSchemeIsTheColorSchemeEntries() {
+        JsonNode dashboard = await app.GetJson("/api/dashboards/dashboards/Sales");
+
+        HttpResponseMessage response = await app.Post("/api/dashboards/data/GetColoringSchemeAction", dashboard.ToJsonString());
+
+        JsonArray entries = JsonNode.Parse(await response.Content.ReadAsStringAsync()).AsArray();
+        Assert.Equal(new[] { "North #008000", "South #CC9900" }, entries.Select(entry => entry["dimensionKeys"][0]["value"] + " " + entry["color"]));
+        Assert.Equal("sqlDataSource1 Orders REGION", entries[0]["dataSource"] + " " + entries[0]["dataMember"] + " " + entries[0]["dimensionKeys"][0]["dataMember"]);
+    }
+
+    [Fact]
+    public async Task TheMapShapeFileIsTheFileThatTheItemNames() {
+        byte[] shp = { 0, 0, 39, 10, 1 }, dbf = { 3, 126, 0 };
+        Directory.CreateDirectory(Path.Combine(app.DashboardsFolder, "maps"));
+        File.WriteAllBytes(Path.Combine(app.DashboardsFolder, "maps", "regions.shp"), shp);
+        File.WriteAllBytes(Path.Combine(app.DashboardsFolder, "maps", "regions.dbf"), dbf);
+        string dashboard = "{\"Dashboard\":{\"Title\":{\"@Text\":\"Regions\"},\"Items\":{\"ChoroplethMap\":{\"@ComponentName\":\"map1\",\"CustomShapefile\":{\"@Url\":\"maps/regions.shp\"}}}}}";
+        (await app.Post("/api/dashboards/dashboards", dashboard)).EnsureSuccessStatusCode();
+
+        JsonNode shapes = await app.GetJson("/api/dashboards/data/GetMapShapeFileAction?dashboardId=Regions&itemId=map1");
+
+        Assert.Equal(Convert.ToBase64String(shp), (string)shapes["shp"]);
+        Assert.Equal(Convert.ToBase64String(dbf), (string)shapes["dbf"]);
     }
 
     [Fact]
