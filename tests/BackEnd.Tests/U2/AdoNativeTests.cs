@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using U2.Data.Client;
+using U2.Data.Client.UO;
 using Xunit;
 
 namespace BackEnd.Tests.U2
@@ -52,6 +54,23 @@ namespace BackEnd.Tests.U2
 				Assert.Equal(1, Run(lConnection, "DELETE FROM CUSTOMERS WHERE NAME = 'Cy Brown'"));
 				Assert.Equal(3, Run(lConnection, "UPDATE CUSTOMERS SET PHONES = ''"));
 				Assert.Equal(new[] { "1|Denver", "2|Salem", "4|Salem" }, Read(lConnection, "SELECT \"@ID\", CITY FROM CUSTOMERS"));
+			}
+		}
+
+		[Fact]
+		public void AnIDescriptorColumnHasTheValueItGivesForTheRecord()
+		{
+			Directory.CreateDirectory(Path.Combine(m_Data, "DEMO", "NATIVE_ORDERS"));
+			Directory.CreateDirectory(Path.Combine(m_Data, "DEMO", "D_NATIVE_ORDERS"));
+			using (U2Connection lConnection = Open(";AccessMode=Native"))
+			{
+				UniDictionary lDictionary = lConnection.UniSession.CreateUniDictionary("NATIVE_ORDERS");
+				lDictionary.Write("@ID", "D\u00FE0");
+				lDictionary.Write("QTY", "D\u00FE1");
+				lDictionary.Write("PRICE", "D\u00FE2");
+				lDictionary.Write("TOTAL", "I\u00FEQTY * PRICE");
+				Run(lConnection, "INSERT INTO NATIVE_ORDERS (\"@ID\", QTY, PRICE) VALUES ('1', '3', '5')");
+				Assert.Equal(new[] { "1|15" }, Read(lConnection, "SELECT \"@ID\", TOTAL FROM NATIVE_ORDERS"));
 			}
 		}
 

@@ -42,9 +42,10 @@ namespace U2.Data.Client.NativeAccess
 		/// <summary>
 		/// Runs the command's statement, turned into native syntax (ParseNativeSyntax), through the session. A SELECT reads
 		/// the records of its file (those its WHERE clause keeps) into the command's U2CacheDataSetNative, one row a record,
-		/// one column a selected attribute (its field, or the record id at location 0; null where the dictionary item
-		/// gives no field number), sorted by its ORDER BY; the command's NativeCommandInfo holds the file, the fields and
-		/// the attributes. UPDATE, INSERT and DELETE write the records (Write) and give a reader of no columns.
+		/// one column a selected attribute (its field, the record id at location 0, the value UniFile.iType gives for an
+		/// I-descriptor (UniData: V); null where the dictionary item gives no field number), sorted by its ORDER BY; the
+		/// command's NativeCommandInfo holds the file, the fields and the attributes. UPDATE, INSERT and DELETE write the
+		/// records (Write) and give a reader of no columns.
 		/// </summary>
 		internal DataTableReader ExecuteReaderNative()
 		{
@@ -72,9 +73,11 @@ namespace U2.Data.Client.NativeAccess
 
 				DataTable lTable = new DataTable(lInfo.FileName);
 				int[] lLocations = new int[lInfo.Fields.Length];
+				bool[] lITypes = new bool[lInfo.Fields.Length];
 				for (int i = 0; i < lInfo.Fields.Length; i++)
 				{
 					lLocations[i] = GetLocation(lInfo.Fields[i]);
+					lITypes[i] = U2AttributeList.Exists(p => p.Name == lInfo.Fields[i] && (p.FieldType == "I" || p.FieldType == "V"));
 					lTable.Columns.Add(lInfo.Fields[i], typeof(string));
 				}
 				foreach (string lId in SelectIds(lSyntax, lSession, lFile))
@@ -83,7 +86,11 @@ namespace U2.Data.Client.NativeAccess
 					DataRow lRow = lTable.NewRow();
 					for (int i = 0; i < lLocations.Length; i++)
 					{
-						if (lLocations[i] >= 0)
+						if (lITypes[i])
+						{
+							lRow[i] = lFile.iType(lId, lInfo.Fields[i]).StringValue;
+						}
+						else if (lLocations[i] >= 0)
 						{
 							lRow[i] = lLocations[i] == 0 ? lId : lRecord.Extract(lLocations[i]).StringValue;
 						}
