@@ -102,18 +102,26 @@ namespace U2Server
 				lCommand.CommandText = "CREATE TEMP TABLE IF NOT EXISTS \"&MAP&\" (NAME VARCHAR(254), WHO VARCHAR(254), ARGS INTEGER, VAR INTEGER, CONSTANTS INTEGER); DELETE FROM \"&MAP&\"";
 				lCommand.ExecuteNonQuery();
 				lCommand.CommandText = "INSERT INTO \"&MAP&\" (NAME, WHO, ARGS) VALUES ($name, 'uv', $args)";
-				foreach (string lName in s_Cataloged)
+				foreach ((string lName, int lArgCount) in Cataloged())
 				{
-					int lArgCount;
-					if (U2Xml.Subroutine(lName, out lArgCount) == null)
-					{
-						Subroutine(lName, out lArgCount);
-					}
 					lCommand.Parameters.Clear();
 					lCommand.Parameters.AddWithValue("$name", lName);
 					lCommand.Parameters.AddWithValue("$args", lArgCount);
 					lCommand.ExecuteNonQuery();
 				}
+			}
+		}
+
+		/// <summary>The subroutines the stand-in catalogs, with how many arguments each takes.</summary>
+		private static IEnumerable<(string, int)> Cataloged()
+		{
+			foreach (string lName in s_Cataloged)
+			{
+				if (U2Xml.Subroutine(lName, out int lArgCount) == null)
+				{
+					Subroutine(lName, out lArgCount);
+				}
+				yield return (lName, lArgCount);
 			}
 		}
 
@@ -190,8 +198,10 @@ namespace U2Server
 		}
 
 		/// <summary>
-		/// Writes the account's VOC file as the files of the account stand: a record a file (F, its folder, its
-		/// dictionary's folder), and the dictionary items TYPE, FILE.NAME and DICT.NAME (fields 1 to 3) and NAME (the id).
+		/// Writes the catalog space &amp;MAP&amp; as a file of the account (a record a cataloged subroutine: its name the id,
+		/// WHO cataloged it and ARGS, fields 1 and 2; dictionary items NAME, WHO and ARGS), then the account's VOC file as
+		/// the files of the account stand: a record a file (F, its folder, its dictionary's folder), and the dictionary
+		/// items TYPE, FILE.NAME and DICT.NAME (fields 1 to 3) and NAME (the id).
 		/// </summary>
 		internal static void WriteVoc(U2ServerSession pSession)
 		{
@@ -200,15 +210,12 @@ namespace U2Server
 			{
 				return;
 			}
-			Directory.CreateDirectory(Path.Combine(lRoot, "VOC"));
-			Directory.CreateDirectory(Path.Combine(lRoot, "D_VOC"));
-			string lVoc = pSession.Store.FilePath(pSession.Account, "VOC", false);
-			string lDict = pSession.Store.FilePath(pSession.Account, "VOC", true);
-			string[] lItems = { "NAME", "0", "TYPE", "1", "FILE.NAME", "2", "DICT.NAME", "3" };
-			for (int i = 0; i < lItems.Length; i += 2)
+			string lMap = CreateFile(pSession, "&MAP&", "NAME", "0", "WHO", "1", "ARGS", "2");
+			foreach ((string lName, int lArgCount) in Cataloged())
 			{
-				pSession.Store.Write(lDict, lItems[i], U2Store.Bytes("D" + (char)U2Store.FM + lItems[i + 1] + (char)U2Store.FM + (char)U2Store.FM + lItems[i] + (char)U2Store.FM + "20L" + (char)U2Store.FM + "S"));
+				pSession.Store.Write(lMap, lName, U2Store.Bytes("uv" + (char)U2Store.FM + lArgCount));
 			}
+			string lVoc = CreateFile(pSession, "VOC", "NAME", "0", "TYPE", "1", "FILE.NAME", "2", "DICT.NAME", "3");
 			foreach (string lFolder in Directory.GetDirectories(lRoot))
 			{
 				string lName = U2Store.Unescape(Path.GetFileName(lFolder));
@@ -217,6 +224,20 @@ namespace U2Server
 					pSession.Store.Write(lVoc, lName, U2Store.Bytes("F" + (char)U2Store.FM + lFolder + (char)U2Store.FM + (pSession.Store.FilePath(pSession.Account, lName, true) ?? string.Empty)));
 				}
 			}
+		}
+
+		/// <summary>Makes a file of the session's account and its dictionary of D items (name, location, ...); returns the file's folder.</summary>
+		private static string CreateFile(U2ServerSession pSession, string pName, params string[] pItems)
+		{
+			string lRoot = pSession.Store.FilePath(pSession.Account, string.Empty, false);
+			Directory.CreateDirectory(Path.Combine(lRoot, U2Store.Escape(pName)));
+			Directory.CreateDirectory(Path.Combine(lRoot, "D_" + U2Store.Escape(pName)));
+			string lDict = pSession.Store.FilePath(pSession.Account, pName, true);
+			for (int i = 0; i < pItems.Length; i += 2)
+			{
+				pSession.Store.Write(lDict, pItems[i], U2Store.Bytes("D" + (char)U2Store.FM + pItems[i + 1] + (char)U2Store.FM + (char)U2Store.FM + pItems[i] + (char)U2Store.FM + "20L" + (char)U2Store.FM + "S"));
+			}
+			return pSession.Store.FilePath(pSession.Account, pName, false);
 		}
 
 		/// <summary>The subroutine of this part cataloged under a name (without its *), with its argument count; null when none.</summary>

@@ -65,13 +65,16 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
-		public void SubroutinesAndTheirArgumentsOverSql()
+		public void SubroutinesAndTheirArgumentsNativelyAndOverSql()
 		{
 			U2MetaData lMetaData = new U2MetaData();
 			U2Account lAccount = Account();
 			U2Schema lSchema = new U2Schema(lAccount);
 			U2Subroutine lSubroutine = Assert.Single(lMetaData.GetSubroutines(lAccount, lSchema, U2AccessMode.Uci), s => s.Name == "XTOOLSUB");
 			Assert.Equal(new[] { "Arg1", "Arg2", "Arg3", "Arg4" }, lMetaData.GetSubroutineParams(lAccount, lSchema, lSubroutine, U2AccessMode.Uci).Select(p => p.Name));
+			List<U2Subroutine> lNative = lMetaData.GetSubroutines(lAccount, lSchema, U2AccessMode.Native);
+			Assert.Equal(lMetaData.GetSubroutines(lAccount, lSchema, U2AccessMode.Uci).Select(s => s.Name).Order(), lNative.Select(s => s.Name));
+			Assert.Equal(5, lMetaData.GetSubroutineParams(lAccount, lSchema, lNative.Single(s => s.Name == "DBTOXMLXMAP"), U2AccessMode.Native).Count);
 		}
 
 		[Fact]
