@@ -58,6 +58,20 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void AnUpdateOnACommandThatReadASelectWritesTheRecordsItRead()
+		{
+			using (U2Connection lConnection = Open(";AccessMode=Native"))
+			{
+				U2Command lCommand = lConnection.CreateCommand();
+				lCommand.CommandText = "SELECT NAME FROM CUSTOMERS WHERE CITY = 'Boston'";
+				Assert.Equal("Bob Jones", lCommand.ExecuteScalar());
+				lCommand.CommandText = "UPDATE CUSTOMERS SET CITY = 'Salem'";
+				Assert.Equal(1, lCommand.ExecuteNonQuery());
+				Assert.Equal(new[] { "Denver", "Salem", "Austin" }, Read(lConnection, "SELECT CITY FROM CUSTOMERS"));
+			}
+		}
+
+		[Fact]
 		public void AnIDescriptorColumnHasTheValueItGivesForTheRecord()
 		{
 			Directory.CreateDirectory(Path.Combine(m_Data, "DEMO", "NATIVE_ORDERS"));

@@ -12,6 +12,9 @@ namespace U2.Data.Client.NativeAccess
 	/// </summary>
 	public abstract class NativeProvider
 	{
+		/// <summary>The key of the ids of the records a SELECT read, in the command's U2CacheDataSetNative.</summary>
+		private const string READ_IDS = "Ids";
+
 		/// <summary>The command run.</summary>
 		protected readonly U2Command m_Command;
 
@@ -80,7 +83,8 @@ namespace U2.Data.Client.NativeAccess
 					lITypes[i] = U2AttributeList.Exists(p => p.Name == lInfo.Fields[i] && (p.FieldType == "I" || p.FieldType == "V"));
 					lTable.Columns.Add(lInfo.Fields[i], typeof(string));
 				}
-				foreach (string lId in SelectIds(lSyntax, lSession, lFile))
+				List<string> lIds = SelectIds(lSyntax, lSession, lFile);
+				foreach (string lId in lIds)
 				{
 					UniDynArray lRecord = lFile.Read(lId);
 					DataRow lRow = lTable.NewRow();
@@ -106,6 +110,7 @@ namespace U2.Data.Client.NativeAccess
 
 				m_Command.U2CacheDataSetNative = new DataSet();
 				m_Command.U2CacheDataSetNative.Tables.Add(lTable);
+				m_Command.U2CacheDataSetNative.ExtendedProperties[READ_IDS] = lIds;
 				return m_Command.U2CacheDataSetNative.CreateDataReader();
 			}
 			finally
@@ -117,8 +122,9 @@ namespace U2.Data.Client.NativeAccess
 		/// <summary>
 		/// Carries out an UPDATE, INSERT or DELETE through the file: an UPDATE writes each of its attributes' values to its
 		/// field (the dictionary's location) of each record its WHERE clause selects, a DELETE deletes those records, an
-		/// INSERT writes one record, its id the value of the column at location 0 (@ID or the dictionary's key). Returns
-		/// the records written or deleted.
+		/// INSERT writes one record, its id the value of the column at location 0 (@ID or the dictionary's key). On a command
+		/// that still holds the rows of its SELECT (ParseNativeSyntax then leaves the WHERE out), the records written or
+		/// deleted are those the SELECT read. Returns the records written or deleted.
 		/// </summary>
 		private int Write(ParseNativeSyntax pSyntax, UniSession pSession, UniFile pFile)
 		{
@@ -151,7 +157,7 @@ namespace U2.Data.Client.NativeAccess
 				pFile.Write(lId, lRecord);
 				return 1;
 			}
-			List<string> lIds = SelectIds(pSyntax, pSession, pFile);
+			List<string> lIds = m_Command.U2CacheDataSetNative == null ? SelectIds(pSyntax, pSession, pFile) : (List<string>)m_Command.U2CacheDataSetNative.ExtendedProperties[READ_IDS];
 			foreach (string lId in lIds)
 			{
 				if (lAction == "Delete")

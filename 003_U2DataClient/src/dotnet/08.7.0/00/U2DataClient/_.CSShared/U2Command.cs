@@ -68,7 +68,7 @@ namespace U2.Data.Client
 			m_Transaction = pTransaction;
 		}
 
-		/// <summary>Gets or sets the SQL text; a new text drops the rows a native SELECT kept (a native UPDATE or DELETE keeps its WHERE only without them).</summary>
+		/// <summary>Gets or sets the SQL text.</summary>
 		public override string CommandText
 		{
 			get { return m_CommandText; }
@@ -76,7 +76,6 @@ namespace U2.Data.Client
 			{
 				m_CommandText = value ?? string.Empty;
 				_isPrepared = false;
-				U2CacheDataSetNative = null;
 			}
 		}
 
