@@ -20,7 +20,8 @@ namespace U2Server
 		/// <summary>The code is not one the stand-in knows.</summary>
 		internal const int BAD_CODE = 2;
 
-		private static readonly DateTime s_DayZero = new DateTime(1967, 12, 31);
+		/// <summary>Day 0 of internal dates.</summary>
+		internal static readonly DateTime s_DayZero = new DateTime(1967, 12, 31);
 		private static readonly string[] s_Months = { "JAN", "FEB", "MAR", "APR", "MAY", "JUN", "JUL", "AUG", "SEP", "OCT", "NOV", "DEC" };
 
 		/// <summary>Converts pData by pCode, OCONV when pOutput, else ICONV; returns DONE, BAD_DATA or BAD_CODE.</summary>

@@ -21,6 +21,8 @@ namespace U2Server
 		internal int ParamCount;
 		internal int CallFlag;
 		internal readonly List<byte[]> Values = new List<byte[]>();
+		/// <summary>The SQL type of each parameter by its number (from 1), as the client defines it.</summary>
+		internal readonly Dictionary<int, int> ParamTypes = new Dictionary<int, int>();
 		internal readonly List<UciColumnInfo> Columns = new List<UciColumnInfo>();
 		internal readonly Queue<List<byte[]>> Rows = new Queue<List<byte[]>>();
 		internal string CallName;
@@ -83,7 +85,7 @@ namespace U2Server
 			h[11] = (s, q, r) => { s.CloseSql(); Done(r, 0); };
 			h[13] = OpenCursor;
 			h[0] = OnCursor(Prepare);
-			h[6] = OnCursor((s, c, q, r) => Done(r, 0));
+			h[6] = OnCursor((s, c, q, r) => { c.ParamTypes[q.ReadInteger(1)] = q.ReadInteger(3); Done(r, 0); });
 			h[1] = OnCursor(Bind);
 			h[9] = OnCursor(Execute);
 			h[16] = OnCursor((s, c, q, r) => Describe(s, c, q, r, pUniData));
@@ -416,8 +418,34 @@ namespace U2Server
 			{
 				byte[] lValue = i < pCursor.Values.Count ? pCursor.Values[i] : null;
 				object lBound = lValue == null || (lValue.Length == 1 && lValue[0] == SQL_NULL) ? DBNull.Value : (object)s_Latin1.GetString(lValue);
-				pCursor.Command.Parameters.AddWithValue("?" + (i + 1), lBound);
+				pCursor.Command.Parameters.AddWithValue("?" + (i + 1), lBound is string lText && pCursor.ParamTypes.TryGetValue(i + 1, out int lType) ? DateValue(lText, lType) : lBound);
 			}
+		}
+
+		/// <summary>
+		/// A DATE, TIME or TIMESTAMP value in the one form they are kept in, whichever way the client bound it (a
+		/// UniVerse SQL_DATE as its day number, a SQL_TIME as seconds since midnight, any other as text in this
+		/// machine's culture or the invariant one): yyyy-MM-dd, HH:mm:ss, and yyyy-MM-dd HH:mm:ss when a timestamp's
+		/// time is not midnight, so that a date and a midnight timestamp are the same value and text order is time
+		/// order. Values of other types, and text that is no date, are kept as they came.
+		/// </summary>
+		private static string DateValue(string pText, int pSqlType)
+		{
+			DateTime lValue;
+			if (pSqlType != SQL_DATE && pSqlType != SQL_TIME && pSqlType != SQL_TIMESTAMP)
+			{
+				return pText;
+			}
+			if (pSqlType != SQL_TIMESTAMP && int.TryParse(pText, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out int lInternal))
+			{
+				lValue = pSqlType == SQL_DATE ? U2Conversion.s_DayZero.AddDays(lInternal) : DateTime.MinValue.AddSeconds(lInternal);
+			}
+			else if (!DateTime.TryParse(pText, CultureInfo.CurrentCulture, DateTimeStyles.None, out lValue) && !DateTime.TryParse(pText, CultureInfo.InvariantCulture, DateTimeStyles.None, out lValue))
+			{
+				return pText;
+			}
+			string lFormat = pSqlType == SQL_TIME ? "HH:mm:ss" : pSqlType == SQL_DATE || lValue.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss";
+			return lValue.ToString(lFormat, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
