@@ -1,11 +1,12 @@
 // Stand-in for a U2 (UniVerse/UniData) database server, written from the calls that the metadata layer of 003
 // (U2MetaDataFactory, UciConnection, UVTable, UVColumn, UVSchema, UVSubroutine) sends: this part is the catalog
-// subroutines *HS.OLEDBINFO and XTOOLSUB and the catalog space &MAP&, computed from the account folders of the
+// subroutines *HS.OLEDBINFO, *HS.FILEINFO (SQLTAB), *HS.FOREIGNKEY and XTOOLSUB and the catalog space &MAP&, computed from the account folders of the
 // store, the SQLite catalog of the account's database and the stand-in's cataloged subroutines.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
@@ -31,10 +32,26 @@ namespace U2Server
 		private static readonly Encoding s_Latin1 = Encoding.Latin1;
 
 		/// <summary>
-		/// Answers the call when it is *HS.OLEDBINFO of a kind listed above; false for any other call.
+		/// Answers the call when it is *HS.OLEDBINFO of a kind listed above, *HS.FILEINFO('', 'SQLTAB', ...) (one row a
+		/// table, its quoted fields: table, base file (itself), expression, association, select list, access, description)
+		/// or *HS.FOREIGNKEY; false for any other call.
 		/// </summary>
 		internal static bool Run(U2ServerSession pSession, UciCursor pCursor, List<string> pArgs)
 		{
+			if (pCursor.CallName == "HS.FILEINFO" && Arg(pArgs, 1).ToUpperInvariant() == "SQLTAB")
+			{
+				AddColumns(pCursor, "SQLTAB");
+				foreach (string[] lEntry in Tables(pSession, string.Empty, string.Empty).Where(t => t[1] == "TABLE"))
+				{
+					AddRow(pCursor, "'" + string.Join("','", lEntry[0], lEntry[0], "", "", "", "", "") + "'");
+				}
+				return true;
+			}
+			if (pCursor.CallName == "HS.FOREIGNKEY")
+			{
+				AddForeignKeyRows(pSession, pCursor, pArgs);
+				return true;
+			}
 			if (pCursor.CallName != "HS.OLEDBINFO" || pArgs.Count == 0)
 			{
 				return false;
@@ -373,6 +390,42 @@ namespace U2Server
 					while (lReader.Read())
 					{
 						AddRow(pCursor, string.Empty, pSession.Account, pTable, lReader.GetString(0), Text(lReader.GetInt32(1)), pTable + "_PK");
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// One row a column of each foreign key (as SQLite keeps them) whose child table matches the fk schema and table
+		/// and whose parent matches the pk ones (empty: any), with the columns of ODBC's SQLForeignKeys: the rules
+		/// numbered as ODBC numbers them (0 CASCADE, 1 RESTRICT, 2 SET NULL, 3 NO ACTION, 4 SET DEFAULT), a key named
+		/// after its table and number, the parent's key named as KEYS names it, not deferrable (7), as SQLite keys are.
+		/// </summary>
+		private static void AddForeignKeyRows(U2ServerSession pSession, UciCursor pCursor, List<string> pArgs)
+		{
+			AddColumns(pCursor, "PKTABLE_CAT", "PKTABLE_SCHEM", "PKTABLE_NAME", "PKCOLUMN_NAME", "FKTABLE_CAT", "FKTABLE_SCHEM", "FKTABLE_NAME", "FKCOLUMN_NAME",
+				"KEY_SEQ:I", "UPDATE_RULE:I", "DELETE_RULE:I", "FK_NAME", "PK_NAME", "DEFERRABILITY:I");
+			string[] lRules = { "CASCADE", "RESTRICT", "SET NULL", "NO ACTION", "SET DEFAULT" };
+			List<string> lParents = Tables(pSession, Arg(pArgs, 0), Arg(pArgs, 1)).Select(t => t[0]).ToList();
+			foreach (string[] lChild in Tables(pSession, Arg(pArgs, 2), Arg(pArgs, 3)))
+			{
+				using (SqliteCommand lCommand = pSession.Sql.CreateCommand())
+				{
+					lCommand.CommandText = "SELECT f.id, f.seq, f.\"table\", f.\"from\", coalesce(f.\"to\", p.name), f.on_update, f.on_delete FROM pragma_foreign_key_list($table) f "
+						+ "LEFT JOIN pragma_table_info(f.\"table\") p ON f.\"to\" IS NULL AND p.pk = f.seq + 1 ORDER BY f.id, f.seq";
+					lCommand.Parameters.AddWithValue("$table", lChild[0]);
+					using (SqliteDataReader lReader = lCommand.ExecuteReader())
+					{
+						while (lReader.Read())
+						{
+							string lParent = lParents.Find(t => string.Equals(t, lReader.GetString(2), StringComparison.OrdinalIgnoreCase));
+							if (lParent != null)
+							{
+								AddRow(pCursor, string.Empty, pSession.Account, lParent, lReader.GetString(4), string.Empty, pSession.Account, lChild[0], lReader.GetString(3),
+									Text(lReader.GetInt32(1) + 1), Text(Array.IndexOf(lRules, lReader.GetString(5))), Text(Array.IndexOf(lRules, lReader.GetString(6))),
+									lChild[0] + "_FK" + Text(lReader.GetInt32(0) + 1), lParent + "_PK", "7");
+							}
+						}
 					}
 				}
 			}

@@ -64,6 +64,20 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void ForeignKeysComeFromTheTablesReferences()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Run(lConnection, "CREATE TABLE LAKES (ID INTEGER NOT NULL PRIMARY KEY, NAME VARCHAR(20))");
+				Run(lConnection, "CREATE TABLE FISH (ID INTEGER NOT NULL PRIMARY KEY, LAKE_ID INTEGER REFERENCES LAKES(ID) ON DELETE CASCADE, NAME VARCHAR(20))");
+				DataRow lKey = Assert.Single(lConnection.GetSchema("ForeignKeys").Rows.Cast<DataRow>());
+				Assert.Equal("LAKES.ID <- FISH.LAKE_ID 1 0 3", lKey["PKTABLE_NAME"] + "." + lKey["PKCOLUMN_NAME"] + " <- " + lKey["FKTABLE_NAME"] + "." + lKey["FKCOLUMN_NAME"]
+					+ " " + lKey["KEY_SEQ"] + " " + lKey["DELETE_RULE"] + " " + lKey["UPDATE_RULE"]);
+				Assert.Equal(("FISH_FK1", "LAKES_PK", "DEMO"), (lKey["FK_NAME"], lKey["PK_NAME"], lKey["FKTABLE_SCHEMA"]));
+			}
+		}
+
+		[Fact]
 		public void UniDataCollectionsComeFromItsSqlCatalogTables()
 		{
 			using (U2Connection lConnection = new U2Connection(ConnectionString().Replace("UNIVERSE", "UNIDATA")))

@@ -132,6 +132,7 @@ namespace U2.Data.Client.U2Metadata
 				List<U2PrimaryKey> lPrimaryKeys = up.GetPrimaryKeys(pCon, lTempSchema, pFKTableName);
 				var lresultObj = from q1 in U2SQLTAB
 								 join q2 in lPrimaryKeys on q1.BaseFileName equals q2.Table
+								 where q1.TableName != q1.BaseFileName
 								 select new { PKTable = q1.BaseFileName, FKTable = q1.TableName, ColumnName = q2.Name, KEY_SEQ = q2.Ordinal, PK_NAME = q2.PrimaryKeyName };
 
 				foreach (var item in lresultObj)
