@@ -1657,7 +1657,7 @@ namespace U2.Data.Client
           {
             DataSet ds = new System.Data.DataSet();
             ds.ReadXml(new StringReader(xmlString));
-            DataRow[] rowsRetrieved = ds.Tables[1].Select(null, null, DataViewRowState.CurrentRows);
+            DataRow[] rowsRetrieved = ds.Tables.Count > 1 ? ds.Tables[1].Select(null, null, DataViewRowState.CurrentRows) : new DataRow[0];
             DataRow[] resourceRows = ds.Tables[0].Select(null, null, DataViewRowState.CurrentRows);
             foreach (DataRow r in rowsRetrieved)
             {

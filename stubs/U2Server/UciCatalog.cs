@@ -1,6 +1,6 @@
 // Stand-in for a U2 (UniVerse/UniData) database server, written from the calls that the metadata layer of 003
 // (U2MetaDataFactory, UciConnection, UVTable, UVColumn, UVSchema, UVSubroutine) sends: this part is the catalog
-// subroutines *HS.OLEDBINFO, *HS.FILEINFO (SQLTAB), *HS.FOREIGNKEY and XTOOLSUB and the catalog space &MAP&, computed from the account folders of the
+// subroutines *HS.OLEDBINFO, *HS.FILEINFO (SQLTAB), *HS.FOREIGNKEY and XTOOLSUB, the UV_USERS privileges and the catalog space &MAP&, computed from the account folders of the
 // store, the SQLite catalog of the account's database and the stand-in's cataloged subroutines.
 using System;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Microsoft.Data.Sqlite;
 
 namespace U2Server
@@ -33,8 +34,10 @@ namespace U2Server
 
 		/// <summary>
 		/// Answers the call when it is *HS.OLEDBINFO of a kind listed above, *HS.FILEINFO('', 'SQLTAB', ...) (one row a
-		/// table, its quoted fields: table, base file (itself), expression, association, select list, access, description)
-		/// or *HS.FOREIGNKEY; false for any other call.
+		/// table, its quoted fields: table, base file (itself), expression, association, select list, access, description),
+		/// *HS.FOREIGNKEY, or LIST UV_USERS WHEN SCHEMAS='..' AND TABLES='..' TOXML (one row: the XML of the session's user,
+		/// its AUTHOR and RESOURCEAUTH (YES: a user of the store has every right on the account's tables), and one
+		/// SCHEMAS_MV element a table or view of the account matching the patterns, empty meaning any); false for any other call.
 		/// </summary>
 		internal static bool Run(U2ServerSession pSession, UciCursor pCursor, List<string> pArgs)
 		{
@@ -45,6 +48,15 @@ namespace U2Server
 				{
 					AddRow(pCursor, "'" + string.Join("','", lEntry[0], lEntry[0], "", "", "", "", "") + "'");
 				}
+				return true;
+			}
+			if (pCursor.CallName.StartsWith("LIST UV_USERS ", StringComparison.Ordinal) && pCursor.CallName.EndsWith(" TOXML", StringComparison.Ordinal))
+			{
+				AddColumns(pCursor, "XML");
+				string lSchemas = Regex.Match(pCursor.CallName, "SCHEMAS\\s*=\\s*'([^']*)'").Groups[1].Value, lTables = Regex.Match(pCursor.CallName, "TABLES\\s*=\\s*'([^']*)'").Groups[1].Value;
+				XElement lUser = new XElement("UV_USERS", new XAttribute("_ID", pSession.User), new XAttribute("AUTHOR", pSession.User), new XAttribute("RESOURCEAUTH", "YES"),
+					Tables(pSession, lSchemas, lTables).Select(t => new XElement("SCHEMAS_MV", new XAttribute("SCHEMAS", pSession.Account), new XAttribute("TABLES", t[0]))));
+				AddRow(pCursor, new XElement("ROOT", lUser).ToString(SaveOptions.DisableFormatting));
 				return true;
 			}
 			if (pCursor.CallName == "HS.FOREIGNKEY")

@@ -78,6 +78,20 @@ namespace BackEnd.Tests.U2
 		}
 
 		[Fact]
+		public void TablePrivilegesAreTheSessionUsersOnTheAccountsTables()
+		{
+			using (U2Connection lConnection = Open())
+			{
+				Run(lConnection, "CREATE TABLE LAKES (ID INTEGER PRIMARY KEY)");
+				Run(lConnection, "CREATE TABLE FISH (ID INTEGER PRIMARY KEY)");
+				DataTable lPrivileges = lConnection.GetSchema("TablePrivileges", new[] { null, null, "FISH" });
+				Assert.Equal("DEMO FISH demo ALL YES", string.Join(" ", Assert.Single(lPrivileges.Rows.Cast<DataRow>()).ItemArray.Where(v => v is string s && s.Length > 0)));
+				Assert.Equal(new[] { "FISH", "LAKES" }, Column(lConnection.GetSchema("TablePrivileges"), "TABLE_NAME"));
+				Assert.Empty(lConnection.GetSchema("TablePrivileges", new[] { null, null, "NONE" }).Rows);
+			}
+		}
+
+		[Fact]
 		public void UniDataCollectionsComeFromItsSqlCatalogTables()
 		{
 			using (U2Connection lConnection = new U2Connection(ConnectionString().Replace("UNIVERSE", "UNIDATA")))

@@ -307,11 +307,28 @@ namespace U2.Data.Client
 		}
 
 		/// <summary>
-		/// Executes the query and returns its rows as XML (one element per row, one per column).
+		/// Executes the query and returns its rows as XML (one element per row, one per column); a statement ending
+		/// in TOXML returns the XML it writes.
 		/// </summary>
 		public XmlReader ExecuteXmlReader()
 		{
-			return XmlReader.Create(ExecuteStream());
+			return CommandText.TrimEnd().EndsWith("TOXML", StringComparison.OrdinalIgnoreCase) ? XmlReader.Create(new System.IO.StringReader(ExecuteToXmlText())) : XmlReader.Create(ExecuteStream());
+		}
+
+		/// <summary>
+		/// Runs a TOXML statement and returns the XML it writes: the text of its rows' first column, in order.
+		/// </summary>
+		internal string ExecuteToXmlText()
+		{
+			System.Text.StringBuilder lXml = new System.Text.StringBuilder();
+			using (U2DataReader lReader = ExecuteReader())
+			{
+				while (lReader.Read())
+				{
+					lXml.Append(lReader.GetString(0));
+				}
+			}
+			return lXml.ToString();
 		}
 
 		/// <summary>

@@ -53,23 +53,17 @@ namespace U2.Data.Client
 		{
 			U2Command lCommand = SelectCommand;
 			string lCommandText = lCommand.CommandText;
-			System.Text.StringBuilder lXml = new System.Text.StringBuilder();
+			string lXml;
 			try
 			{
 				lCommand.CommandText = lCommandText + " TOXML";
-				using (U2DataReader lReader = lCommand.ExecuteReader())
-				{
-					while (lReader.Read())
-					{
-						lXml.Append(lReader.GetString(0));
-					}
-				}
+				lXml = lCommand.ExecuteToXmlText();
 			}
 			finally
 			{
 				lCommand.CommandText = lCommandText;
 			}
-			pDataSet.ReadXml(new System.IO.StringReader(lXml.ToString()));
+			pDataSet.ReadXml(new System.IO.StringReader(lXml));
 		}
 	}
 }
