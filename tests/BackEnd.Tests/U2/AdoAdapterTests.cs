@@ -41,16 +41,17 @@ namespace BackEnd.Tests.U2
 		{
 			using (U2Connection lConnection = Open())
 			{
-				Run(lConnection, "CREATE TABLE B (ID INTEGER, NAME VARCHAR(30), WEIGHT DECIMAL(8,3), SEEN DATE, AT TIME)");
-				Run(lConnection, "INSERT INTO B VALUES (?, ?, ?, ?, ?)", 1, "owl", 1.5m, new DateTime(2025, 11, 30), new TimeSpan(10, 30, 0));
-				Run(lConnection, "INSERT INTO B VALUES (2, 'elk', 2, '2025-12-01', '08:00:00')");
-				U2DataAdapter lAdapter = new U2DataAdapter(new U2Command("SELECT ID, NAME, WEIGHT, SEEN, AT FROM B", lConnection));
+				Run(lConnection, "CREATE TABLE B (ID INTEGER, NAME VARCHAR(30), WEIGHT DECIMAL(8,3), SEEN DATE, AT TIME, STAMP TIMESTAMP)");
+				Run(lConnection, "INSERT INTO B VALUES (?, ?, ?, ?, ?, ?)", 1, "owl", 1.5m, new DateTime(2025, 11, 30), new TimeSpan(10, 30, 0), new DateTime(2025, 11, 30, 10, 30, 0));
+				Run(lConnection, "INSERT INTO B VALUES (2, 'elk', 2, '2025-12-01', '08:00:00', '2025-12-01')");
+				U2DataAdapter lAdapter = new U2DataAdapter(new U2Command("SELECT ID, NAME, WEIGHT, SEEN, AT, STAMP FROM B", lConnection));
 				new U2CommandBuilder(lAdapter);
 				DataTable lTable = new DataTable();
 				lAdapter.Fill(lTable);
 				lTable.Rows[0]["NAME"] = "barn owl";
 				lTable.Rows[1]["NAME"] = "moose";
 				Assert.Equal(2, lAdapter.Update(lTable));
+				Assert.Equal(new DateTime(2025, 11, 30, 10, 30, 0), lTable.Rows[0]["STAMP"]);
 				Assert.Equal(1, Run(lConnection, "UPDATE B SET NAME = NAME WHERE SEEN = ?", new DateTime(2025, 11, 30)));
 				U2Command lCommand = new U2Command("SELECT NAME, SEEN FROM B WHERE SEEN = ? AND AT < ?", lConnection);
 				lCommand.Parameters.Add(new U2Parameter("seen", new DateTime(2025, 12, 1)) { DbType = DbType.Date });

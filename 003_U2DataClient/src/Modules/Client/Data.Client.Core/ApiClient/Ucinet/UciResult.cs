@@ -1111,7 +1111,7 @@ namespace U2.Data.Client.Ucinet
 			}
 			else if (uciType == U2SqlType.SQL_TIMESTAMP)
 			{
-				TimeSpan tVal = GetUciTimeSpan(pRowNumber, pColumnNumber, out isNull);
+				DateTime tVal = GetUciDateTime(pRowNumber, pColumnNumber, out isNull);
 				if (isNull)
 				{
 					return System.DBNull.Value;
