@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace DevExpress.XtraPrinting.NativeWrappers {
     static class ImplementHelper {
@@ -42,7 +43,8 @@ namespace DevExpress.XtraPrinting.NativeWrappers {
         static Assembly GetLoadedAssembly(string name) {
             Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
             foreach(Assembly assembly in assemblies) {
-                if(assembly.FullName.StartsWith(name)) {
+                string assemblyName = assembly.GetName().Name;
+                if(assemblyName == name || Regex.IsMatch(assemblyName, "^" + Regex.Escape(name) + @"v\d+\.\d+$")) {
                     return assembly;
                 }
             }
