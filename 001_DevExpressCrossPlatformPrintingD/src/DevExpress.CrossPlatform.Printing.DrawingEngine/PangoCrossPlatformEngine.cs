@@ -536,6 +536,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine {
                 graphics.PageUnit = GraphicsUnit.Pixel;
                 graphics.DrawImageUnscaled(bmp, 0, 0);
                 graphics.PageUnit = pageUnit;
+                bmp.Dispose();
 
             } else {
                 underlyingBitmap.UnlockBits(bmpData);
