@@ -33,6 +33,8 @@ namespace U2.Data.Client.U2Metadata
         {
             string lDBName = pCon.Database;
 
+            lock (m_U2SQLTABList)
+            {
             if (m_U2SQLTABList != null && m_U2SQLTABList.Count > 0)
             {
                 List<U2SQLTAB> lTemp = new List<U2SQLTAB>();
@@ -41,6 +43,7 @@ namespace U2.Data.Client.U2Metadata
                 {
                     return lTemp;
                 }
+            }
             }
 
             List<U2SQLTAB> lRowFileList = new List<U2SQLTAB>();
@@ -113,9 +116,12 @@ namespace U2.Data.Client.U2Metadata
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Error), "GetU2SQLTAB:" + e.Message + e.StackTrace);
             }
 
-            if (!m_U2SQLTABList.ContainsKey(lDBName))
+            lock (m_U2SQLTABList)
             {
-                m_U2SQLTABList.Add(lDBName, lRowFileList);
+                if (!m_U2SQLTABList.ContainsKey(lDBName))
+                {
+                    m_U2SQLTABList.Add(lDBName, lRowFileList);
+                }
             }
 
             return lRowFileList;
@@ -141,12 +147,20 @@ namespace U2.Data.Client.U2Metadata
                 string lKey = string.Empty;
                 lKey = pCon._dbcWrapper._mUciConnectionWrapper.ToString() + string.Empty + pSchema + lBaseFileName;
 
-                if (!m_CacheU2Attribute.TryGetValue(lKey, out xtoolsubu2Attribute))
+                bool lFound;
+                lock (m_CacheU2Attribute)
+                {
+                    lFound = m_CacheU2Attribute.TryGetValue(lKey, out xtoolsubu2Attribute);
+                }
+                if (!lFound)
                 {
                     using (U2MetaData lU2MetaData = new U2MetaData())
                     {
                         xtoolsubu2Attribute = lU2MetaData.GetAttributesUsingUci(pCon, lBaseFileName);
-                        m_CacheU2Attribute.Add(lKey, xtoolsubu2Attribute);
+                        lock (m_CacheU2Attribute)
+                        {
+                            m_CacheU2Attribute[lKey] = xtoolsubu2Attribute;
+                        }
                     }
 
                 }

@@ -69,7 +69,7 @@ namespace U2.Data.Client.U2Metadata
         /// </summary>
         public static void ClearCache()
         {
-            m_CacheU2Files.Clear();
+            lock (m_CacheU2Files) m_CacheU2Files.Clear();
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace U2.Data.Client.U2Metadata
             try
             {
                 string cache_key = lUniSession.UserName + lUniSession.Password + lUniSession.HostName + lUniSession.ServerType + lUniSession.RpcServiceType + pU2Account.AccountName; 
-                if (m_CacheU2Files.ContainsKey(cache_key))
+                lock (m_CacheU2Files) if (m_CacheU2Files.ContainsKey(cache_key))
                 {
                     string lMessage1 = "return cache value in " + "UDFile::public List<U2File> GetFiles(UniSession pUniSession,U2Account pU2Account, U2Schema pU2Schema)";
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), lMessage1);
@@ -110,6 +110,7 @@ namespace U2.Data.Client.U2Metadata
                 catch (Exception e)
                 {
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), "Error: GetEnumeratorFromMVHorizontal failed" + e.Message);
+                    throw;
                 }
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), "lU2AccountForReflectionList' count:" + lU2AccountForReflectionList.Count.ToString());
 
@@ -166,7 +167,7 @@ namespace U2.Data.Client.U2Metadata
 
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), "Total Files:" + lU2Files.Count.ToString());
                 
-                m_CacheU2Files.Add(cache_key, lU2Files);
+                lock (m_CacheU2Files) { m_CacheU2Files[cache_key] = lU2Files; }
             }
             catch (Exception e)
             {
@@ -310,7 +311,7 @@ namespace U2.Data.Client.U2Metadata
             try
             {
                 string cache_key = lUniSession.UserName + lUniSession.Password + lUniSession.HostName + lUniSession.ServerType + lUniSession.RpcServiceType + pU2Account.AccountName; 
-                if (m_CacheU2Files.ContainsKey(cache_key))
+                lock (m_CacheU2Files) if (m_CacheU2Files.ContainsKey(cache_key))
                 {
                     string lMessage1 = "return cache value in " + "UDFile::public List<U2File> GetFiles(UniSession pUniSession,U2Account pU2Account, U2Schema pU2Schema)";
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), lMessage1);
@@ -418,6 +419,7 @@ namespace U2.Data.Client.U2Metadata
                 catch (Exception e)
                 {
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), "Error: GetEnumeratorFromMVHorizontal failed" + e.Message);
+                    throw;
                 }
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), "lU2AccountForReflectionList' count:" + lU2AccountForReflectionList.Count.ToString());
 
@@ -474,7 +476,7 @@ namespace U2.Data.Client.U2Metadata
 
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Warning), "Total Files:" + lU2Files.Count.ToString());
                 
-                m_CacheU2Files.Add(cache_key, lU2Files);
+                lock (m_CacheU2Files) { m_CacheU2Files[cache_key] = lU2Files; }
             }
             catch (Exception e)
             {

@@ -226,6 +226,7 @@ namespace U2.Data.Client.U2Metadata
                 catch (Exception ex)
                 {
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Warning), "Error: GetEnumeratorFromMVHorizontal failed" + ex.Message);
+                    throw;
                 }
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Warning), "lU2AccountForReflectionList' count:" + lU2AccountForReflectionList.Count.ToString());
                 foreach (U2FileForReflection lU2FileForReflection in lU2AccountForReflectionList)
