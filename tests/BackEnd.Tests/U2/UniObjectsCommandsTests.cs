@@ -93,6 +93,8 @@ namespace BackEnd.Tests.U2
 			lFile.FileSeek(0, 0);
 			Assert.Equal("first\nsecond\nthird", lFile.ReadBlk().StringValue);
 			lFile.Close();
+			lFile.Open();
+			Assert.Equal("first", lFile.ReadLine().StringValue);
 		}
 
 		[Fact]

@@ -169,7 +169,6 @@ namespace U2.Data.Client.UO
                     {
                         m_IsFileOpen = false;
                         m_UniSeqFileHandle = 0;
-                        m_Session = null;
                     }
                     else
                     {
