@@ -74,7 +74,7 @@ namespace U2.Data.Client.U2Metadata
 
                         U2PrimaryKey lPK = lU2PrimaryKeyTableList.FirstOrDefault(p => p.Table == lPKTable && p.Name == item.Name);
 
-                        if ((lPK != null))
+                        if ((lPK != null) && MatchesTable(pPKTableName, lPKTable) && MatchesTable(pFKTableName, item.Table))
                         {
                             U2ForeignKey lForeignKeyTable = new U2ForeignKey();
 
@@ -109,6 +109,11 @@ namespace U2.Data.Client.U2Metadata
             return lU2ForeignKeyTableList;
         }
 
+
+        private static bool MatchesTable(string pFilter, string pTable)
+        {
+            return string.IsNullOrEmpty(pFilter) || pFilter == "%" || pFilter == pTable;
+        }
 
         public List<U2ForeignKey> GetForeignKeys2(U2Connection pCon, string pPKCatalog, string pPKSchema, string pPKTableName, string pFKCatalog, string pFKSchema, string pFKTableName)
         {
