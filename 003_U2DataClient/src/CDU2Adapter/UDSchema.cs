@@ -56,7 +56,8 @@ namespace U2.Data.Client.U2Metadata
                     }
                     string lCommandText = "SELECT DISTINCT TABLE_OWNER FROM SQLTables;";
                     lU2Command.CommandText = lCommandText;
-                    U2DataReader xselectU2DataReader = lU2Command.ExecuteReader();
+                    using (U2DataReader xselectU2DataReader = lU2Command.ExecuteReader())
+                    {
 
                     xselectU2DataReader.GetSchemaTable();
 
@@ -70,6 +71,7 @@ namespace U2.Data.Client.U2Metadata
 
                         lU2SchemaList.Add(lSchema);
 
+                    }
                     }
                 }
                 
