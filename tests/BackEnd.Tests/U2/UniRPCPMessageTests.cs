@@ -1,4 +1,7 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using U2.Data.Client.Unirpc;
 using Xunit;
 
@@ -37,6 +40,75 @@ namespace BackEnd.Tests.U2
             Assert.Equal(new[] { -0.5, 1e10 }, received.ReadDoubleArray(5));
             Assert.Equal(new byte[] { 0xFF }, received.ReadByteArray(6));
             Assert.Equal(-1, received.ReadInteger(7));
+        }
+
+        [Fact]
+        public void APacketArrivingInPiecesIsReadWhole()
+        {
+            var sent = new UniRPCPMessage();
+            sent.WriteInteger(0, 37);
+            sent.WriteString(1, "LIST VOC");
+            byte[] packet = PacketOf(sent);
+
+            var received = new UniRPCPMessage();
+            ReceiveOverTcp(received, server =>
+            {
+                server.Write(packet, 0, 20);
+                Thread.Sleep(200);
+                server.Write(packet, 20, packet.Length - 20);
+            });
+
+            Assert.Equal(2, received.ArgumentCount);
+            Assert.Equal(37, received.ReadInteger(0));
+            Assert.Equal("LIST VOC"u8.ToArray(), received.ReadByteArray(1));
+        }
+
+        [Fact]
+        public void APacketCutShortByTheServerClosingIsRefused()
+        {
+            var sent = new UniRPCPMessage();
+            sent.WriteString(0, "LIST VOC");
+            byte[] packet = PacketOf(sent);
+
+            Assert.Throws<UniRPCPacketException>(() =>
+                ReceiveOverTcp(new UniRPCPMessage(), server => server.Write(packet, 0, packet.Length - 4)));
+        }
+
+        static byte[] PacketOf(UniRPCPMessage message)
+        {
+            var stream = new MemoryStream();
+            message.Send(new BinaryWriter(stream), 0);
+            return stream.ToArray();
+        }
+
+        static void ReceiveOverTcp(UniRPCPMessage message, System.Action<NetworkStream> serve)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using var client = new TcpClient();
+                client.Connect((IPEndPoint)listener.LocalEndpoint);
+                using TcpClient server = listener.AcceptTcpClient();
+                var serving = new Thread(() =>
+                {
+                    serve(server.GetStream());
+                    server.Client.Shutdown(SocketShutdown.Send);
+                });
+                serving.Start();
+                try
+                {
+                    message.Receive(client.GetStream());
+                }
+                finally
+                {
+                    serving.Join();
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]

@@ -662,7 +662,7 @@ namespace U2.Data.Client.Unirpc
 		public void Receive(SslStream pInNetworkStream)
 		{
 			try{
-				pInNetworkStream.Read(m_HeaderBuffer, 0, m_HeaderBuffer.Length);
+				ReadFully(pInNetworkStream, m_HeaderBuffer, m_HeaderBuffer.Length);
 				int aLength = ReadHeaderLength();
 				m_CurrentArgumentCount = ReadArgumentCount();
                 m_DataBufferCompressed = null;
@@ -674,6 +674,8 @@ namespace U2.Data.Client.Unirpc
 					n = n + b;
 				}
 				while(b != 0 && n < aLength);
+				if(n < aLength)
+					throw new IOException("Connection closed before the full packet was received.");
 				Decompress();
 				Decrypt();
 			}
@@ -736,7 +738,7 @@ namespace U2.Data.Client.Unirpc
 		public void Receive(NetworkStream pInNetworkStream)
 		{
 			try{
-				pInNetworkStream.Read(m_HeaderBuffer, 0, m_HeaderBuffer.Length);
+				ReadFully(pInNetworkStream, m_HeaderBuffer, m_HeaderBuffer.Length);
 				int aLength = ReadHeaderLength();
 				m_CurrentArgumentCount = ReadArgumentCount();
                 m_DataBufferCompressed = null;
@@ -749,6 +751,8 @@ namespace U2.Data.Client.Unirpc
                     n = n + b;
                 }
                 while (b != 0 && ((pInNetworkStream.DataAvailable) || (n < aLength)));
+                if (n < aLength)
+                    throw new IOException("Connection closed before the full packet was received.");
 
                 Decompress();
                 Decrypt();
@@ -825,6 +829,21 @@ namespace U2.Data.Client.Unirpc
 		{
 			return ((m_HeaderBuffer[20] & 0xff) <<8) +
 				(m_HeaderBuffer[21] & 0xff);
+		}
+
+		/// <summary>
+		/// Read exactly aCount bytes from the stream into aBuffer
+		/// </summary>
+		private static void ReadFully(Stream aStream, byte[] aBuffer, int aCount)
+		{
+			int n = 0;
+			while(n < aCount)
+			{
+				int b = aStream.Read(aBuffer, n, aCount - n);
+				if(b == 0)
+					throw new IOException("Connection closed before the full packet was received.");
+				n += b;
+			}
 		}
 
 		/// <summary>
