@@ -1433,7 +1433,7 @@ internal sealed class TypeMap
 							iByteLength = ((ClientTypes.U2Blob)oValue).Length;
 					}
 
-					return _Byte;
+					return _Blob;
 				}
 				else if (valueType == typeof(ClientTypes.U2RowId))
 				{
