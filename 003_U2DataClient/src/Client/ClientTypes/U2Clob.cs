@@ -208,6 +208,7 @@ namespace U2.Data.ClientTypes
           if (m_stream != null)
           {
             returnValue = m_stream.GetString();
+            m_value = returnValue;
             m_stream = null;
           }
           else
