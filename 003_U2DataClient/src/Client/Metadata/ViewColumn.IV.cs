@@ -123,6 +123,7 @@ using U2.Data.Client.Common;
                             catch (Exception ex)
                             {
                                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Error), ex.Message + ex.StackTrace);
+                                throw;
                             }
                         }
                     }
