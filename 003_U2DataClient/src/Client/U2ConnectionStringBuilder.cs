@@ -2087,7 +2087,7 @@ namespace U2.Data.Client
 							case Keywords.NLSMapName:
 								if (action == ActionType.SetKeyword) 
 								{
-									_NLSMapName = (string)value;
+									NLSMapName = (string)value;
 								} 
 								else if (action == ActionType.GetKeywordValue) 
 								{
@@ -2101,7 +2101,7 @@ namespace U2.Data.Client
 							case Keywords.NLSLocaleName:
 								if (action == ActionType.SetKeyword) 
 								{
-									_NLSLocaleName = (string)value;
+									NLSLocaleName = (string)value;
 								} 
 								else if (action == ActionType.GetKeywordValue) 
 								{
@@ -2116,6 +2116,7 @@ namespace U2.Data.Client
 								if (action == ActionType.SetKeyword) 
 								{
 									_ConvertDateFormat = ConvertToBoolean(value);
+									SetValue("ConvertDateFormat", _ConvertDateFormat);
 								} 
 								else if (action == ActionType.GetKeywordValue) 
 								{

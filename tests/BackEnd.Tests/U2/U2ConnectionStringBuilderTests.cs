@@ -35,6 +35,10 @@ namespace BackEnd.Tests.U2
             var parsed = new U2ConnectionStringBuilder(builder.ToString());
             Assert.Equal("a b'c", parsed.Password);
             Assert.Equal("DEMO", parsed["Database"]);
+            var nls = new U2ConnectionStringBuilder(new U2ConnectionStringBuilder("Server=localhost;NLSMapName=UTF8;NLSLocaleName=en-US;ConvertDateFormat=true").ConnectionString);
+            Assert.Equal("UTF8", nls["NLSMapName"]);
+            Assert.Equal("en-US", nls["NLSLocaleName"]);
+            Assert.Equal(true, nls["ConvertDateFormat"]);
         }
 
         [Fact]
