@@ -52,6 +52,7 @@ namespace BackEnd.Tests.U2
             Assert.True(U2Decimal.Parse("Null").IsNull);
             Assert.Throws<U2FormatException>(() => U2Int16.Parse("forty"));
             Assert.Throws<U2NullValueException>(() => (double)U2Double.Null);
+            Assert.Equal("0.1" + new string('0', 32) + "3", U2DecimalFloat.Parse("0.1" + new string('0', 32) + "251").ToString());
         }
 
         [Fact]

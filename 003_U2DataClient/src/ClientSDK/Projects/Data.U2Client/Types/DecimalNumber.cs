@@ -94,13 +94,15 @@ namespace U2.Data.ClientTypes
 			while (lCoefficient.ToString(CultureInfo.InvariantCulture).Length > lDigits)
 			{
 				BigInteger lRest;
-				BigInteger lQuotient = BigInteger.DivRem(lCoefficient, 10, out lRest);
-				if (lRest > 5 || (lRest == 5 && !lQuotient.IsEven))
+				int lExcess = lCoefficient.ToString(CultureInfo.InvariantCulture).Length - lDigits;
+				BigInteger lDivisor = BigInteger.Pow(10, lExcess);
+				BigInteger lQuotient = BigInteger.DivRem(lCoefficient, lDivisor, out lRest);
+				if (lRest * 2 > lDivisor || (lRest * 2 == lDivisor && !lQuotient.IsEven))
 				{
 					lQuotient += 1;
 				}
 				lCoefficient = lQuotient;
-				lExponent++;
+				lExponent += lExcess;
 			}
 			m_coefficient = lCoefficient;
 			m_exponent = lExponent;
