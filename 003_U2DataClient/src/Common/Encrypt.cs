@@ -71,7 +71,7 @@ namespace U2.Data.Client.Common
 			{
 				foreach (Type type in asms[i].GetTypes())
 				{
-					if (type.IsSubclassOf(algType))
+					if (sha1 == null && type.IsSubclassOf(algType))
 					{
 						try
 						{
