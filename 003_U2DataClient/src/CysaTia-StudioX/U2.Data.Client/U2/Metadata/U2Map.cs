@@ -41,8 +41,12 @@ namespace U2.Data.Client.U2Metadata
 
         private static object getData(PropertyInfo prop, object value)
         {
+            if (value == DBNull.Value && prop.PropertyType.IsValueType)
+                return Activator.CreateInstance(prop.PropertyType);
             if (prop.PropertyType.Name.Equals("Int32"))
                 return Convert.ToInt32(value);
+            else if (prop.PropertyType.Name.Equals("Int16"))
+                return Convert.ToInt16(value);
             else if (prop.PropertyType.Name.Equals("Double"))
                 return Convert.ToDouble(value);
             else if (prop.PropertyType.Name.Equals("DateTime"))
