@@ -1282,10 +1282,11 @@ namespace U2.Data.Client
 			m_bDirty = true;
 		}
 
-		// copies the value into the native buffer of a parameter, as text
+		// copies the value into the native buffer of a parameter, as raw bytes for binary values, otherwise as text
 		internal void MarshalToNative(ref U2ParamInfo paramInfo)
 		{
-			byte[] bytes = Encoding.UTF8.GetBytes(Convert.ToString(GetValue()));
+			object value = GetValue();
+			byte[] bytes = (value is byte[]) ? (byte[]) value : Encoding.UTF8.GetBytes(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 			int length = Math.Min(bytes.Length, paramInfo.iBufferSize);
 			System.Runtime.InteropServices.Marshal.Copy(bytes, 0, paramInfo.pData, length);
 			paramInfo.iDataLength = length;
