@@ -48,9 +48,19 @@ namespace U2.Data.Client
 			this.isolevel = isolevel;
 			if (connection._connSettings._bIsU2ServerType == true)
 			{
-				if (_mUciTransactionWrapper == null)
+				if (connection._dbcWrapper._bIsNativeConnection == false)
 				{
-					_mUciTransactionWrapper = new UciTransaction((UciConnection)connection._dbcWrapper._mUciConnectionWrapper,this.isolevel);
+					if (_mUciTransactionWrapper == null)
+					{
+						_mUciTransactionWrapper = new UciTransaction((UciConnection)connection._dbcWrapper._mUciConnectionWrapper,this.isolevel);
+					}
+				}
+				else
+				{
+					if (_mNativeTransactionWrapper == null)
+					{
+						_mNativeTransactionWrapper = new UniTransaction(connection.UniSession);
+					}
 				}
 			}
 		}
