@@ -51,7 +51,9 @@ namespace U2.Data.Client.UO {
 				strData = myregexMatch.Groups[1].Value;
 				myregexMatch = myregexMatch.NextMatch();
 			}
-			m_ErrorCode = Convert.ToInt32(strData);
+			if(!int.TryParse(strData, out m_ErrorCode)) {
+				m_ErrorCode = -1;
+			}
 		}
 
 		/// <summary>

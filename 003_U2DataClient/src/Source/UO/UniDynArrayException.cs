@@ -39,7 +39,8 @@ namespace U2.Data.Client.UO
 				errorCode = m.Groups[1].Value;
 			}
 
-			m_ErrorCode = (System.Convert.ToInt32(errorCode));
+			if (!int.TryParse(errorCode, out m_ErrorCode))
+				m_ErrorCode = -1;
 		}
 
 		public UniDynArrayException(string message, Exception inner) : 

@@ -38,7 +38,8 @@ namespace U2.Data.Client.UO
             {
                 AssignedValue = myMatch.Groups[1].Value;
             }
-            m_ErrorCode = Convert.ToInt32(AssignedValue);
+            if (!int.TryParse(AssignedValue, out m_ErrorCode))
+                m_ErrorCode = -1;
         }
         public UniSelectListException(String message, Exception inner)
             : base(message, inner)

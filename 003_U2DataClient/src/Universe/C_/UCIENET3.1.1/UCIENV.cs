@@ -629,8 +629,9 @@ namespace U2.Data.Client.Ucinet
 			for (lMatch = lRegex.Match(message); lMatch.Success; lMatch = lMatch.NextMatch()) {
 				lErrorCode = lMatch.Groups[1].Value;
 			}
-			this.Data[U2_All_Resource.ERROR_CODE] = Convert.ToInt32(lErrorCode);
-			m_ErrorCode=Convert.ToInt32(lErrorCode);
+			if (!int.TryParse(lErrorCode, out m_ErrorCode))
+				m_ErrorCode = -1;
+			this.Data[U2_All_Resource.ERROR_CODE] = m_ErrorCode;
 		}
 
 		public UciException(string message,System.Exception inner) : base(message,inner) {
