@@ -21,6 +21,7 @@ namespace BackEnd.Tests.U2
 				U2BulkCopy lCopy = new U2BulkCopy(lConnection);
 				lCopy.DestinationTableName = "PARTS";
 				lCopy.WriteToServer(lTable);
+				lCopy.WriteToServer(new DataRow[0]);
 				Assert.Throws<ArgumentNullException>(() => lCopy.WriteToServer((DataTable)null));
 				using (U2DataReader lReader = new U2Command("SELECT 1", lConnection).ExecuteReader())
 				{

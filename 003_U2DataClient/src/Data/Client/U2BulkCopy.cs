@@ -330,6 +330,8 @@ namespace U2.Data.Client
                 m_srcDataRow = dataRow;
                 m_srcFieldNameLookup = null;
 
+                if (m_srcDataRowSize == 0) return;
+
                 if (m_srcDataRow[0].RowState != DataRowState.Detached)
                 {
                     // we have a connected DataRow
