@@ -33,6 +33,13 @@ namespace BackEnd.Tests.U2
             Assert.Equal("BOB", back[1].Name);
             Assert.Equal(7, back[1].Age);
             Assert.Equal(new[] { "555-1", "555-2" }, back[0].Phones);
+
+            parameter.POCO_To_MV(new List<Customer> { new Customer { Name = "CY" } }, ThrowExceptionOnError: true);
+            Assert.Equal("CY\u00fe0\u00fe", parameter.Value);
+            parameter.Value = "CY\u00fe\u00fe555-4";
+            Customer cy = Assert.Single(parameter.MV_To_POCO<Customer>(ThrowExceptionOnError: true));
+            Assert.Equal(0, cy.Age);
+            Assert.Equal(new[] { "555-4" }, cy.Phones);
         }
 
         public class FileRow

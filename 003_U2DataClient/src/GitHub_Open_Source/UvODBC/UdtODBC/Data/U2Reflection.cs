@@ -149,13 +149,17 @@ namespace U2.Data.Client.U2Reflection
 
             foreach (string mvRowData in lRows)
             {
+                if (nrowIndex >= nPropertyInfoArrayLength)
+                {
+                    break;
+                }
                 string[] lRowData = mvRowData.Split(lValueMark);
                 for (int nIndex = 0; nIndex < lRowData.Length; nIndex++)
                 {
                     string lCls_PropertyName = lPropertyInfoArray[nrowIndex].Name;
                     Type lCls_Property = lPropertyInfoArray[nrowIndex].PropertyType;
                     T instance = default(T);
-                    if (!lfirst)
+                    if (!lfirst || nIndex >= lList.Count)
                     {
                         instance = (T)Activator.CreateInstance(lType);
                         lList.Add(instance);
@@ -300,7 +304,7 @@ namespace U2.Data.Client.U2Reflection
                         Type lgenerictype1 = propInfo.PropertyType.GetGenericArguments()[0];
                         if (lgenerictype1.IsGenericType && lgenerictype1.GetGenericTypeDefinition() == typeof(List<>))
                         {
-                            List<List<string>> rowItemList = (List<List<string>>)(propInfo.GetValue(tableRow, null));
+                            List<List<string>> rowItemList = (List<List<string>>)(propInfo.GetValue(tableRow, null)) ?? new List<List<string>>();
                             {
                                 int rowItemCount = 0;
                                 foreach (List<string> invalue in rowItemList)
@@ -328,7 +332,7 @@ namespace U2.Data.Client.U2Reflection
                         }
                         else
                         {
-                            List<string> rowItemList = (List<string>)(propInfo.GetValue(tableRow, null));
+                            List<string> rowItemList = (List<string>)(propInfo.GetValue(tableRow, null)) ?? new List<string>();
                             {
                                 int rowItemCount = 0;
 
@@ -589,6 +593,10 @@ namespace U2.Data.Client.U2Reflection
             else
             {
                 lReturnValue = pVal;
+            }
+            if (lReturnValue == DBNull.Value)
+            {
+                lReturnValue = null;
             }
             return lReturnValue;
         }
