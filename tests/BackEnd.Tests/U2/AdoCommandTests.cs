@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using U2.Data.Client;
 using U2.Data.Client.UO;
@@ -100,6 +101,23 @@ namespace BackEnd.Tests.U2
 					DataTable lSchema = lReader.GetSchemaTable();
 					Assert.Equal("CUSTOMER", lSchema.Rows[1]["ColumnName"]);
 					Assert.Equal(typeof(decimal), lSchema.Rows[2]["DataType"]);
+				}
+				Run(lConnection, "INSERT INTO ORDERS VALUES (5000000000, 'Bob', NULL, 0.5, '2024-03-16', 'x')");
+				CultureInfo lCulture = CultureInfo.CurrentCulture;
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				try
+				{
+					using (U2DataReader lReader = new U2Command("SELECT ID, TOTAL, RATE FROM ORDERS ORDER BY ID", lConnection).ExecuteReader())
+					{
+						Assert.True(lReader.Read());
+						Assert.Equal((12.50m, 0.25), (lReader.GetDecimal(1), lReader.GetDouble(2)));
+						Assert.True(lReader.Read());
+						Assert.Equal((5000000000L, (object)DBNull.Value), (lReader.GetInt64(0), lReader.GetValue(1)));
+					}
+				}
+				finally
+				{
+					CultureInfo.CurrentCulture = lCulture;
 				}
 			}
 		}

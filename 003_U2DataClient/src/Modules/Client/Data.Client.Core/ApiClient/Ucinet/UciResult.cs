@@ -149,6 +149,11 @@ namespace U2.Data.Client.Ucinet
         /// <returns></returns>
 		public long GetUciInt64(int pColNumber)
 		{
+			long retVal;
+			if (long.TryParse(GetUciString(pColNumber), NumberStyles.Integer, m_Provider, out retVal))
+			{
+				return retVal;
+			}
 			return GetUciInt(pColNumber);
 		}
         /// <summary>
@@ -193,7 +198,7 @@ namespace U2.Data.Client.Ucinet
 				}
 				else
 				{
-					if (!decimal.TryParse(val, out retVal))
+					if (!decimal.TryParse(val, NumberStyles.Number, m_Provider, out retVal))
 					{
                         if (!decimal.TryParse(val, NumberStyles.Any, CultureInfo.InstalledUICulture, out retVal))
 						{
@@ -264,7 +269,7 @@ namespace U2.Data.Client.Ucinet
 				}
 				else
 				{
-					if (!double.TryParse(val, out retVal))
+					if (!double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, m_Provider, out retVal))
 					{
 						if (!double.TryParse(val, NumberStyles.Any, CultureInfo.InstalledUICulture, out retVal))
 						{
@@ -433,7 +438,7 @@ namespace U2.Data.Client.Ucinet
                     {
                         if (!regex.IsMatch(valAsString))
                         {
-                            retVal = (int)Convert.ToDecimal(valAsString);
+                            retVal = (int)Convert.ToDecimal(valAsString, m_Provider);
                         }
                         else
                         {
@@ -589,7 +594,7 @@ namespace U2.Data.Client.Ucinet
 				}
 				else
 				{
-					if (!float.TryParse(val, out retVal))
+					if (!float.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, m_Provider, out retVal))
 					{
 						if (!float.TryParse(val, NumberStyles.Any, CultureInfo.InstalledUICulture, out retVal))
 						{
@@ -666,7 +671,7 @@ namespace U2.Data.Client.Ucinet
 				}
 				else
 				{
-					if (!float.TryParse(val, out retVal))
+					if (!float.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, m_Provider, out retVal))
 					{
 						if (!float.TryParse(val, NumberStyles.Any, CultureInfo.InstalledUICulture, out retVal))
 						{
@@ -1040,7 +1045,7 @@ namespace U2.Data.Client.Ucinet
 			else if (uciType == U2SqlType.SQL_DECIMAL)
 			{
 				decimal decVal = GetUciDecimal(pRowNumber, pColumnNumber, out isNull);
-				if (isNull && !column.IsNullable)
+				if (isNull && column.IsNullable)
 				{
 					return System.DBNull.Value;
 				}
@@ -1130,7 +1135,9 @@ namespace U2.Data.Client.Ucinet
 			else if (uciType == U2SqlType.SQL_VARBINARY)
 			{
 				ArraySegment<byte> temp = m_Data2[pRowNumber, pColumnNumber];
-				return temp.Array;
+				byte[] cellBytes = new byte[temp.Count];
+				Array.Copy(temp.Array, temp.Offset, cellBytes, 0, temp.Count);
+				return cellBytes;
 			}
 			return null;
 		}
@@ -1475,6 +1482,10 @@ namespace U2.Data.Client.Ucinet
 								offset += m_SizeOfPERCOL;
 							}
 						}
+					}
+					else
+					{
+						m_FetchHeader = tempRet6;
 					}
 					return;
 				}
