@@ -322,7 +322,7 @@ namespace U2.Data.Client.NativeAccess
 
                             if(valueString.Contains("@"))
                             {
-                                foreach(U2Parameter param in pCmd.Parameters)
+                                foreach(U2Parameter param in pCmd.Parameters.Cast<U2Parameter>().OrderByDescending(p => p.ParameterName.Length))
                                 {
                                     string key    = param.ParameterName;
                                     string lvalue = param.Value.ToString();
@@ -398,7 +398,7 @@ namespace U2.Data.Client.NativeAccess
                     lWhereString = (string)m_DbConnectionStringBuilder[m_Where];
                     if (lWhereString.Contains("@"))
                         {
-                        foreach (U2Parameter param in pCmd.Parameters)
+                        foreach (U2Parameter param in pCmd.Parameters.Cast<U2Parameter>().OrderByDescending(p => p.ParameterName.Length))
                         {
                             string key = param.ParameterName;
                             string value = param.Value.ToString();
@@ -488,7 +488,7 @@ namespace U2.Data.Client.NativeAccess
                     }
                     if (lWhereName.Contains("@"))
                     {
-                        foreach (U2Parameter param in pCmd.Parameters)
+                        foreach (U2Parameter param in pCmd.Parameters.Cast<U2Parameter>().OrderByDescending(p => p.ParameterName.Length))
                         {
                             string key = param.ParameterName;
                             string value = param.Value.ToString();
