@@ -94,6 +94,7 @@ namespace U2.Data.Client.Ucinet
         private static Dictionary<string, StringCollection> m_DictionarySchemaCollection = null;
         private StringCollection m_TableCollection = null;
         private static  Dictionary<string, StringCollection> m_DictionaryTableCollection = null;
+        private static readonly object m_DictionaryLock = new object();
         internal bool IsSchemaDotTableSupported
         {            
             get 
@@ -335,11 +336,17 @@ namespace U2.Data.Client.Ucinet
             get
             {
                 StringCollection mSchemaCollection = new StringCollection();
-                if (m_DictionarySchemaCollection.Count > 0)
+                lock (m_DictionaryLock)
                 {
-                    string calc_key = UserName + Password + HostName + AccountName;
+                    if (m_DictionarySchemaCollection.Count > 0)
+                    {
+                        string calc_key = UserName + Password + HostName + AccountName;
 
-                    mSchemaCollection = m_DictionarySchemaCollection[calc_key];
+                        if (!m_DictionarySchemaCollection.TryGetValue(calc_key, out mSchemaCollection))
+                        {
+                            mSchemaCollection = new StringCollection();
+                        }
+                    }
                 }
                 return mSchemaCollection;
             }
@@ -353,11 +360,17 @@ namespace U2.Data.Client.Ucinet
             get
             {
                 StringCollection mTableCollection = new StringCollection();
-                if (m_DictionaryTableCollection.Count > 0)
+                lock (m_DictionaryLock)
                 {
-                    string calc_key = UserName + Password + HostName + AccountName;
+                    if (m_DictionaryTableCollection.Count > 0)
+                    {
+                        string calc_key = UserName + Password + HostName + AccountName;
 
-                    mTableCollection = m_DictionaryTableCollection[calc_key];
+                        if (!m_DictionaryTableCollection.TryGetValue(calc_key, out mTableCollection))
+                        {
+                            mTableCollection = new StringCollection();
+                        }
+                    }
                 }
                 return mTableCollection;
             }
@@ -553,11 +566,17 @@ namespace U2.Data.Client.Ucinet
             get
             {
                 string m_Local_edmSchema = string.Empty;
-                if (m_Dictionarym_EdmSchema.Count > 0)
+                lock (m_DictionaryLock)
                 {
-                    string calc_key = UserName + Password + HostName + AccountName;
+                    if (m_Dictionarym_EdmSchema.Count > 0)
+                    {
+                        string calc_key = UserName + Password + HostName + AccountName;
 
-                    m_Local_edmSchema = m_Dictionarym_EdmSchema[calc_key];
+                        if (!m_Dictionarym_EdmSchema.TryGetValue(calc_key, out m_Local_edmSchema))
+                        {
+                            m_Local_edmSchema = string.Empty;
+                        }
+                    }
                 }
                 return m_Local_edmSchema;
             }
@@ -1133,12 +1152,15 @@ namespace U2.Data.Client.Ucinet
                 UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() after  SetAllServerOptions()");
                 if (m_IsCacheMetaDataOnConnection)
                 {
-                    UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() before  CreateSchemaCollection()");
-                    CreateSchemaCollection();
-                    UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() after  CreateSchemaCollection()");
-                    UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() before  CreateTableCollection()");
-                    CreateTableCollection();
-                    UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() after  CreateTableCollection()");
+                    lock (m_DictionaryLock)
+                    {
+                        UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() before  CreateSchemaCollection()");
+                        CreateSchemaCollection();
+                        UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() after  CreateSchemaCollection()");
+                        UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() before  CreateTableCollection()");
+                        CreateTableCollection();
+                        UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceVerbose, "UciConnection:Connect() after  CreateTableCollection()");
+                    }
                 }
                 else
                 {
@@ -1422,9 +1444,9 @@ namespace U2.Data.Client.Ucinet
 
                             Command = string.Format("SELECT * FROM SQLSpecialColumns  WHERE 1 = 1 ");
 
-                            if (!string.IsNullOrEmpty(SchemaCollection[0]))
+                            if (!string.IsNullOrEmpty(pSchema))
                             {
-                                Command += " AND TABLE_OWNER LIKE '" + EscapeSqlLiteral(SchemaCollection[0]) + "' ";
+                                Command += " AND TABLE_OWNER LIKE '" + EscapeSqlLiteral(pSchema) + "' ";
                             }
                             if (!string.IsNullOrEmpty(pTableName))
                             {
@@ -2389,25 +2411,28 @@ namespace U2.Data.Client.Ucinet
                 {
                     m_UciODBCErrorCollection = new UciODBCErrorCollection(this.m_DatabaseType);
                 }
-                if (m_DictionarySchemaCollection == null)
+                lock (m_DictionaryLock)
                 {
-                    m_DictionarySchemaCollection = new Dictionary<string, StringCollection>();
-                }
-                if (m_DictionaryTableCollection == null)
-                {
-                    m_DictionaryTableCollection = new Dictionary<string, StringCollection>();
-                }
-                if (m_SchemaCollection == null)
-                {
-                    m_SchemaCollection = new StringCollection();
-                }
-                if (m_TableCollection == null)
-                {
-                    m_TableCollection = new StringCollection();
-                }
-                if (m_Dictionarym_EdmSchema == null)
-                {
-                    m_Dictionarym_EdmSchema = new Dictionary<string,string>();
+                    if (m_DictionarySchemaCollection == null)
+                    {
+                        m_DictionarySchemaCollection = new Dictionary<string, StringCollection>();
+                    }
+                    if (m_DictionaryTableCollection == null)
+                    {
+                        m_DictionaryTableCollection = new Dictionary<string, StringCollection>();
+                    }
+                    if (m_SchemaCollection == null)
+                    {
+                        m_SchemaCollection = new StringCollection();
+                    }
+                    if (m_TableCollection == null)
+                    {
+                        m_TableCollection = new StringCollection();
+                    }
+                    if (m_Dictionarym_EdmSchema == null)
+                    {
+                        m_Dictionarym_EdmSchema = new Dictionary<string,string>();
+                    }
                 }
 
                 GetAllNetworkDetails();
