@@ -667,7 +667,9 @@ namespace U2.Data.Client.UO
 
 					if (dt_added != null)
 					{
-						dt_added.RejectChanges();
+						DataRow[] lDeletedRows = dt_added.Select(null, null, DataViewRowState.Deleted);
+						foreach (DataRow lDeletedRow in lDeletedRows)
+							lDeletedRow.RejectChanges();
 
 						string tName = dt_added.TableName;
 						if (m_TableName_Type.Contains(tName))
@@ -748,7 +750,7 @@ namespace U2.Data.Client.UO
 							}
 
 							lUniRecord.Record = dArray1;
-							if (dr.RowState == DataRowState.Deleted)
+							if (lDeletedRows.Contains(dr))
 							{
 								UniRecord lOUniRecord = lInsertData[lUniRecord.RecordID];
 								if (lOUniRecord == null)
@@ -804,7 +806,7 @@ namespace U2.Data.Client.UO
 
 						if (lDeleteData.RowCount > 0)
 						{
-							pFile.DeleteRecord(lInsertData);
+							pFile.DeleteRecord(lDeleteData);
 						}
 
 						lChangedAttributes.Clear();
@@ -900,6 +902,7 @@ namespace U2.Data.Client.UO
 			catch (Exception e)
 			{
 				string message = e.Message;
+				throw;
 			}
 		}
 
@@ -1298,6 +1301,10 @@ namespace U2.Data.Client.UO
 				WriteServer_Add_OC<T>();
 				WriteServer_Delete_OC<T>(pBindingList);
 				WriteServer_Update_OC<T>();
+				m_InsertedCollection.Clear();
+				m_DeletedCollection.Clear();
+				m_UpdatedDictionary.Clear();
+				m_UpdatedType.Clear();
 			}
 			catch (Exception ex)
 			{
@@ -1534,6 +1541,10 @@ namespace U2.Data.Client.UO
 				string[] lPropNameArray = lPropNames.ToArray();
 				if (lPropNameArray != null && lPropNameArray.Length != 0)
 					m_File.WriteRecords(lPropNameArray, lInsertData);
+				m_InsertedCollection.Clear();
+				m_DeletedCollection.Clear();
+				m_UpdatedDictionary.Clear();
+				m_UpdatedType.Clear();
 			}
 			catch (Exception ex)
 			{
@@ -1681,6 +1692,9 @@ namespace U2.Data.Client.UO
 					}
 
 					U2Attribute lAttr = m_AllAttributes.Find(p => p.Name == lPropInfo.Name);
+					if (lAttr == null)
+						continue;
+
 					if (lAttr.LocationInt == 0)
 					{
 						l_record_ID = Convert.ToString(lPropInfo.GetValue(valdev));
@@ -2191,9 +2205,9 @@ namespace U2.Data.Client.UO
 						pFieldInfoList.Add(lU2FieldInfo);
 					}
 				}
-				else if (attrs3.Length != 0)
+				else if (attrs3.OfType<XmlElementAttribute>().Any())
 				{
-					xmlAnnotation = (XmlElementAttribute)attrs3[0];
+					xmlAnnotation = attrs3.OfType<XmlElementAttribute>().First();
 					String lOName = xmlAnnotation.ElementName;
 
 					Ycc = m_AllAttributes.SingleOrDefault(pp => pp.Name == lOName);
@@ -2918,7 +2932,7 @@ namespace U2.Data.Client.UO
 
 					//Declare new Datatable
 					string TableName = m_File.FileName + "_" + lAssociationName;
-					m_NameAssocHash.Add(TableName, lAssociationName);
+					m_NameAssocHash[TableName] = lAssociationName;
 
 					DataTable dt1 = new DataTable(TableName);
 					m_NameTableHash.Add(TableName, dt1);
@@ -2960,7 +2974,7 @@ namespace U2.Data.Client.UO
 					else
 						l_UnidataSet = GetUniDataSet(pRecIDs, lAttributes.ToArray());
 
-					if (lAssociationName.Contains("MS"))
+					if (lFieldType == "MS")
 						CreateDataTableFromUniDataSetMultiSubValue(dt1, l_UnidataSet);
 					else
 						CreateDataTableFromUniDataSetMultiValue(dt1, l_UnidataSet);
@@ -3326,6 +3340,8 @@ namespace U2.Data.Client.UO
 			m_NameTableHash.Clear();
 			m_AssociationCollection.Clear();
 			m_MultivalueCollection.Clear();
+			m_AllFiles.Clear();
+			m_AnnotationList.Clear();
 
 			if(m_AllAttributes != null)
 				m_AllAttributes.Clear();
