@@ -32,6 +32,8 @@ namespace BackEnd.Tests.U2
 				Assert.Equal(new[] { "1|Ann Smith|Denver", "2|Bob Jones|Boston", "3|Cy Brown|Austin" }, lRows);
 				lCommand.CommandText = "SELECT NAME FROM CUSTOMERS WHERE CITY = 'Boston'";
 				Assert.Equal("Bob Jones", lCommand.ExecuteScalar());
+				lCommand.CommandText = "SELECT NAME, 'x' FROM CUSTOMERS WHERE CITY = 'Boston'";
+				Assert.Equal("Bob Jones", lCommand.ExecuteScalar());
 			}
 		}
 
@@ -54,6 +56,13 @@ namespace BackEnd.Tests.U2
 				Assert.Equal(1, Run(lConnection, "DELETE FROM CUSTOMERS WHERE NAME = 'Cy Brown'"));
 				Assert.Equal(3, Run(lConnection, "UPDATE CUSTOMERS SET PHONES = ''"));
 				Assert.Equal(new[] { "1|Denver", "2|Salem", "4|Salem" }, Read(lConnection, "SELECT \"@ID\", CITY FROM CUSTOMERS"));
+				U2Command lInsert = new U2Command("INSERT INTO CUSTOMERS (\"@ID\", NAME, CITY) VALUES (@KEY, @NAME, 'Reno')", lConnection);
+				lInsert.Parameters.Add(new U2Parameter("@KEY", "5"));
+				lInsert.Parameters.Add(new U2Parameter("@NAME", "Ed Hill"));
+				Assert.Equal(1, lInsert.ExecuteNonQuery());
+				lInsert.Parameters["@KEY"].Value = "6";
+				Assert.Equal(1, lInsert.ExecuteNonQuery());
+				Assert.Equal(new[] { "5|Ed Hill", "6|Ed Hill" }, Read(lConnection, "SELECT \"@ID\", NAME FROM CUSTOMERS WHERE CITY = 'Reno'"));
 			}
 		}
 

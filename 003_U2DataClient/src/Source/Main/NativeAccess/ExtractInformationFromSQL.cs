@@ -133,6 +133,10 @@ namespace U2.Data.Client.NativeAccess
             {
                 lAttrList = m_NativeProvider.GetAllAttributes(lTableName);
             }
+            else
+            {
+                lAttrList = m_NativeProvider.U2AttributeList;
+            }
 
             lRetValue.Tables.Add(lTableName.Replace('"', ' '));
 
@@ -214,8 +218,6 @@ namespace U2.Data.Client.NativeAccess
                 }
             }
 
-            pCmdSQL.Parameters.Clear();
-
             lRetValue.ColumnNames = lColNameAndValue.ToString();
 
             UniTrace.ExitIf(UniTrace.GetTraceCond(TraceLevel.Info), "private static void PerseInsertStatement(U2Command pCmdSQL, TableInfoForNativeAccess lRetValue, TSqlStatement st)");
@@ -234,6 +236,10 @@ namespace U2.Data.Client.NativeAccess
             if (m_NativeProvider.U2AttributeList == null)
             {
                 lAttrList = m_NativeProvider.GetAllAttributes(lTableName);
+            }
+            else
+            {
+                lAttrList = m_NativeProvider.U2AttributeList;
             }
 
             lRetValue.Tables.Add(lTableName.Replace("\"", string.Empty));
@@ -355,6 +361,10 @@ namespace U2.Data.Client.NativeAccess
             {
                 lAttrList = m_NativeProvider.GetAllAttributes(lFileName);
             }
+            else
+            {
+                lAttrList = m_NativeProvider.U2AttributeList;
+            }
 
             if (lAttrList == null)
             {
@@ -377,7 +387,7 @@ namespace U2.Data.Client.NativeAccess
                     SelectScalarExpression exp = se as SelectScalarExpression;
                     if (exp != null && qs.SelectElements != null && qs.SelectElements.Count > 0)
                     {
-                        if ((exp.Expression as ColumnReferenceExpression).ColumnType == ColumnType.Wildcard)
+                        if ((exp.Expression as ColumnReferenceExpression)?.ColumnType == ColumnType.Wildcard)
                         {
                             UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Info), "before FillColumns2()");
                             FillColumns2(lRetValue, qs, lStringBuilder, lColumnList, lAttrList);
@@ -453,8 +463,13 @@ namespace U2.Data.Client.NativeAccess
                 //FIX: Look at ColumnName first, which will have the aliased column name if it exists.
                 if (ie == null)
                 {
-                    ColumnReferenceExpression cre = (ColumnReferenceExpression)exp.Expression;
-                    if (cre.MultiPartIdentifier.Count == 1)
+                    ColumnReferenceExpression cre = exp.Expression as ColumnReferenceExpression;
+                    if (cre == null)
+                    {
+                        Literal lLit = exp.Expression as Literal;
+                        lAttribName = lLit != null ? lLit.Value : null;
+                    }
+                    else if (cre.MultiPartIdentifier.Count == 1)
                     {
                         lAttribName = cre.MultiPartIdentifier[0].Value;
                     }
@@ -561,11 +576,11 @@ namespace U2.Data.Client.NativeAccess
                 lColumnList.Add(lAttribName);
                 lRetValue.Columns.Add(lAttribName);
 
-                lStringBuilder.Append(lAttribName);
-                if (i < nCnt - 1)
+                if (lStringBuilder.Length > 0)
                 {
                     lStringBuilder.Append(", ");
                 }
+                lStringBuilder.Append(lAttribName);
             }
             UniTrace.ExitIf(UniTrace.GetTraceCond(TraceLevel.Info), "ExtractInformationFromSQL::FillColumns()");
         }
