@@ -167,7 +167,7 @@ namespace U2.Data.Client.U2Metadata
 
 		public List<U2ForeignKey> GetForeignKeysInternal(U2Connection pCon, string pPKCatalog, string pPKSchema, string pPKTableName, string pFKCatalog, string pFKSchema, string pFKTableName)
 		{
-			lock (this)
+			lock (m_CacheForeignKey)
 			{
 			UniTrace.EnterIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Info), "UVForeignKey:GetForeignKeysInternal");
         
@@ -186,7 +186,8 @@ namespace U2.Data.Client.U2Metadata
 					
 						string mdmSubr = string.Format("CALL *HS.FOREIGNKEY('{0}', '{1}', '{2}','{3}')", EscapeLiteral(pPKSchema), EscapeLiteral(pPKTableName), EscapeLiteral(pFKSchema), EscapeLiteral(pFKTableName));
 						cmd.CommandText = mdmSubr;
-						U2DataReader dr = cmd.ExecuteReader();
+						using (U2DataReader dr = cmd.ExecuteReader())
+						{
 						System.Data.DataTable schemaTable = dr.GetSchemaTable();
 						while (dr.Read())
 						{
@@ -318,6 +319,7 @@ namespace U2.Data.Client.U2Metadata
 								lresults = new List<U2ForeignKey>();
 								lresults.Add(pRow);
 							}
+						}
 						if (lresults != null) m_CacheForeignKey.Add(cacheKey, lresults);
 					}
 			

@@ -23,7 +23,7 @@ namespace U2.Data.Client.U2Metadata
 
 		public List<U2PrimaryKey> GetPrimaryKeysInternal(U2Connection pCon, string pSchema, string pTableName)
 		{
-			lock (this)
+			lock (m_CachePrimaryKey)
 			{
             UniTrace.EnterIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Info), "UVRoot:GetPrimaryKeysInternal");
 
@@ -55,7 +55,8 @@ namespace U2.Data.Client.U2Metadata
 							}
 
 						cmd.CommandText = mdmSubr;
-						U2DataReader dr = cmd.ExecuteReader();
+						using (U2DataReader dr = cmd.ExecuteReader())
+						{
 						System.Data.DataTable schemaTable = dr.GetSchemaTable();
 						while (dr.Read())
 						{
@@ -100,7 +101,7 @@ namespace U2.Data.Client.U2Metadata
 							}
 							if (dr["KEY_SEQ"] is System.DBNull)
 							{
-								pRow.Ordinal = System.Convert.ToByte(-1);
+								pRow.Ordinal = unchecked((byte)-1);
 							}
 							else
 							{
@@ -115,6 +116,7 @@ namespace U2.Data.Client.U2Metadata
 								pRow.PrimaryKeyName = (string)dr["PK_NAME"];
 							}
 							lresults.Add(pRow);
+						}
 						}
 						m_CachePrimaryKey.Add(cacheKey, lresults);
 					}
@@ -136,7 +138,10 @@ namespace U2.Data.Client.U2Metadata
 
 		public static void ClearCache()
 		{
-			m_CachePrimaryKey.Clear();
+			lock (m_CachePrimaryKey)
+			{
+				m_CachePrimaryKey.Clear();
+			}
 		}
 
 		/// <summary>
