@@ -464,7 +464,7 @@ namespace U2.Data.ClientTypes
 				input_ms = (pInputBuffer[23] - '0') * 10000;
 				input_ms += (pInputBuffer[24] - '0') * 1000;
 				input_ms += (pInputBuffer[25] - '0') * 100;
-				m_dtvalue_.AddTicks(input_ms);
+				m_dtvalue_ = m_dtvalue_.AddTicks(input_ms);
 				string format = "D6";
 				m_fraction = input_ms.ToString(format);
 			}
