@@ -30,9 +30,10 @@ namespace U2.Data.Client
             {
                 pdApiEntry(1150);
                 pdApiExit(1150);
-                if (base.Errors != null && ((U2Exception)base.Errors).Errors != null)
+                U2Exception u2Exception = base.Errors as U2Exception;
+                if (u2Exception != null && u2Exception.Errors != null)
                 {
-                    return ((U2Exception)base.Errors).Errors;
+                    return u2Exception.Errors;
                 }
                 return null;
             }
