@@ -451,9 +451,9 @@ namespace U2.Data.Client.EDMDesigner
             String lViewName = String.Empty;
             DataTable dt = new DataTable("Views");
 
-            if (m_ArgumentSchemaList.Count > 0)
+            if (m_ArgumentTableList.Count > 0)
             {
-                lViewName = m_ArgumentSchemaList[0];
+                lViewName = m_ArgumentTableList[0];
             }
             else
             {
@@ -658,7 +658,6 @@ namespace U2.Data.Client.EDMDesigner
             String tableType = string.Empty;
             List<U2Column> unfilteredColumnsList = lUVViewColumn.GetColumns(pConn, lSchema, "%", tableType);
 
-            unfilteredColumnsList.Clear();
             List<U2_EDM_Column> lU2_EDM_ColumnList = new List<U2_EDM_Column>();
 
             foreach (U2Column lU2Column in unfilteredColumnsList)
