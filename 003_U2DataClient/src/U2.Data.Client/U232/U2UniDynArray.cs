@@ -341,7 +341,7 @@ namespace U2.Data.ClientTypes
 
         public void Delete(int aField, int aValue, int aSubValue)
         {
-            this.CheckArrayState(false);
+            this.CheckArrayState(true);
             if (aField <= 0 || aField > this.m_DynArray.Count) {
                 return;
             }
@@ -1250,6 +1250,7 @@ namespace U2.Data.ClientTypes
             if (changeStringState)
             {
                 this.m_IsByteArrayActive = false;
+                this.m_IsDataSetCreated = false;
             }
         }
         private bool HasMarkCharacters(byte[] pByteArray)
