@@ -164,6 +164,8 @@ namespace U2.Data.Client
                         m_bEOF = true;
                         CloseDataReader();
                         pdTraceCodePath(1);
+                        pdFncExit(217);
+                        return iTotalCharCP;
                     }
                     else
                     {
