@@ -143,6 +143,9 @@ namespace BackEnd.Tests.U2
 			Assert.Equal(0, lRecord.Dcount(5));
 			Assert.Equal(0, lFile.Read("3").Dcount(3));
 			lRecord.Insert(3, 1, "555-0100");
+			UniDynArray lEmpty = lFile.Read("3");
+			lEmpty.Insert(3, 1, -1, lRecord.Extract(3, 1));
+			Assert.Equal("555-0100", lEmpty.Extract(3).StringValue);
 			lRecord.Replace(2, "Dallas");
 			lRecord.Delete(1);
 			lFile.Write("1", lRecord);

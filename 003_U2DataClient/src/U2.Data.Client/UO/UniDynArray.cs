@@ -912,7 +912,7 @@ namespace U2.Data.Client.UO
 					if(vv.Count > 0)
 						zv = (byte[])vv[0];
 
-					if((zv != null) && (vv.Count == 1) && (blank.Length == vv.Count))						
+					if((zv != null) && (vv.Count == 1) && (blank.Length == zv.Length))						
 					{												
 						vv[0] = pByteArray;						
 					}					
@@ -1517,7 +1517,7 @@ namespace U2.Data.Client.UO
 			List<string> subvaluevalue = new List<string>();
 
 			int fmcount = Regex.Matches(StringValue,FieldMarkAsString, RegexOptions.IgnoreCase).Count;
-			if(fmcount > 0)
+			if(fmcount > 0 || StringValue.Length > 0)
 			{
 				string[] fmarr = Regex.Split(StringValue,FieldMarkAsString);
 				foreach(string frd in fmarr)
@@ -1559,6 +1559,7 @@ namespace U2.Data.Client.UO
 									subvaluevalue.Add(svv);
 								}
 								theValue.Add(subvaluevalue);
+								subvaluevalue = new List<string>();
 							}
 							else
 							{
@@ -1566,6 +1567,7 @@ namespace U2.Data.Client.UO
 							}
 						}
 						theValue.Add(valuevalue);
+						valuevalue = new List<string>();
 					}
 					else
 						fieldvalue.Add(frd);
