@@ -185,8 +185,7 @@ namespace BackEnd.Tests.U2
 			Assert.Throws<UniFileException>(() => lFile.GetAkInfo("CITY"));
 			Assert.Equal("Function 27 failed: [U2][UCINET-UO][ErrorCode=30001] This Record was not found", lSession.LastServerError);
 			UniSelectList lList = lSession.CreateUniSelectList(1);
-			lList.SelectMatchingAK(lFile, "CITY", "Boston");
-			Assert.True(lList.LastRecordRead);
+			Assert.Throws<UniSelectListException>(() => lList.SelectMatchingAK(lFile, "CITY", "Boston"));
 		}
 
 		[Fact]

@@ -527,6 +527,13 @@ namespace U2.Data.Client.UO
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
                     m_UniReturnCode = InPacket.UniRPCPMessage.ReadInteger(0);
+                    if (m_UniReturnCode != 0)
+                    {
+                        UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(m_UniReturnCode));
+                        string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
+                        UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, UniTraceMessage);
+                        throw ue;
+                    }
                     m_UniSelStatus = InPacket.UniRPCPMessage.ReadInteger(1);
                     if (m_UniSelStatus == 1)
                     {
