@@ -443,15 +443,16 @@ namespace U2.Data.Client
             }
             else
             {
-                ReadBytesSpanBuffers(m_pScratchBuffer, 8);
-                pTargetBuffer[0] = m_pScratchBuffer[7];
-                pTargetBuffer[1] = m_pScratchBuffer[6];
-                pTargetBuffer[2] = m_pScratchBuffer[5];
-                pTargetBuffer[3] = m_pScratchBuffer[4];
-                pTargetBuffer[4] = m_pScratchBuffer[3];
-                pTargetBuffer[5] = m_pScratchBuffer[2];
-                pTargetBuffer[6] = m_pScratchBuffer[1];
-                pTargetBuffer[7] = m_pScratchBuffer[0];
+                byte* pScratchBuffer = stackalloc byte[8];
+                ReadBytesSpanBuffers(pScratchBuffer, 8);
+                pTargetBuffer[0] = pScratchBuffer[7];
+                pTargetBuffer[1] = pScratchBuffer[6];
+                pTargetBuffer[2] = pScratchBuffer[5];
+                pTargetBuffer[3] = pScratchBuffer[4];
+                pTargetBuffer[4] = pScratchBuffer[3];
+                pTargetBuffer[5] = pScratchBuffer[2];
+                pTargetBuffer[6] = pScratchBuffer[1];
+                pTargetBuffer[7] = pScratchBuffer[0];
             }
 
             return int64Value;
@@ -470,11 +471,12 @@ namespace U2.Data.Client
             }
             else
             {
-                ReadBytesSpanBuffers(m_pScratchBuffer, 4);
-                Data = ((m_pScratchBuffer[0] << 24) |
-                          (m_pScratchBuffer[1] << 16) |
-                          (m_pScratchBuffer[2] << 8) |
-                          (m_pScratchBuffer[3]));
+                byte* pScratchBuffer = stackalloc byte[4];
+                ReadBytesSpanBuffers(pScratchBuffer, 4);
+                Data = ((pScratchBuffer[0] << 24) |
+                          (pScratchBuffer[1] << 16) |
+                          (pScratchBuffer[2] << 8) |
+                          (pScratchBuffer[3]));
             }
             return Data;
         }
@@ -490,9 +492,10 @@ namespace U2.Data.Client
             }
             else
             {
-                ReadBytesSpanBuffers(m_pScratchBuffer, 2);
-                Data = (Int16)((m_pScratchBuffer[0] << 8) |
-                          (m_pScratchBuffer[1]));
+                byte* pScratchBuffer = stackalloc byte[2];
+                ReadBytesSpanBuffers(pScratchBuffer, 2);
+                Data = (Int16)((pScratchBuffer[0] << 8) |
+                          (pScratchBuffer[1]));
             }
             return Data;
         }
