@@ -1,7 +1,9 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using U2.Data.Client;
+using U2.Data.Client.UO;
 using Xunit;
 
 namespace BackEnd.Tests.U2
@@ -128,6 +130,23 @@ namespace BackEnd.Tests.U2
 				Assert.Contains("CUSTOMERS", Column(lConnection.GetSchema("Tables"), "TABLE_NAME"));
 				DataTable lColumns = lConnection.GetSchema("Columns", new[] { null, null, "CUSTOMERS" });
 				Assert.Equal(new[] { "@ID", "CITY", "NAME", "PHONES" }, Column(lColumns, "COLUMN_NAME"));
+			}
+		}
+
+		[Fact]
+		public void UseATSelectListsTheColumnsOfTheSelectPhrase()
+		{
+			Directory.CreateDirectory(Path.Combine(m_Data, "DEMO", "PHRASES"));
+			Directory.CreateDirectory(Path.Combine(m_Data, "DEMO", "D_PHRASES"));
+			using (U2Connection lConnection = Open(";AccessMode=Native;UseATSelect=true"))
+			{
+				UniDictionary lDictionary = lConnection.UniSession.CreateUniDictionary("PHRASES");
+				lDictionary.Write("@ID", "D\u00FE0");
+				lDictionary.Write("NAME", "D\u00FE1");
+				lDictionary.Write("CITY", "D\u00FE2");
+				lDictionary.Write("@", "PH\u00FENAME CITY");
+				lDictionary.Write("@SELECT", "PH\u00FENAME");
+				Assert.Equal(new[] { "NAME" }, Column(lConnection.GetSchema("Columns", new[] { null, null, "PHRASES" }), "COLUMN_NAME"));
 			}
 		}
 

@@ -62,9 +62,12 @@ namespace U2.Data.Client.U2Metadata
             UniTrace.EnterIf(UniTrace.GetTraceCond(UniTrace.UniTraceSwitch.TraceInfo), "UDAttribute:GetAttributesUsingUci");
 
             String lkey = pCon._dbcWrapper._mUciConnectionWrapper.ToString() + pU2Schema.SchemaName + pU2File.Name;
-            if (m_CacheUDAttribute.ContainsKey(lkey))
+            lock (m_CacheUDAttribute)
             {
-                return m_CacheUDAttribute[lkey];
+                if (m_CacheUDAttribute.ContainsKey(lkey))
+                {
+                    return m_CacheUDAttribute[lkey];
+                }
             }
 
             List<U2Attribute> lAttributes = new List<U2Attribute>();
@@ -109,7 +112,10 @@ namespace U2.Data.Client.U2Metadata
 
                 }
 
-                m_CacheUDAttribute.Add(lkey, lAttributes);
+                lock (m_CacheUDAttribute)
+                {
+                    m_CacheUDAttribute[lkey] = lAttributes;
+                }
             }
             catch (Exception pEx)
             {
@@ -129,9 +135,12 @@ namespace U2.Data.Client.U2Metadata
             UniTrace.EnterIf(UniTrace.GetTraceCond(UniTrace.UniTraceSwitch.TraceInfo), "UDAttribute:GetAttributesUsingUci");
 
             String lkey = pCon._dbcWrapper._mUciConnectionWrapper.ToString() + pU2Schema.SchemaName + pU2File.Name;
-            if (m_CacheUDAttribute.ContainsKey(lkey))
+            lock (m_CacheUDAttribute)
             {
-                return m_CacheUDAttribute[lkey];
+                if (m_CacheUDAttribute.ContainsKey(lkey))
+                {
+                    return m_CacheUDAttribute[lkey];
+                }
             }
 
             List<U2Attribute> lAttributes = new List<U2Attribute>();
@@ -332,7 +341,10 @@ namespace U2.Data.Client.U2Metadata
                    
                 }
               
-                m_CacheUDAttribute.Add(lkey, lAttributes);
+                lock (m_CacheUDAttribute)
+                {
+                    m_CacheUDAttribute[lkey] = lAttributes;
+                }
             }
             catch (Exception pEx)
             {
@@ -612,7 +624,7 @@ namespace U2.Data.Client.U2Metadata
                             UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceInfo, "else if (m_ATSelectVariableList.Count > 0 && m_ATVariableList.Count > 0)");
                             foreach (var item in lAttributes_clone)
                             {
-                                if (!m_ATVariableList.Exists(p => p == item.Name))
+                                if (!m_ATSelectVariableList.Exists(p => p == item.Name))
                                 {
                                     lAttributes.Remove(item);
                                 }
@@ -1051,7 +1063,7 @@ namespace U2.Data.Client.U2Metadata
                         UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceInfo, "else if (m_ATSelectVariableList.Count > 0 && m_ATVariableList.Count > 0)");
                         foreach (var item in lAttributes_clone)
                         {
-                            if (!m_ATVariableList.Exists(p => p == item.Name))
+                            if (!m_ATSelectVariableList.Exists(p => p == item.Name))
                             {
                                 lAttributes.Remove(item);
                             }
