@@ -767,6 +767,10 @@ namespace U2.Data.Client
             dataTable.Columns.Add(U2MetaDataColumnNames.TableType);
             dataTable.Columns.Add(U2MetaDataColumnNames.Remarks);
           }
+          else
+          {
+            throw;
+          }
         }
 
         if (dataTable.Columns.Contains("TABLE_CAT"))
@@ -864,6 +868,10 @@ namespace U2.Data.Client
             dataTable.Columns.Add(U2MetaDataColumnNames.TableName);
             dataTable.Columns.Add(U2MetaDataColumnNames.TableType);
             dataTable.Columns.Add(U2MetaDataColumnNames.Remarks);
+          }
+          else
+          {
+            throw;
           }
         }
 
@@ -1559,7 +1567,7 @@ namespace U2.Data.Client
     {
       pdFncEntry1(1300, PD_TYPE_STRING, 0, U2PoolManager.DumpObjectArrayAsString(restrictionValues));
       string[] includedRestrictons = ValidateRestrictions(
-                U2MetaDataCollectionNames.TablePrivileges, restrictionValues);
+                U2MetaDataCollectionNames.ColumnPrivileges, restrictionValues);
 
       //CatalogName
       HandleCatalogRestriction(includedRestrictons[0]);

@@ -90,6 +90,7 @@ namespace BackEnd.Tests.U2
 				Assert.Equal("DEMO FISH demo ALL YES", string.Join(" ", Assert.Single(lPrivileges.Rows.Cast<DataRow>()).ItemArray.Where(v => v is string s && s.Length > 0)));
 				Assert.Equal(new[] { "FISH", "LAKES" }, Column(lConnection.GetSchema("TablePrivileges"), "TABLE_NAME"));
 				Assert.Empty(lConnection.GetSchema("TablePrivileges", new[] { null, null, "NONE" }).Rows);
+				Assert.Empty(lConnection.GetSchema("ColumnPrivileges", new[] { null, null, "FISH", "ID" }).Rows);
 			}
 		}
 
