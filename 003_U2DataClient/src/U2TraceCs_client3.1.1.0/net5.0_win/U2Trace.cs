@@ -34,7 +34,7 @@ public class U2Trace
 
         }
         String stmp = space +
-            TraceID.TraceStr[fnc] + " fnc entry ";
+            TraceID.TraceStr[GetFncIDFromECFID(fnc)] + " fnc entry ";
         UniTrace.EnterIf(UniTrace.GetTraceCond(TraceLevel.Verbose), stmp);
         if (!bU2Trace)
         {
@@ -316,7 +316,7 @@ public class U2Trace
             Console.WriteLine(space + TraceID.TraceStr[fnc] + " fnc exit, rc = " + rc.ToString());
         }
         String stmp = space +
-            TraceID.TraceStr[fnc] + " fnc exit, rc = " + rc.ToString();
+            TraceID.TraceStr[GetFncIDFromECFID(fnc)] + " fnc exit, rc = " + rc.ToString();
         UniTrace.ExitIf(UniTrace.GetTraceCond(TraceLevel.Verbose), stmp);
         if (!bU2Trace)
         {
