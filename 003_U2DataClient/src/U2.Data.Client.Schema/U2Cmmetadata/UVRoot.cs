@@ -35,9 +35,12 @@ namespace U2.Data.Client.U2Metadata
 		{
 			List<U2SQLTAB> lRowFileList;
 			string lDBName = pCon.Database;
-			if (m_U2SQLTABList.TryGetValue(lDBName, out lRowFileList))
+			lock (m_U2SQLTABList)
 			{
-				return lRowFileList;
+				if (m_U2SQLTABList.TryGetValue(lDBName, out lRowFileList))
+				{
+					return lRowFileList;
+				}
 			}
 			lRowFileList = new List<U2SQLTAB>();
 			try
@@ -69,7 +72,10 @@ namespace U2.Data.Client.U2Metadata
 			{
 				UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Error), "GetU2SQLTAB:" + e.Message + e.StackTrace);
 			}
-			m_U2SQLTABList[lDBName] = lRowFileList;
+			lock (m_U2SQLTABList)
+			{
+				m_U2SQLTABList[lDBName] = lRowFileList;
+			}
 			return lRowFileList;
 		}
 	}

@@ -17,7 +17,10 @@ namespace U2.Data.Client.U2Metadata
 
         public static void ClearCache()
         {
-            m_CacheU2Files.Clear();
+            lock (m_CacheU2Files)
+            {
+                m_CacheU2Files.Clear();
+            }
         }
 
         public UVFile()
@@ -78,11 +81,17 @@ namespace U2.Data.Client.U2Metadata
             try
             {
                 string key = pUniSession.UserName + pUniSession.Password + pUniSession.HostName + pUniSession.ServerType + pUniSession.RpcServiceType + pU2Account.AccountName;
-                if (m_CacheU2Files.ContainsKey(key))
+                List<U2File> cached;
+                bool found;
+                lock (m_CacheU2Files)
+                {
+                    found = m_CacheU2Files.TryGetValue(key, out cached);
+                }
+                if (found)
                 {
                     string str = "return cache value in UVFile::public List<U2File> GetFiles(UniSession pUniSession,U2Account pU2Account, U2Schema pU2Schema)";
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Warning), str);
-                    return m_CacheU2Files[key];
+                    return cached;
                 }
                 else
                 {
@@ -122,7 +131,10 @@ namespace U2.Data.Client.U2Metadata
                             continue;
                         }
                     }
-                    m_CacheU2Files.Add(key, u2FileList);
+                    lock (m_CacheU2Files)
+                    {
+                        m_CacheU2Files[key] = u2FileList;
+                    }
                 }
             }
             catch (Exception lex)
@@ -151,11 +163,17 @@ namespace U2.Data.Client.U2Metadata
             {
                 string key = pUniSession.UserName + pUniSession.Password + pUniSession.HostName + pUniSession.ServerType + pUniSession.RpcServiceType + pU2Account.AccountName;
 
-                if (m_CacheU2Files.ContainsKey(key))
+                List<U2File> cached;
+                bool found;
+                lock (m_CacheU2Files)
+                {
+                    found = m_CacheU2Files.TryGetValue(key, out cached);
+                }
+                if (found)
                 {
                     string str = "return cache value in UVFile::public List<U2File> GetFiles(UniSession pUniSession,U2Account pU2Account, U2Schema pU2Schema)";
                     UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Warning), str);
-                    return m_CacheU2Files[key];
+                    return cached;
                 }
 
                 int iargCount = 4;
@@ -257,7 +275,10 @@ namespace U2.Data.Client.U2Metadata
                         continue;
                     }
                 }
-                m_CacheU2Files.Add(key, u2FileList);
+                lock (m_CacheU2Files)
+                {
+                    m_CacheU2Files[key] = u2FileList;
+                }
             }
             catch (Exception ex)
             {
