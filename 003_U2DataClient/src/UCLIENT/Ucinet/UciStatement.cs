@@ -1005,11 +1005,13 @@ namespace U2.Data.Client.Ucinet
 
 			if (pSQL.Contains("DeleteRule"))
 			{
-				pSQL = "call *HS.OLEDBINFO('KEYS', '', 'CUSTOMER2', '', '', '1', '', 0, 2)";
+				GetSchemaAndTableUV(string.Empty, ref lSchema, ref lTable);
+				pSQL = string.Format("call *HS.OLEDBINFO('KEYS', '{0}', '{1}', '', '', '1', '', 0, 2)", EscapeSqlLiteral(lSchema), EscapeSqlLiteral(lTable));
 			}
 			else if (pSQL.Contains("LINQ EDM U2 GET COLUMNS_VIEWS") && pSQL.IndexOf("LINQ EDM U2 GET TABLES") == -1)
 			{
-				pSQL = "call *HS.OLEDBINFO('COLS', '.', 'CUSTOMER2', '', '', '1', '', 0, 2)";
+				GetSchemaAndTableUV(".", ref lSchema, ref lTable);
+				pSQL = string.Format("call *HS.OLEDBINFO('COLS', '{0}', '{1}', '', '', '1', '', 0, 2)", EscapeSqlLiteral(lSchema), EscapeSqlLiteral(lTable));
 			}
 			else if (pSQL.Contains("LINQ EDM U2 GET COLUMNS_TABLES"))
 			{
@@ -1105,6 +1107,13 @@ namespace U2.Data.Client.Ucinet
 				}
 				pSQL = string.Format("call *HS.OLEDBINFO('TABS', '{0}', '', '', 'TABLE', '1', '', 0, 2)", EscapeSqlLiteral(lSchema)); 
 			}
+		}
+
+		private void GetSchemaAndTableUV(string pDefaultSchema, ref string lSchema, ref string lTable)
+		{
+			object[] outValues = GetUciOutputParametersValues();
+			lSchema = (outValues.Length >= 2 && !UciConnection.IsU2File) ? (String)outValues[0] : pDefaultSchema;
+			lTable = (outValues.Length >= 2) ? (String)outValues[1] : ((outValues.Length == 1) ? (String)outValues[0] : string.Empty);
 		}
 
 		private string StripBracketNotInQuoting(string pSQL)
