@@ -481,7 +481,8 @@ namespace U2.Data.Client.U2Metadata
 
                  // IS_NULLABLE
                  o = GetItemFromReader(dr, "Column14");
-                 lval.IsNullableAsBoolean = true;
+                 bool lIsPrimaryKey = lst.Exists(p => p == lval.Name);
+                 lval.IsNullableAsBoolean = !lIsPrimaryKey;
                  if (o is DBNull == false)
                  {
                      if((string)o == "NO")
@@ -491,7 +492,7 @@ namespace U2.Data.Client.U2Metadata
                      }
                      else
                      {
-                        lval.IsNullableAsBoolean = true;
+                        lval.IsNullableAsBoolean = !lIsPrimaryKey;
                         lval.IsNullable = "YES";
                      }
                  }

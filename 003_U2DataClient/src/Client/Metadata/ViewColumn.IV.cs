@@ -279,7 +279,8 @@ using U2.Data.Client.Common;
                     }
 
                     o = GetItemFromReader(dr, @"Column14");
-                    lU2Column.IsNullableAsBoolean = true;
+                    bool lIsPrimaryKey = lPKColumns.Exists(p => p == lU2Column.Name);
+                    lU2Column.IsNullableAsBoolean = !lIsPrimaryKey;
                     if (!(o is System.DBNull))
                     {
                         if ((string)o == @"NO" || lU2Column.Ordinal == 0)
@@ -290,7 +291,7 @@ using U2.Data.Client.Common;
                         }
                         else
                         {
-                            lU2Column.IsNullableAsBoolean = true;
+                            lU2Column.IsNullableAsBoolean = !lIsPrimaryKey;
                             lU2Column.IsNullable = @"YES";
                         }
                     }
