@@ -272,13 +272,13 @@ namespace U2.Data.Client.UO {
         /// </summary>
         public const int IK_WRITE = 0;
         public const int IK_WRITEW = IK_WRITE | IK_WAIT; /* 0|1 wait for lock release if locked */
-        public const int IK_WRITEU = IK_WRITE | IK_READL | IK_WAIT; /* write with lock update */
+        public const int IK_WRITEU = IK_WRITE | IK_READU | IK_WAIT; /* write with lock update */
 
         /// <summary>
         /// Refer method {@link UODotNet.UniFile#GetFileHandle(int)} for more information.
         /// </summary>
         public const int IK_DATA = 0;
-        public const int IK_DICT = 0;
+        public const int IK_DICT = 1;
 
         // UORExecute Return Argument
         public const int RESULT_ARG_NO = 0;
