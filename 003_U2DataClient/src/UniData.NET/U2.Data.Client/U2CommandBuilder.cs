@@ -242,6 +242,7 @@ namespace U2.Data.Client
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			cmd._isPrepared = true;
 			U2Trace.ApiRetcode(453);
@@ -360,6 +361,7 @@ namespace U2.Data.Client
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			finally
 			{
