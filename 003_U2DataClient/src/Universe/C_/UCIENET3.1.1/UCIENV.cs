@@ -369,7 +369,9 @@ namespace U2.Data.Client.Ucinet
 					lUciConnection.UserName = lUserName;
 					lUciConnection.Password = lPassword;
 					lUciConnection.U2Connection = pU2Connection;
-					lUciConnection.IsAsync = pU2Connection.m_bIsAsync;
+					if (pU2Connection != null) {
+						lUciConnection.IsAsync = pU2Connection.m_bIsAsync;
+					}
 					lUciConnection.IsNF1 = lIsNF1;
 					lUciConnection.IsCacheMetaDataOnConnection = lIsCacheMetadataOnConnection;
 					lUciConnection.UniRPCConnection.UseSameSocketOnClose = lUseSameSocketOnClose;
