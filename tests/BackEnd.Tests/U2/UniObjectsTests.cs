@@ -53,6 +53,7 @@ namespace BackEnd.Tests.U2
 			Assert.Equal("Berlin", lFile.ReadField("2", 2).StringValue);
 			lFile.WriteNamedField("2", "CITY", lSession.CreateUniDynArray("Paris"));
 			Assert.Equal("Paris", lFile.ReadNamedField("2", "CITY").StringValue);
+			Assert.Equal("Paris", lSession.CreateUniFile("CUSTOMERS").ReadNamedFields("2", new[] { "CITY" }).StringValue);
 			Assert.Equal("Bob Jones" + FM + "Paris" + FM + "555-0201", lFile.Read("2").StringValue);
 		}
 

@@ -1548,7 +1548,7 @@ namespace U2.Data.Client.UO
         UniTrace.EnterIf (UniTrace.UniTraceSwitch.TraceInfo, " UniFile::ReadNamedField( string  aRecordID, string aFieldName )");
 
         // Check the entry conditions!
-        CheckEntryConditions (THROW_EXCEPTION, CHECK_RECORD);
+        CheckEntryConditions (THROW_EXCEPTION, NO_RECORD);
 
         string[] strKeyArray = new string[] {pRecordID};
         UniDataSet uniDataSet = ReadRecords (strKeyArray, pFieldNames, 0);
