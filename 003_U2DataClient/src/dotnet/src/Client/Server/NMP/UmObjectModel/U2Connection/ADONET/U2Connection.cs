@@ -347,18 +347,18 @@ namespace U2.Data.Client
 				cmd.Parameters.Add(docPropertyParam);
 				for (int i = 1; i < docCount; i++)
 				{
-					locationParam.Value = (schemaLocations != null && schemaLocations.Length > i) ? schemaLocations[i] : null;
-					contentParam.Value = ReadXmlSource(docUrls[i], sourceKind);
-					if (docPropertyUrls != null && docPropertyUrls.Length > i && docPropertyUrls[i] != null)
-					{
-						docPropertyParam.Value = ReadXmlSource(docPropertyUrls[i], sourceKind);
-					}
-					else
-					{
-						docPropertyParam.Value = null;
-					}
 					try
 					{
+						locationParam.Value = (schemaLocations != null && schemaLocations.Length > i) ? schemaLocations[i] : null;
+						contentParam.Value = ReadXmlSource(docUrls[i], sourceKind);
+						if (docPropertyUrls != null && docPropertyUrls.Length > i && docPropertyUrls[i] != null)
+						{
+							docPropertyParam.Value = ReadXmlSource(docPropertyUrls[i], sourceKind);
+						}
+						else
+						{
+							docPropertyParam.Value = null;
+						}
 						cmd.ExecuteNonQuery();
 					}
 					catch (Exception e)
@@ -377,18 +377,18 @@ namespace U2.Data.Client
 				cmd.Parameters.Add(schemaParam);
 				cmd.Parameters.Add(nameParam);
 				U2Parameter schemaPropertyParam = cmd.Parameters.Add("SCHEMAPROPERTIES", U2Type.Blob);
-				if (schemaPropertyUrl != null && schemaPropertyUrl.Length > 0)
-				{
-					schemaPropertyParam.Value = ConvertXmlReaderToBytes(XmlReader.Create(schemaPropertyUrl));
-				}
-				else
-				{
-					schemaPropertyParam.Value = DBNull.Value;
-				}
 				U2Parameter decompositionParam = cmd.Parameters.Add("USEDFORDECOMPOSITION", U2Type.Integer);
 				decompositionParam.Value = isUsedForDecomposition ? 1 : 0;
 				try
 				{
+					if (schemaPropertyUrl != null && schemaPropertyUrl.Length > 0)
+					{
+						schemaPropertyParam.Value = ConvertXmlReaderToBytes(XmlReader.Create(schemaPropertyUrl));
+					}
+					else
+					{
+						schemaPropertyParam.Value = DBNull.Value;
+					}
 					cmd.ExecuteNonQuery();
 				}
 				catch (Exception e)
@@ -574,7 +574,7 @@ namespace U2.Data.Client
 					foreach (U2XsrComponent xsrComponent in components)
 					{
 						pdTraceCodePath(30);
-						if (xsrComponent._targetNamespace == null || xsrComponent._targetNamespace == string.Empty)
+						if (!xsrComponent._bConsumed && (xsrComponent._targetNamespace == null || xsrComponent._targetNamespace == string.Empty))
 						{
 							pdTraceCodePath(33);
 							AddXsrComponent(schemaSetOrCol, xsrComponent, bSchemaSet, resolver);
