@@ -498,6 +498,14 @@ namespace U2.Data.Client.UO
             UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(m_UniReturnCode) + " : "+ m_lastServerError);
             string msg1 = e1.Message + " Source: " + e1.Source + " Method: void Connect()";
             UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
+            try
+            {
+              m_Conn.Close();
+            }
+            catch (UniRPCConnectionException closeE)
+            {
+              UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, "Error closing connection:" + closeE.Message);
+            }
             throw e1;
           }
 
