@@ -39,7 +39,7 @@ namespace U2.Data.Client.U2Metadata {
      UVAccount ll_UVAccount = new UVAccount();
      lU2Account_collection = ll_UVAccount.GetAccountsUsingUci(lcon);
     }
-    else if (pServerType == "udcs") {
+    else if (pServerType == "udcs" || pServerType == "unidata") {
      using (Client.UO.UniSession ll_UniSession = new U2.Data.Client.UO.UniSession("")) {
       UDAccount ll_UDAccount = new UDAccount();
       lU2Account_collection = ll_UDAccount.GetAccounts(ll_UniSession);
@@ -790,7 +790,7 @@ namespace U2.Data.Client.U2Metadata {
      lU2Attribute_collection = ll_UVattr.GetAttributesUsingUci(lcon, pU2Account, pU2Schema, pU2File);
     }
    }
-   else if (pU2Account.ServerType == "udcs") {
+   else if (pU2Account.ServerType == "udcs" || pU2Account.ServerType == "unidata") {
     UDAttribute ll_UDattr = new UDAttribute();
     U2.Data.Client.UO.UniSession ll_UniSession = GetActiveSession(pU2Account);
     lU2Attribute_collection = ll_UDattr.GetAttributes(ll_UniSession, pU2Account, pU2Schema, pU2File);
