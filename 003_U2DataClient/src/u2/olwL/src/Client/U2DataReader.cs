@@ -762,7 +762,7 @@ namespace U2.Data.Client {
         public override void Close() {
             pdFncEntry(130);
 
-            if (_bNullConnect) 
+            if (_bNullConnect && _cmdWrapper != null) 
             {
                 // We need to pass this parameter only if _bNullConnect is true which is executed only while Removing RsRef
                 _cmdWrapper._connection.DelRsRef(this);	// if we refcounted the conn, remove it
@@ -842,7 +842,10 @@ namespace U2.Data.Client {
                             U2Trace.FncData(100, 91, Connection != null);
                             // command include reset before the connection is reset because the output 
                             // parameters are invalid now, we have to clear them to be null
-                            command.Parameters.BindingIsValid = false;
+                            if (command != null)
+                            {
+                                command.Parameters.BindingIsValid = false;
+                            }
 
                             if (Connection != null)
                             {
