@@ -50,7 +50,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine
 			ParameterExpression parameterExpression3 = global::System.Linq.Expressions.Expression.Parameter(typeof(int), "offset");
 			ParameterExpression parameterExpression4 = global::System.Linq.Expressions.Expression.Parameter(typeof(int), "length");
 			ParameterExpression parameterExpression5 = global::System.Linq.Expressions.Expression.Parameter(typeof(byte), "bidiLevel");
-			return global::System.Linq.Expressions.Expression.Lambda<Func<IList<TDXGlyph>, string, int, int, byte, TDXCluster>>((global::System.Linq.Expressions.Expression)global::System.Linq.Expressions.Expression.New(constructor, parameterExpression, (global::System.Linq.Expressions.Expression)global::System.Linq.Expressions.Expression.New(constructor2, parameterExpression2, parameterExpression3, parameterExpression4), global::System.Linq.Expressions.Expression.New(constructor3, global::System.Linq.Expressions.Expression.Constant(Enum.Parse(type3, "Neutral"), type3), global::System.Linq.Expressions.Expression.Constant(' ')), parameterExpression5, global::System.Linq.Expressions.Expression.Constant(false)), parameterExpression, parameterExpression2, parameterExpression3, parameterExpression4, parameterExpression5).Compile();
+			return global::System.Linq.Expressions.Expression.Lambda<Func<IList<TDXGlyph>, string, int, int, byte, TDXCluster>>(global::System.Linq.Expressions.Expression.New(constructor, parameterExpression, global::System.Linq.Expressions.Expression.New(constructor2, parameterExpression2, parameterExpression3, parameterExpression4), global::System.Linq.Expressions.Expression.New(constructor3, global::System.Linq.Expressions.Expression.Constant(Enum.Parse(type3, "Neutral"), type3), global::System.Linq.Expressions.Expression.Constant(' ')), parameterExpression5, global::System.Linq.Expressions.Expression.Constant(false)), parameterExpression, parameterExpression2, parameterExpression3, parameterExpression4, parameterExpression5).Compile();
 		}
 
 		private static Func<ushort, float, float, float, TDXGlyph> CreateDelegateFor_CreateDXGlyph()
@@ -62,7 +62,7 @@ namespace DevExpress.CrossPlatform.Printing.DrawingEngine
 			ParameterExpression parameterExpression2 = global::System.Linq.Expressions.Expression.Parameter(typeof(float), "advance");
 			ParameterExpression parameterExpression3 = global::System.Linq.Expressions.Expression.Parameter(typeof(float), "xOffset");
 			ParameterExpression parameterExpression4 = global::System.Linq.Expressions.Expression.Parameter(typeof(float), "yOffset");
-			return global::System.Linq.Expressions.Expression.Lambda<Func<ushort, float, float, float, TDXGlyph>>((global::System.Linq.Expressions.Expression)global::System.Linq.Expressions.Expression.New(constructor2, parameterExpression, parameterExpression2, global::System.Linq.Expressions.Expression.New(constructor, parameterExpression3, parameterExpression4)), parameterExpression, parameterExpression2, parameterExpression3, parameterExpression4).Compile();
+			return global::System.Linq.Expressions.Expression.Lambda<Func<ushort, float, float, float, TDXGlyph>>(global::System.Linq.Expressions.Expression.New(constructor2, parameterExpression, parameterExpression2, global::System.Linq.Expressions.Expression.New(constructor, parameterExpression3, parameterExpression4)), parameterExpression, parameterExpression2, parameterExpression3, parameterExpression4).Compile();
 		}
 
 		private static ConstructorInfo GetConstructor(Type type, params Type[] parameterTypes)
