@@ -266,7 +266,7 @@ namespace DevExpress.DashboardAspNetCore {
             return Request.QueryString.Value.Replace("?", string.Empty).Split('&', StringSplitOptions.RemoveEmptyEntries).Select(pair => {
                 var data = pair.Split('=');
                 return new { key = data[0], value = data[1] };
-            }).ToDictionary(pair => (string)pair.key, pair => HttpUtility.UrlDecode(pair.value));
+            }).ToDictionary(pair => pair.key, pair => HttpUtility.UrlDecode(pair.value));
         }
         async Task<string> GetRequestBody() {
             using(var reader = new StreamReader(Request.Body)) {
