@@ -204,7 +204,7 @@ namespace U2Server
 					for (int i = 0; i < lFrom.Length; i++)
 					{
 						byte[] lValue = lRow[lFrom[i]];
-						lCommand.Parameters.AddWithValue("$" + (i + 1), lValue.Length == 1 && lValue[0] == SQL_NULL ? DBNull.Value : (object)s_Latin1.GetString(lValue));
+						lCommand.Parameters.AddWithValue("$" + (i + 1), lValue.Length == 1 && lValue[0] == SQL_NULL ? DBNull.Value : s_Latin1.GetString(lValue));
 					}
 					lCommand.ExecuteNonQuery();
 				}

@@ -417,7 +417,7 @@ namespace U2Server
 			for (int i = 0; i < pCursor.ParamCount; i++)
 			{
 				byte[] lValue = i < pCursor.Values.Count ? pCursor.Values[i] : null;
-				object lBound = lValue == null || (lValue.Length == 1 && lValue[0] == SQL_NULL) ? DBNull.Value : (object)s_Latin1.GetString(lValue);
+				object lBound = lValue == null || (lValue.Length == 1 && lValue[0] == SQL_NULL) ? DBNull.Value : s_Latin1.GetString(lValue);
 				pCursor.Command.Parameters.AddWithValue("?" + (i + 1), lBound is string lText && pCursor.ParamTypes.TryGetValue(i + 1, out int lType) ? DateValue(lText, lType) : lBound);
 			}
 		}

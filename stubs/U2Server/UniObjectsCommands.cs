@@ -94,7 +94,7 @@ namespace U2Server
 		internal static void Register(Dictionary<int, U2Handler> h)
 		{
 			h[12] = Execute;
-			h[13] = (s, q, r) => r.WriteInteger(0, (int)UniObjectsTokens.E_NO_ACTIVE_EXECUTE);
+			h[13] = (s, q, r) => r.WriteInteger(0, UniObjectsTokens.E_NO_ACTIVE_EXECUTE);
 			h[15] = CallSubroutine;
 			h[25] = GetAtVariable;
 			h[50] = (s, q, r) =>
@@ -104,11 +104,11 @@ namespace U2Server
 				{
 					s.UserReturnCode = q.ReadByteArray(2);
 				}
-				r.WriteInteger(0, lSettable ? 0 : (int)UniObjectsTokens.E_INVALID_VARIABLE_NAME);
+				r.WriteInteger(0, lSettable ? 0 : UniObjectsTokens.E_INVALID_VARIABLE_NAME);
 			};
 			h[26] = (s, q, r) => Convert(q, r, false);
 			h[33] = (s, q, r) => Convert(q, r, true);
-			h[31] = (s, q, r) => r.WriteInteger(0, s.Store.Lock(TaskLock(q), s, false, false) ? 0 : (int)UniObjectsTokens.E_LOCKED);
+			h[31] = (s, q, r) => r.WriteInteger(0, s.Store.Lock(TaskLock(q), s, false, false) ? 0 : UniObjectsTokens.E_LOCKED);
 			h[59] = (s, q, r) => { s.Store.Release(TaskLock(q), s); r.WriteInteger(0, 0); };
 			h[57] = Transaction;
 			h[75] = (s, q, r) => { r.WriteInteger(0, 0); r.WriteInteger(1, 1); r.WriteInteger(2, 1); };
@@ -119,7 +119,7 @@ namespace U2Server
 			{
 				int lCategory = q.ReadInteger(1);
 				bool lKnown = lCategory >= UniObjectsTokens.UVT_NLS_TIME && lCategory <= UniObjectsTokens.UVT_NLS_COLLATE;
-				r.WriteInteger(0, lKnown ? 0 : (int)UniObjectsTokens.E_UVR_NLS_LOCALE_CATEGORY_NOT_FOUND);
+				r.WriteInteger(0, lKnown ? 0 : UniObjectsTokens.E_UVR_NLS_LOCALE_CATEGORY_NOT_FOUND);
 				r.WriteByteArray(1, U2Store.Bytes(lKnown ? s.Locales[lCategory] : ""));
 			};
 		}
@@ -148,7 +148,7 @@ namespace U2Server
 					break;
 				default:
 					pSession.SystemReturnCode = -1;
-					pReply.WriteInteger(0, (int)UniObjectsTokens.E_UVE_VOC_NO_VOC_RECORD);
+					pReply.WriteInteger(0, UniObjectsTokens.E_UVE_VOC_NO_VOC_RECORD);
 					return;
 			}
 			if (lQuery.Error != null)
@@ -229,7 +229,7 @@ namespace U2Server
 			Action<U2ServerSession, string[]> lSubroutine = U2Xml.Subroutine(lName, out int lArgCount) ?? UciCatalog.Subroutine(lName, out lArgCount);
 			if (lSubroutine == null || lArgCount != lArgs.Length)
 			{
-				pReply.WriteInteger(0, lSubroutine == null ? (int)UniObjectsTokens.E_SR_NOT_FOUND : (int)UniObjectsTokens.E_WRONG_NUMBER_ARGUMENTS);
+				pReply.WriteInteger(0, lSubroutine == null ? UniObjectsTokens.E_SR_NOT_FOUND : UniObjectsTokens.E_WRONG_NUMBER_ARGUMENTS);
 				return;
 			}
 			lSubroutine(pSession, lArgs);
@@ -258,7 +258,7 @@ namespace U2Server
 				case UniObjectsTokens.AT_SCHEMA: lValue = U2Store.Bytes(pSession.Account); break;
 				case UniObjectsTokens.NUM_AT_VARIABLES: lValue = U2Store.Bytes(pSession.Transactions.Count.ToString()); break;
 				default:
-					pReply.WriteInteger(0, (int)UniObjectsTokens.E_INVALID_VARIABLE_NAME);
+					pReply.WriteInteger(0, UniObjectsTokens.E_INVALID_VARIABLE_NAME);
 					return;
 			}
 			pReply.WriteInteger(0, 0);
@@ -301,7 +301,7 @@ namespace U2Server
 			}
 			else
 			{
-				Status(pReply, (int)UniObjectsTokens.E_EINVAL, 1);
+				Status(pReply, UniObjectsTokens.E_EINVAL, 1);
 				return;
 			}
 			Status(pReply, 0, 0);
@@ -320,7 +320,7 @@ namespace U2Server
 			lName = lName == "DEFAULT" ? DEFAULT_MAP : lName;
 			if (!s_Maps.Contains(lName))
 			{
-				pReply.WriteInteger(0, (int)UniObjectsTokens.E_UVR_NLS_MAP_NOT_FOUND);
+				pReply.WriteInteger(0, UniObjectsTokens.E_UVR_NLS_MAP_NOT_FOUND);
 				return;
 			}
 			pSession.MapName = lName;
@@ -340,12 +340,12 @@ namespace U2Server
 			lName = lName == "DEFAULT" ? DEFAULT_LOCALE : lName;
 			if (lCategory != -1 && (lCategory < UniObjectsTokens.UVT_NLS_TIME || lCategory > UniObjectsTokens.UVT_NLS_COLLATE))
 			{
-				pReply.WriteInteger(0, (int)UniObjectsTokens.E_UVR_NLS_LOCALE_CATEGORY_NOT_FOUND);
+				pReply.WriteInteger(0, UniObjectsTokens.E_UVR_NLS_LOCALE_CATEGORY_NOT_FOUND);
 				return;
 			}
 			if (!s_Locales.Contains(lName))
 			{
-				pReply.WriteInteger(0, (int)UniObjectsTokens.E_UVR_NLS_LOCALE_NOT_FOUND);
+				pReply.WriteInteger(0, UniObjectsTokens.E_UVR_NLS_LOCALE_NOT_FOUND);
 				return;
 			}
 			for (int i = UniObjectsTokens.UVT_NLS_TIME; i <= UniObjectsTokens.UVT_NLS_COLLATE; i++)

@@ -60,7 +60,7 @@ namespace U2Server
 				}
 				else
 				{
-					r.WriteInteger(0, (int)UniObjectsTokens.E_EINVAL);
+					r.WriteInteger(0, UniObjectsTokens.E_EINVAL);
 				}
 			};
 		}
@@ -75,7 +75,7 @@ namespace U2Server
 			string lPath = lFile == null ? null : pSession.Store.RecordPath(lFile, U2Store.Text(pRequest.ReadByteArray(2)));
 			if (lPath == null || (!File.Exists(lPath) && pRequest.ReadInteger(3) != 1))
 			{
-				pReply.WriteInteger(0, (int)UniObjectsTokens.E_ENOENT);
+				pReply.WriteInteger(0, UniObjectsTokens.E_ENOENT);
 				return;
 			}
 			int lHandle = pSession.NextHandle++;
@@ -120,7 +120,7 @@ namespace U2Server
 			long lPosition = pRequest.ReadInteger(2) + (lFrom == 1 ? pStream.Position : lFrom == 2 ? pStream.Length : 0);
 			if (lPosition < 0)
 			{
-				pReply.WriteInteger(0, (int)UniObjectsTokens.E_SEEK_FAILED);
+				pReply.WriteInteger(0, UniObjectsTokens.E_SEEK_FAILED);
 				return;
 			}
 			pStream.Position = lPosition;
