@@ -2928,8 +2928,8 @@ namespace U2.Data.Client
           }
         }
 
-        pdFncData2(1181, 10, PD_TYPE_SINT, 0, (int)(columns.Count),
-                PD_TYPE_SINT, 0, (int)(reader.FieldCount));
+        pdFncData2(1181, 10, PD_TYPE_SINT, 0, columns.Count,
+                PD_TYPE_SINT, 0, reader.FieldCount);
         if (columns.Count != reader.FieldCount)
         {
           ADP.TraceException(new Exception("The number of columns specified by schemaTable is different from reader.FieldCount"));
@@ -2973,8 +2973,8 @@ namespace U2.Data.Client
                                   rowenty["DataType"] as Type));
         }
 
-        pdFncData2(1061, 10, PD_TYPE_SINT, 0, (int)(columns.Count),
-                PD_TYPE_SINT, 0, (int)(reader.FieldCount));
+        pdFncData2(1061, 10, PD_TYPE_SINT, 0, columns.Count,
+                PD_TYPE_SINT, 0, reader.FieldCount);
         if (columns.Count != reader.FieldCount)
         {
           ADP.TraceException(new Exception("The number of columns specified by schemaTable is different from reader.FieldCount"));

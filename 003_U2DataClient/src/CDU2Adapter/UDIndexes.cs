@@ -30,7 +30,7 @@ namespace U2.Data.Client.U2Metadata
                 lIndex.Non_Unique = 0;
                 lIndex.Index_Qualifier = null;
                 lIndex.Index_Name = null;
-                lIndex.Type = (System.Int16)0;
+                lIndex.Type = 0;
                 lIndex.OrdinalPosition = 0;
                 lIndex.ColumnName = null;
                 lIndex.Asc_OR_Desc = null;

@@ -34,26 +34,26 @@ namespace U2.Data.Client
 		private static Mutex _conn_bld_mutex = new Mutex();
 
 		// Use this constant to build an ECF id with ECF_ID_PACK
-		internal static uint ECF_ID_CAT_INTERNAL_API = ((uint)2);
-		internal static uint ECF_ID_CAT_EXTERNAL_API = ((uint)3);
+		internal static uint ECF_ID_CAT_INTERNAL_API = 2;
+		internal static uint ECF_ID_CAT_EXTERNAL_API = 3;
 
-		internal static uint PROD_DB2 = ((uint)3);
-		internal static uint SQLT_NMP = ((uint) 84);
+		internal static uint PROD_DB2 = 3;
+		internal static uint SQLT_NMP = 84;
 
 		// Constants used by ECF_ID_PACK
-		internal static uint ECF_ID_CAT_SHIFT = ((uint)16);
-		internal static uint ECF_ID_COMP_SHIFT = ((uint)19);
-		internal static uint ECF_ID_PROD_SHIFT = ((uint)27);
+		internal static uint ECF_ID_CAT_SHIFT = 16;
+		internal static uint ECF_ID_COMP_SHIFT = 19;
+		internal static uint ECF_ID_PROD_SHIFT = 27;
 
 		// data value types for use with PDEntry
-		internal static uint PD_TYPE_BOOL = ((uint) 33);	// Boolean val
-		internal static uint PD_TYPE_STRING = ((uint) 33);	// Character string
-		internal static uint PD_TYPE_SINT = ((uint) 33); // Signed integer
-		internal static uint PD_TYPE_UINT = ((uint) 33); // Unsigned integer
-		internal static uint PD_TYPE_PTR = ((uint) 33); // pointer
-		internal static uint PD_TYPE_HEXDUMP = ((uint) 33); // Raw data
-		internal static uint PD_TYPE_DECIMAL = ((uint) 33); // a float or double
-		internal static uint PD_TYPE_NMP_CONNECTIONSTRING = ((uint) 33); // Package connect options
+		internal static uint PD_TYPE_BOOL = 33;	// Boolean val
+		internal static uint PD_TYPE_STRING = 33;	// Character string
+		internal static uint PD_TYPE_SINT = 33; // Signed integer
+		internal static uint PD_TYPE_UINT = 33; // Unsigned integer
+		internal static uint PD_TYPE_PTR = 33; // pointer
+		internal static uint PD_TYPE_HEXDUMP = 33; // Raw data
+		internal static uint PD_TYPE_DECIMAL = 33; // a float or double
+		internal static uint PD_TYPE_NMP_CONNECTIONSTRING = 33; // Package connect options
 
 		static U2ConnectionStringBuilder()
 		{
@@ -244,7 +244,7 @@ namespace U2.Data.Client
 			return hash;
 		}
 		
-		public U2ConnectionStringBuilder() : this((string)null)
+		public U2ConnectionStringBuilder() : this(null)
 		{
 			pdApiEntry(460);
 			_bDoneConstructor = true;
@@ -2173,7 +2173,7 @@ namespace U2.Data.Client
 
 		private void SetValue(string keyword, bool value)
 		{
-			base[keyword] = value.ToString((IFormatProvider)null);
+			base[keyword] = value.ToString(null);
 		}
 
 		private void SetValue(string keyword, int value)
@@ -2359,14 +2359,14 @@ namespace U2.Data.Client
 
 		internal static void pdApiEntry2 (uint fnc, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2)
 		{
-			U2Trace.PDEntry2((uint)NMP_API_ID(fnc),
+			U2Trace.PDEntry2(NMP_API_ID(fnc),
 				t1, s1, d1,
 				t2, s2, d2);
 		} // end pdApiEntry2
 
 		internal static void pdApiEntry3 (uint fnc, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2, uint t3, Int32 s3, Object d3)
 		{
-			U2Trace.PDEntry3((uint)NMP_API_ID(fnc),
+			U2Trace.PDEntry3(NMP_API_ID(fnc),
 				t1, s1, d1,
 				t2, s2, d2,
 				t3, s3, d3);
@@ -2383,7 +2383,7 @@ namespace U2.Data.Client
 
 		internal static void pdApiEntry5 (uint fnc, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2, uint t3, Int32 s3, Object d3, uint t4, Int32 s4, Object d4, uint t5, Int32 s5, Object d5)
 		{
-			U2Trace.PDEntry5((uint)NMP_API_ID(fnc),
+			U2Trace.PDEntry5(NMP_API_ID(fnc),
 				t1, s1, d1,
 				t2, s2, d2,
 				t3, s3, d3,
@@ -2393,7 +2393,7 @@ namespace U2.Data.Client
 
 		internal static void pdApiEntry7 (uint fnc, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2, uint t3, Int32 s3, Object d3, uint t4, Int32 s4, Object d4, uint t5, Int32 s5, Object d5, uint t6, Int32 s6, Object d6, uint t7, Int32 s7, Object d7)
 		{
-			U2Trace.PDEntry7((uint)NMP_API_ID(fnc),
+			U2Trace.PDEntry7(NMP_API_ID(fnc),
 				t1, s1, d1,
 				t2, s2, d2,
 				t3, s3, d3,
@@ -2438,20 +2438,20 @@ namespace U2.Data.Client
 
 		internal static void pdApiData1 (uint fnc, uint probe, uint t1, Int32 s1, Object d1)
 		{
-			U2Trace.PDData1((uint)NMP_API_ID(fnc),
+			U2Trace.PDData1(NMP_API_ID(fnc),
 				probe, t1, s1, d1);
 		} // pdApiData1
 
 		internal static void pdApiData2 (uint fnc, uint probe, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2)
 		{
-			U2Trace.PDData2((uint)NMP_API_ID(fnc),
+			U2Trace.PDData2(NMP_API_ID(fnc),
 				probe, t1, s1, d1,
 				t2, s2, d2);
 		} // pdApiData2
 
 		internal static void pdApiData3 (uint fnc, uint probe, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2, uint t3, Int32 s3, Object d3)
 		{
-			U2Trace.PDData3((uint)NMP_API_ID(fnc),
+			U2Trace.PDData3(NMP_API_ID(fnc),
 				probe, t1, s1, d1,
 				t2, s2, d2,
 				t3, s3, d3);
@@ -2459,7 +2459,7 @@ namespace U2.Data.Client
 
 		internal static void pdApiData4 (uint fnc, uint probe, uint t1, Int32 s1, Object d1, uint t2, Int32 s2, Object d2, uint t3, Int32 s3, Object d3, uint t4, Int32 s4, Object d4)
 		{
-			U2Trace.PDData4((uint)NMP_API_ID(fnc),
+			U2Trace.PDData4(NMP_API_ID(fnc),
 				probe, t1, s1, d1,
 				t2, s2, d2,
 				t3, s3, d3,
@@ -2471,7 +2471,7 @@ namespace U2.Data.Client
 
 		internal static void pdFncEntry (uint fnc)
 		{
-			U2Trace.PDEntry((uint)fnc);
+			U2Trace.PDEntry(fnc);
 		} // pdFncEntry
 
 		internal static void pdFncEntry1 (uint fnc, uint t1, Int32 s1, Object oData1)
@@ -2481,7 +2481,7 @@ namespace U2.Data.Client
 
 		internal static void pdFncEntry2 (uint fnc, uint t1, Int32 s1, Object oData1, uint t2, Int32 s2, Object oData2)
 		{
-			U2Trace.PDEntry2((uint)NMP_FNC_ID (fnc),
+			U2Trace.PDEntry2(NMP_FNC_ID (fnc),
 				t1, s1, oData1,
 				t2, s2, oData2);
 		} // pdFncEntry2
@@ -2489,7 +2489,7 @@ namespace U2.Data.Client
 
 		internal static void pdFncEntry3 (uint fnc, uint t1, Int32 s1, Object oData1, uint t2, Int32 s2, Object oData2, uint t3, Int32 s3, Object oData3)
 		{
-			U2Trace.PDEntry3((uint)NMP_FNC_ID (fnc),
+			U2Trace.PDEntry3(NMP_FNC_ID (fnc),
 				t1, s1, oData1,
 				t2, s2, oData2,
 				t3, s3, oData3);
@@ -2497,7 +2497,7 @@ namespace U2.Data.Client
 
 		internal static void pdFncEntry4 (uint fnc, uint t1, Int32 s1, Object oData1, uint t2, Int32 s2, Object oData2, uint t3, Int32 s3, Object oData3, uint t4, Int32 s4, Object oData4)
 		{
-			U2Trace.PDEntry4((uint)NMP_FNC_ID (fnc),
+			U2Trace.PDEntry4(NMP_FNC_ID (fnc),
 				t1, s1, oData1,
 				t2, s2, oData2,
 				t3, s3, oData3,
@@ -2506,7 +2506,7 @@ namespace U2.Data.Client
 
 		internal static void pdFncEntry5 (uint fnc, uint t1, Int32 s1, Object oData1, uint t2, Int32 s2, Object oData2, uint t3, Int32 s3, Object oData3, uint t4, Int32 s4, Object oData4, uint t5, Int32 s5, Object oData5)
 		{
-			U2Trace.PDEntry5((uint)NMP_FNC_ID (fnc),
+			U2Trace.PDEntry5(NMP_FNC_ID (fnc),
 				t1, s1, oData1,
 				t2, s2, oData2,
 				t3, s3, oData3,
@@ -2521,20 +2521,20 @@ namespace U2.Data.Client
 		internal static void pdFncExitRC (uint fnc, int rc)
 		{
 			ulong rcx = 0;
-			U2Trace.PDExit((uint)NMP_FNC_ID (fnc), rc, rcx);
+			U2Trace.PDExit(NMP_FNC_ID (fnc), rc, rcx);
 		} // pdFncExitRC
 
 		internal static void pdFncExit1 (uint fnc, int rc, uint t1, int s1, Object d1)
 		{
 			ulong rcx = 0;
-			U2Trace.PDExit1((uint)NMP_FNC_ID (fnc), rc, rcx,
+			U2Trace.PDExit1(NMP_FNC_ID (fnc), rc, rcx,
 				t1, s1, d1);
 		} // pdFncExit1
 
 		internal static void pdFncExit2 (uint fnc, int rc, uint t1, int s1, Object d1, uint t2, int s2, Object d2)
 		{
 			ulong rcx = 0;
-			U2Trace.PDExit2((uint)NMP_FNC_ID (fnc), rc, rcx,
+			U2Trace.PDExit2(NMP_FNC_ID (fnc), rc, rcx,
 				t1, s1, d1,
 				t2, s2, d2);
 		} // pdFncExit2
@@ -2543,32 +2543,32 @@ namespace U2.Data.Client
 
 		internal static void pdFncData (uint fnc, uint probe)
 		{
-			U2Trace.PDData1((uint)NMP_FNC_ID(fnc), probe, PD_TYPE_STRING, 0, "PROBE ONLY");
+			U2Trace.PDData1(NMP_FNC_ID(fnc), probe, PD_TYPE_STRING, 0, "PROBE ONLY");
 		} // pdFncData
 
 		internal static void pdFncData1 (uint fnc, uint probe, uint t1, int s1, Object d1)
 		{
-			U2Trace.PDData1((uint)NMP_FNC_ID(fnc), probe, t1, s1, d1);
+			U2Trace.PDData1(NMP_FNC_ID(fnc), probe, t1, s1, d1);
 		} // pdFncData1
 
 		internal static void pdFncData2 (uint fnc, uint probe, uint t1, int s1, Object d1, uint t2, int s2, Object d2)
 		{
-			U2Trace.PDData2((uint)NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2);
+			U2Trace.PDData2(NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2);
 		} // pdFncData2
 
 		internal static void pdFncData3 (uint fnc, uint probe, uint t1, int s1, Object d1, uint t2, int s2, Object d2, uint t3, int s3, Object d3)
 		{
-			U2Trace.PDData3((uint)NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3);
+			U2Trace.PDData3(NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3);
 		} // pdFncData3
 
 		internal static void pdFncData4 (uint fnc, uint probe, uint t1, int s1, Object d1, uint t2, int s2, Object d2, uint t3, int s3, Object d3, uint t4, int s4, Object d4)
 		{
-			U2Trace.PDData4((uint)NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4);
+			U2Trace.PDData4(NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4);
 		} // pdFncData4
 
 		internal static void pdFncData5 (uint fnc, uint probe, uint t1, int s1, Object d1, uint t2, int s2,Object d2,uint t3, int s3, Object d3,uint t4, int s4, Object d4,uint t5, int s5, Object d5)
 		{
-			U2Trace.PDData5((uint)NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5);
+			U2Trace.PDData5(NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5);
 		} // pdFncData5
 
 		internal static void pdFncStackTrace (uint fnc, uint probe)
@@ -2638,7 +2638,7 @@ namespace U2.Data.Client
 			{
 				System.Type[] ctorParams = new System.Type[] {typeof(String)};
 				object[] ctorValues = new object[] {builder.ConnectionString};
-				return new System.ComponentModel.Design.Serialization.InstanceDescriptor((MemberInfo) typeof(U2ConnectionStringBuilder).GetConstructor(ctorParams), ctorValues);
+				return new System.ComponentModel.Design.Serialization.InstanceDescriptor( typeof(U2ConnectionStringBuilder).GetConstructor(ctorParams), ctorValues);
 			} // end private static System.ComponentModel.Design.Serialization.InstanceDescriptor ConvertToInstanceDescriptor
 		} // end internal sealed class U2ConnectionStringBuilderConverter
 

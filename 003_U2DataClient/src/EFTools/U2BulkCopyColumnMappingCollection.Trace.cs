@@ -43,7 +43,7 @@ namespace U2.Data.Client
         *************************************************************************/
         internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func)
         {
-            return (uint)(func | (cat << (int)ECF_ID_CAT_SHIFT) | (comp << (int)ECF_ID_COMP_SHIFT) | (prod << (int)ECF_ID_PROD_SHIFT));
+            return (func | (cat << (int)ECF_ID_CAT_SHIFT) | (comp << (int)ECF_ID_COMP_SHIFT) | (prod << (int)ECF_ID_PROD_SHIFT));
         }
 
         /*************************************************************************

@@ -258,16 +258,16 @@ namespace U2.Data.Client
             pdFncEntry1(1155u, PD_TYPE_BOOL, 0, disposing);
             UniTrace.EnterIf(UniTrace.GetTraceCond(TraceLevel.Info), "internal void DismissStatement (bool disposing)");
                        
-            if (disposing && ((object)_command != null))
+            if (disposing && (_command != null))
             {
                 U2ParameterCollection pColl = _command.Parameters;
-                if ((object)pColl != null)
+                if (pColl != null)
                 {
                     pColl.Dispose();
                 }
             }            
             
-            if((object)_connection == null || _connection._connSettings._bIsU2ServerType)
+            if(_connection == null || _connection._connSettings._bIsU2ServerType)
             {
                 if (_mUciStatementWrapper != null )
                 {

@@ -17,8 +17,8 @@ namespace U2.Data.Client
 		{
 			private readonly Dictionary<uint, string> m_Names = new Dictionary<uint, string>
 			{
-				{ (uint)APICALLS.U2ParameterConverter_CanConvertTo, "U2ParameterConverter.CanConvertTo" },
-				{ (uint)APICALLS.U2ParameterConverter_ConvertTo, "U2ParameterConverter.ConvertTo" },
+				{ APICALLS.U2ParameterConverter_CanConvertTo, "U2ParameterConverter.CanConvertTo" },
+				{ APICALLS.U2ParameterConverter_ConvertTo, "U2ParameterConverter.ConvertTo" },
 			};
 
 			internal string this[uint id]

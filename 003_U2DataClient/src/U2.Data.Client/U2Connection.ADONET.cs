@@ -673,7 +673,7 @@ namespace U2.Data.Client
 				{
                     _ = this._dbcWrapper._mUciConnectionWrapper.UniRPCConnection;
                 }
-				return ConnectionState.Open & (ConnectionState)state;
+				return ConnectionState.Open & state;
 			}
 		}
 
@@ -925,12 +925,12 @@ namespace U2.Data.Client
 			}
 			finally
 			{
-				_iRecordsAffected = ( (U2Command) (_cmdChain) ).m_iRowsAffected;
+				_iRecordsAffected = _cmdChain.m_iRowsAffected;
 
 				pdApiData1(616, 50, PD_TYPE_SINT, 0, _iRecordsAffected);
 
 				m_errors = new U2ErrorCollection();
-				nint hINVALID_HANDLE = ((U2Command)_cmdChain).GetStatementHandle();
+				nint hINVALID_HANDLE = _cmdChain.GetStatementHandle();
 				m_errors = U232.GetDiagErrors(hINVALID_HANDLE, U232.SQL_HANDLE.STMT, U232.RETCODE.SUCCESS_WITH_INFO, m_errors);
 
 			}

@@ -229,7 +229,7 @@ namespace U2.Data.Client
 		internal string RegisterXmlSchema(string schema, string name, string[] schemaLocations, string[] docUrls)
 		{
 			pdApiEntry(621);
-			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, (string[])null, null, false);
+			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, null, null, false);
 			pdApiExit(621);
 			return result;
 		}
@@ -237,7 +237,7 @@ namespace U2.Data.Client
 		internal string RegisterXmlSchema(string schema, string name, string[] schemaLocations, string[] docUrls, string[] docPropertyUrls, string schemaPropertyUrl, bool isUsedForDecomposition)
 		{
 			pdApiEntry(621);
-			string result = RegisterXmlSchema(schema, name, schemaLocations, (object[])docUrls, (object[])docPropertyUrls, schemaPropertyUrl, isUsedForDecomposition);
+			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, docPropertyUrls, schemaPropertyUrl, isUsedForDecomposition);
 			pdApiExit(621);
 			return result;
 		}
@@ -245,7 +245,7 @@ namespace U2.Data.Client
 		internal string RegisterXmlSchema(string schema, string name, string[] schemaLocations, Stream[] docUrls)
 		{
 			pdApiEntry(621);
-			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, (Stream[])null, null, false);
+			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, null, null, false);
 			pdApiExit(621);
 			return result;
 		}
@@ -253,7 +253,7 @@ namespace U2.Data.Client
 		internal string RegisterXmlSchema(string schema, string name, string[] schemaLocations, Stream[] docUrls, Stream[] docPropertyUrls, string schemaPropertyUrl, bool isUsedForDecomposition)
 		{
 			pdApiEntry(621);
-			string result = RegisterXmlSchema(schema, name, schemaLocations, (object[])docUrls, (object[])docPropertyUrls, schemaPropertyUrl, isUsedForDecomposition);
+			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, docPropertyUrls, schemaPropertyUrl, isUsedForDecomposition);
 			pdApiExit(621);
 			return result;
 		}
@@ -261,7 +261,7 @@ namespace U2.Data.Client
 		internal string RegisterXmlSchema(string schema, string name, string[] schemaLocations, XmlReader[] docUrls)
 		{
 			pdApiEntry(621);
-			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, (XmlReader[])null, null, false);
+			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, null, null, false);
 			pdApiExit(621);
 			return result;
 		}
@@ -269,7 +269,7 @@ namespace U2.Data.Client
 		internal string RegisterXmlSchema(string schema, string name, string[] schemaLocations, XmlReader[] docUrls, XmlReader[] docPropertyUrls, string schemaPropertyUrl, bool isUsedForDecomposition)
 		{
 			pdApiEntry(621);
-			string result = RegisterXmlSchema(schema, name, schemaLocations, (object[])docUrls, (object[])docPropertyUrls, schemaPropertyUrl, isUsedForDecomposition);
+			string result = RegisterXmlSchema(schema, name, schemaLocations, docUrls, docPropertyUrls, schemaPropertyUrl, isUsedForDecomposition);
 			pdApiExit(621);
 			return result;
 		}
@@ -460,7 +460,7 @@ namespace U2.Data.Client
 				}
 				cmd = InternalXmlSchemaCommand;
 				cmd.CommandText = "SELECT c.objectid, c.objectschema, c.objectname, c.targetnamespace, c.schemalocation, c.componentid, c.component, h.htype FROM syscat.xsrobjecthierarchies h, syscat.xsrobjectcomponents c  WHERE c.objectid = h.objectid AND  c.componentid = h.componentid AND (h.htype='P' OR h.htype='D') AND c.objectid = ?";
-				cmd.Parameters.Add("OBJECTID", (object)iObjectId);
+				cmd.Parameters.Add("OBJECTID", iObjectId);
 				pdFncData1(624, 10, PD_TYPE_STRING, 0, cmd.CommandText);
 			}
 			else
@@ -471,7 +471,7 @@ namespace U2.Data.Client
 				}
 				cmd = InternalXmlSchemaCommand;
 				StringBuilder sql = new StringBuilder();
-				cmd.Parameters.Add("NAME", (object)name);
+				cmd.Parameters.Add("NAME", name);
 				if (isZos)
 				{
 					sql.Append("SELECT o.xsrobjectid, o.xsrobjectschema, o.xsrobjectname, case when c.targetnamespace is null then null else (select s1.string from sysibm.sysxmlstrings s1 where s1.stringid = c.targetnamespace) end as targetnamespace, case when c.schemalocation is null then null else (select s2.string from sysibm.sysxmlstrings s2 where s2.stringid = c.schemalocation) end as schemalocation, c.xsrcomponentid, c.component, h.htype FROM sysibm.xsrobjects o, sysibm.xsrobjectcomponents c, sysibm.xsrobjecthierarchies h WHERE o.xsrobjectid = h.xsrobjectid AND c.xsrcomponentid = h.xsrcomponentid AND (h.htype='P' OR h.htype='D') AND o.xsrobjectname = ? AND ");
@@ -483,7 +483,7 @@ namespace U2.Data.Client
 					else
 					{
 						sql.Append("o.xsrobjectschema = ?");
-						cmd.Parameters.Add("RSCHEMA", (object)schema);
+						cmd.Parameters.Add("RSCHEMA", schema);
 					}
 				}
 				else
@@ -498,7 +498,7 @@ namespace U2.Data.Client
 					else
 					{
 						sql.Append("c.objectschema = ?");
-						cmd.Parameters.Add("RSCHEMA", (object)schema);
+						cmd.Parameters.Add("RSCHEMA", schema);
 					}
 				}
 				cmd.CommandText = sql.ToString();
@@ -680,7 +680,7 @@ namespace U2.Data.Client
 			U2Command cmd = InternalXmlSchemaCommand;
 			StringBuilder sql = new StringBuilder();
 			sql.Append("SELECT component FROM syscat.xsrobjectcomponents c WHERE c.objectname = ? AND ");
-			cmd.Parameters.Add("NAME", (object)name);
+			cmd.Parameters.Add("NAME", name);
 			if (schema == null || schema.Length == 0)
 			{
 				sql.Append("c.objectschema = " + CurrentSchemaSqlString);
@@ -688,7 +688,7 @@ namespace U2.Data.Client
 			else
 			{
 				sql.Append("c.objectschema = ?");
-				cmd.Parameters.Add("RSCHEMA", (object)schema);
+				cmd.Parameters.Add("RSCHEMA", schema);
 			}
 			cmd.CommandText = sql.ToString();
 			pdFncData1(626, 10, PD_TYPE_STRING, 0, cmd.CommandText);

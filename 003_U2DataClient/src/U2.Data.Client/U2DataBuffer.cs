@@ -559,12 +559,12 @@ namespace U2.Data.Client
                 if (iSourceBytes - iTotalProcessed < m_iBytesLeft)
                 {
                     limit = iSourceBytes - iTotalProcessed;
-                    pConvCB->bNoMoreInput = (byte) 1;
+                    pConvCB->bNoMoreInput = 1;
                 }
                 else
                 {
                     limit = m_iBytesLeft;
-                    pConvCB->bNoMoreInput = (byte) 0;
+                    pConvCB->bNoMoreInput = 0;
                 }
 
                 rc = U2ConvUtil.ConvertCp(m_pDataBuffer,
@@ -577,7 +577,7 @@ namespace U2.Data.Client
                                           uiTargetCodePage,
                                           pConvCB);
                 if (rc != 0 &&
-                    !(pConvCB->bNoMoreInput == (byte) 0 &&
+                    !(pConvCB->bNoMoreInput == 0 &&
                       (rc == -2029059904 ||
                        rc == -2029059894)))
                 {
@@ -603,7 +603,7 @@ namespace U2.Data.Client
             }
             while (bRetry);
 
-            if ((int)iSourceBytes != iTotalProcessed)
+            if (iSourceBytes != iTotalProcessed)
             {
                 ADP.TraceException(new Exception("iSourceBytes != iTotalProcessed"));
             }
@@ -725,58 +725,58 @@ namespace U2.Data.Client
         internal static uint PD_TYPE_HEXDUMP = (33);
         internal static uint PD_TYPE_DECIMAL = (33);
         internal static uint PD_TYPE_NMP_CONNECTIONSTRING = (33);
-        internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func) { return ((uint)(((uint)(func))
- | (((uint)(cat)) << (int)ECF_ID_CAT_SHIFT)
- | (((uint)(comp)) << (int)ECF_ID_COMP_SHIFT)
- | (((uint)(prod)) << (int)ECF_ID_PROD_SHIFT))); }
-        internal static uint NMP_API_ID(uint fnc) { return U2DataBuffer.ECF_ID_PACK((uint)(PROD_DB2),
-(uint)(SQLT_NMP),
-(uint)(ECF_ID_CAT_EXTERNAL_API),
-                (uint)(fnc)); }
-        internal static uint NMP_FNC_ID(uint fnc) { return U2DataBuffer.ECF_ID_PACK((uint)(PROD_DB2),
-(uint)(SQLT_NMP),
-(uint)(ECF_ID_CAT_INTERNAL_API),
-                (uint)(fnc)); }
+        internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func) { return ((func
+ | (cat << (int)ECF_ID_CAT_SHIFT)
+ | (comp << (int)ECF_ID_COMP_SHIFT)
+ | (prod << (int)ECF_ID_PROD_SHIFT))); }
+        internal static uint NMP_API_ID(uint fnc) { return U2DataBuffer.ECF_ID_PACK(PROD_DB2,
+SQLT_NMP,
+ECF_ID_CAT_EXTERNAL_API,
+                fnc); }
+        internal static uint NMP_FNC_ID(uint fnc) { return U2DataBuffer.ECF_ID_PACK(PROD_DB2,
+SQLT_NMP,
+ECF_ID_CAT_INTERNAL_API,
+                fnc); }
 
-        internal static unsafe void pdApiEntry(uint fnc) { U2Trace.PDEntry((uint)U2DataBuffer.NMP_API_ID(fnc)); }
-        internal static unsafe void pdApiEntry1(uint fnc, uint t1, int s1, object d1) { U2Trace.PDEntry1((uint)U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1); }
-        internal static unsafe void pdApiEntry2(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2) { U2Trace.PDEntry2((uint)U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2); }
-        internal static unsafe void pdApiEntry3(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { U2Trace.PDEntry3((uint)U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3); }
-        internal static unsafe void pdApiEntry4(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) { U2Trace.PDEntry4((uint)U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4); }
-        internal static unsafe void pdApiEntry5(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5) { U2Trace.PDEntry5((uint)U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5); }
-        internal static unsafe void pdApiEntry7(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5, uint t6, int s6, object d6, uint t7, int s7, object d7) { U2Trace.PDEntry7((uint)U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5, t6, s6, d6, t7, s7, d7); }
+        internal static unsafe void pdApiEntry(uint fnc) { U2Trace.PDEntry(U2DataBuffer.NMP_API_ID(fnc)); }
+        internal static unsafe void pdApiEntry1(uint fnc, uint t1, int s1, object d1) { U2Trace.PDEntry1(U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1); }
+        internal static unsafe void pdApiEntry2(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2) { U2Trace.PDEntry2(U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2); }
+        internal static unsafe void pdApiEntry3(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { U2Trace.PDEntry3(U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3); }
+        internal static unsafe void pdApiEntry4(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) { U2Trace.PDEntry4(U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4); }
+        internal static unsafe void pdApiEntry5(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5) { U2Trace.PDEntry5(U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5); }
+        internal static unsafe void pdApiEntry7(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5, uint t6, int s6, object d6, uint t7, int s7, object d7) { U2Trace.PDEntry7(U2DataBuffer.NMP_API_ID(fnc), t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5, t6, s6, d6, t7, s7, d7); }
 
-        internal static unsafe void pdApiExit(uint fnc) { ulong q = 0; U2Trace.PDExit((uint)U2DataBuffer.NMP_API_ID(fnc), 0, q); }
-        internal static unsafe void pdApiExitRC(uint fnc, int rc) { ulong q = 0; U2Trace.PDExit((uint)U2DataBuffer.NMP_API_ID(fnc), rc, q); }
-        internal static unsafe void pdApiExit1(uint fnc, int rc, uint t1, int s1, object d1) { ulong q = 0; U2Trace.PDExit1((uint)U2DataBuffer.NMP_API_ID(fnc), (int)(rc), (ulong)(q), t1, s1, d1); }
-        internal static unsafe void pdApiExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) { ulong q = 0; U2Trace.PDExit2((uint)U2DataBuffer.NMP_API_ID(fnc), (int)(rc), (ulong)(q), t1, s1, d1, t2, s2, d2); }
-        internal static unsafe void pdApiExit3(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { ulong q = 0; U2Trace.PDExit3((uint)U2DataBuffer.NMP_API_ID(fnc), (int)(rc), (ulong)(q), t1, s1, d1, t2, s2, d2, t3, s3, d3); }
+        internal static unsafe void pdApiExit(uint fnc) { ulong q = 0; U2Trace.PDExit(U2DataBuffer.NMP_API_ID(fnc), 0, q); }
+        internal static unsafe void pdApiExitRC(uint fnc, int rc) { ulong q = 0; U2Trace.PDExit(U2DataBuffer.NMP_API_ID(fnc), rc, q); }
+        internal static unsafe void pdApiExit1(uint fnc, int rc, uint t1, int s1, object d1) { ulong q = 0; U2Trace.PDExit1(U2DataBuffer.NMP_API_ID(fnc), rc, q, t1, s1, d1); }
+        internal static unsafe void pdApiExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) { ulong q = 0; U2Trace.PDExit2(U2DataBuffer.NMP_API_ID(fnc), rc, q, t1, s1, d1, t2, s2, d2); }
+        internal static unsafe void pdApiExit3(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { ulong q = 0; U2Trace.PDExit3(U2DataBuffer.NMP_API_ID(fnc), rc, q, t1, s1, d1, t2, s2, d2, t3, s3, d3); }
 
-        internal static unsafe void pdApiData1(uint fnc, uint probe, uint t1, int s1, object d1) { U2Trace.PDData1((uint)U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1); }
-        internal static unsafe void pdApiData2(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2) { U2Trace.PDData2((uint)U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2); }
-        internal static unsafe void pdApiData3(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { U2Trace.PDData3((uint)U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3); }
-        internal static unsafe void pdApiData4(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) { U2Trace.PDData4((uint)U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4); }
+        internal static unsafe void pdApiData1(uint fnc, uint probe, uint t1, int s1, object d1) { U2Trace.PDData1(U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1); }
+        internal static unsafe void pdApiData2(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2) { U2Trace.PDData2(U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2); }
+        internal static unsafe void pdApiData3(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { U2Trace.PDData3(U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3); }
+        internal static unsafe void pdApiData4(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) { U2Trace.PDData4(U2DataBuffer.NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4); }
 
-        internal static unsafe void pdFncEntry(uint fnc) { U2Trace.PDEntry((uint)U2DataBuffer.NMP_FNC_ID(fnc)); }
-        internal static unsafe void pdFncEntry1(uint fnc, uint t1, int s1, object oData1) { U2Trace.PDEntry1((uint)U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, (object)oData1); }
-        internal static unsafe void pdFncEntry2(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2) { U2Trace.PDEntry2((uint)U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, (object)oData1, t2, s2, oData2); }
-        internal static unsafe void pdFncEntry3(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3) { U2Trace.PDEntry3((uint)U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, (object)oData1, t2, s2, oData2, t3, s3, (object)oData3); }
-        internal static unsafe void pdFncEntry4(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3, uint t4, int s4, object oData4) { U2Trace.PDEntry4((uint)U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, (object)oData1, t2, s2, oData2, t3, s3, oData3, t4, s4, oData4); }
-        internal static unsafe void pdFncEntry5(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3, uint t4, int s4, object oData4, uint t5, int s5, object oData5) { U2Trace.PDEntry5((uint)U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, (object)oData1, t2, s2, oData2, t3, s3, oData3, t4, s4, oData4, t5, s5, (object)oData5); }
+        internal static unsafe void pdFncEntry(uint fnc) { U2Trace.PDEntry(U2DataBuffer.NMP_FNC_ID(fnc)); }
+        internal static unsafe void pdFncEntry1(uint fnc, uint t1, int s1, object oData1) { U2Trace.PDEntry1(U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, oData1); }
+        internal static unsafe void pdFncEntry2(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2) { U2Trace.PDEntry2(U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2); }
+        internal static unsafe void pdFncEntry3(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3) { U2Trace.PDEntry3(U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2, t3, s3, oData3); }
+        internal static unsafe void pdFncEntry4(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3, uint t4, int s4, object oData4) { U2Trace.PDEntry4(U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2, t3, s3, oData3, t4, s4, oData4); }
+        internal static unsafe void pdFncEntry5(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3, uint t4, int s4, object oData4, uint t5, int s5, object oData5) { U2Trace.PDEntry5(U2DataBuffer.NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2, t3, s3, oData3, t4, s4, oData4, t5, s5, oData5); }
 
-        internal static unsafe void pdFncExit(uint fnc) { ulong q = 0; U2Trace.PDExit((uint)U2DataBuffer.NMP_FNC_ID(fnc), 0, q); }
-        internal static unsafe void pdFncExitRC(uint fnc, int rc) { ulong q = 0; U2Trace.PDExit((uint)U2DataBuffer.NMP_FNC_ID(fnc), rc, q); }
-        internal static unsafe void pdFncExit1(uint fnc, int rc, uint t1, int s1, object d1) { ulong q = 0; U2Trace.PDExit1((uint)U2DataBuffer.NMP_FNC_ID(fnc), (int)(rc), q, t1, s1, d1); }
-        internal static unsafe void pdFncExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) { ulong q = 0; U2Trace.PDExit2((uint)U2DataBuffer.NMP_FNC_ID(fnc), (int)(rc), (ulong)(q), t1, s1, d1, t2, s2, d2); }
+        internal static unsafe void pdFncExit(uint fnc) { ulong q = 0; U2Trace.PDExit(U2DataBuffer.NMP_FNC_ID(fnc), 0, q); }
+        internal static unsafe void pdFncExitRC(uint fnc, int rc) { ulong q = 0; U2Trace.PDExit(U2DataBuffer.NMP_FNC_ID(fnc), rc, q); }
+        internal static unsafe void pdFncExit1(uint fnc, int rc, uint t1, int s1, object d1) { ulong q = 0; U2Trace.PDExit1(U2DataBuffer.NMP_FNC_ID(fnc), rc, q, t1, s1, d1); }
+        internal static unsafe void pdFncExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) { ulong q = 0; U2Trace.PDExit2(U2DataBuffer.NMP_FNC_ID(fnc), rc, q, t1, s1, d1, t2, s2, d2); }
 
-        internal static unsafe void pdFncData(uint fnc, uint probe) { U2Trace.PDData1((uint)U2DataBuffer.NMP_FNC_ID(fnc), probe, U2DataBuffer.PD_TYPE_STRING, 0, "PROBE ONLY"); }
-        internal static unsafe void pdFncData1(uint fnc, uint probe, uint t1, int s1, object d1) { U2Trace.PDData1((uint)U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1); }
-        internal static unsafe void pdFncData2(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2) { U2Trace.PDData2((uint)U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2); }
-        internal static unsafe void pdFncData3(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { U2Trace.PDData3((uint)U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3); }
-        internal static unsafe void pdFncData4(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) { U2Trace.PDData4((uint)U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4); }
-        internal static unsafe void pdFncData5(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5) { U2Trace.PDData5((uint)U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5); }
+        internal static unsafe void pdFncData(uint fnc, uint probe) { U2Trace.PDData1(U2DataBuffer.NMP_FNC_ID(fnc), probe, U2DataBuffer.PD_TYPE_STRING, 0, "PROBE ONLY"); }
+        internal static unsafe void pdFncData1(uint fnc, uint probe, uint t1, int s1, object d1) { U2Trace.PDData1(U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1); }
+        internal static unsafe void pdFncData2(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2) { U2Trace.PDData2(U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2); }
+        internal static unsafe void pdFncData3(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) { U2Trace.PDData3(U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3); }
+        internal static unsafe void pdFncData4(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) { U2Trace.PDData4(U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4); }
+        internal static unsafe void pdFncData5(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5) { U2Trace.PDData5(U2DataBuffer.NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5); }
 
-        internal static unsafe void pdFncStackTrace(uint fnc, uint probe) { U2Trace.PDStackTrace((uint)U2DataBuffer.NMP_API_ID(fnc), probe); }
+        internal static unsafe void pdFncStackTrace(uint fnc, uint probe) { U2Trace.PDStackTrace(U2DataBuffer.NMP_API_ID(fnc), probe); }
 
         /////////////////////////////////////////////////////////
         // END - Trace Routines

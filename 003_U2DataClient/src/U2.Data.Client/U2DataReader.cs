@@ -823,7 +823,7 @@ namespace U2.Data.Client {
 
                                 if (m_bDisposeCommand)
                                 {
-                                    ((Component)command).Dispose();
+                                    command.Dispose();
                                     m_bDisposeCommand= false;  // Original flag setting
                                     Command= null;
                                 }
@@ -1074,7 +1074,7 @@ namespace U2.Data.Client {
             {
                 return m_DataTableReader.GetOrdinal(value);
             }
-            return (int)_mUciResultWrapper.GetOrdinal(value);
+            return _mUciResultWrapper.GetOrdinal(value);
         }
 
         internal int GetOrdinalNoThrow(string value) {
@@ -1210,7 +1210,7 @@ namespace U2.Data.Client {
                 {
                     return m_DataTableReader.GetValues(values);
                 }
-                return (int)_mUciResultWrapper.GetUciValues(values);
+                return _mUciResultWrapper.GetUciValues(values);
             }
             else {
                 throw ADP.DataReaderNoData();
@@ -2509,7 +2509,7 @@ namespace U2.Data.Client {
                             if (m_DataTableReader.GetFieldType(i) == typeof(string)) return (Convert.ToDecimal(m_DataTableReader.GetString(i)));
                             return m_DataTableReader.GetDecimal(i);
                         }
-                        return (decimal)_mUciResultWrapper.GetUciDecimal(i);
+                        return _mUciResultWrapper.GetUciDecimal(i);
                     }
                 }
                 else
@@ -3284,7 +3284,7 @@ namespace U2.Data.Client {
                             
                         if (buffer == null)
                         {
-                            return (long)u2Blob.Length;
+                            return u2Blob.Length;
                         }
                         else
                         {
@@ -3308,7 +3308,7 @@ namespace U2.Data.Client {
                             
                         if (buffer == null)
                         {
-                            return (long)u2Xml.Length;
+                            return u2Xml.Length;
                         }
                         else
                         {
@@ -3328,7 +3328,7 @@ namespace U2.Data.Client {
                 }
                 else
                 {
-                    return (long)_mUciResultWrapper.GetUciBytes(i, dataIndex, buffer, bufferIndex, length);
+                    return _mUciResultWrapper.GetUciBytes(i, dataIndex, buffer, bufferIndex, length);
 
                 }
             }
@@ -3513,7 +3513,7 @@ namespace U2.Data.Client {
                     
                         if (buffer == null)
                         {
-                            return (long)u2Clob.Length;
+                            return u2Clob.Length;
                         }
                         else
                         {
@@ -3533,7 +3533,7 @@ namespace U2.Data.Client {
                 }
                 else
                 {
-                    return (long)_mUciResultWrapper.GetUciChars(i, dataIndex, buffer, bufferIndex, length);
+                    return _mUciResultWrapper.GetUciChars(i, dataIndex, buffer, bufferIndex, length);
                 }
             }
 

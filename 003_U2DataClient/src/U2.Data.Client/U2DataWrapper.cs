@@ -422,7 +422,7 @@ namespace U2.Data.Client
 			set
 			{
 				m_dwType = DWTypes.XmlBytes;
-				m_U2Xml = new U2.Data.ClientTypes.U2Xml((byte[]) null);
+				m_U2Xml = new U2.Data.ClientTypes.U2Xml( null);
 				m_U2Xml.Attach(value, CacheData);
 				m_bDBNull = false;
 			}
@@ -576,7 +576,7 @@ namespace U2.Data.Client
 				if (m_U2Xml == null)
 				{
 					if (!m_bDBNull)
-						m_U2Xml = new U2.Data.ClientTypes.U2Xml(new U2BinaryStream(m_iCol, (ushort) 114, Command), CacheData);
+						m_U2Xml = new U2.Data.ClientTypes.U2Xml(new U2BinaryStream(m_iCol, 114, Command), CacheData);
 					else
 						m_U2Xml = U2.Data.ClientTypes.U2Xml.Null;
 				}
@@ -616,21 +616,21 @@ namespace U2.Data.Client
 					switch (this.m_dwType)
 					{
 						case DWTypes.Int16:
-							return (Int16) m_Int16Value;
+							return  m_Int16Value;
 						case DWTypes.Int32:
-							return (Int32) m_Int32Value;
+							return  m_Int32Value;
 						case DWTypes.Int64:
-							return (Int64) m_Int64Value;
+							return  m_Int64Value;
 						case DWTypes.Double:
-							return (Double) m_DoubleValue;
+							return  m_DoubleValue;
 						case DWTypes.U2Real370:
 							return (double) m_U2Real370Value;
 						case DWTypes.Single:                  
-							return (Single) m_SingleValue;
+							return  m_SingleValue;
 						case DWTypes.U2Decimal:
-							return (Decimal) m_U2DecimalValue.ValueApproximate;
+							return  m_U2DecimalValue.ValueApproximate;
 						case DWTypes.U2DecimalFloat:
-							return (Decimal) m_U2DecimalFloatValue.Value;
+							return  m_U2DecimalFloatValue.Value;
 						case DWTypes.DateTime:
 							return (DateTime) m_U2TimeStampValue;
 						case DWTypes.U2TimeStamp:
@@ -639,20 +639,20 @@ namespace U2.Data.Client
 						case DWTypes.TimeSpan:
 							return m_TimeSpanValue;
 						case DWTypes.String:
-							return (string) m_U2Clob.Value;    
+							return  m_U2Clob.Value;    
 						case DWTypes.Bytes:
 						case DWTypes.RowId:
-							return (Byte[]) m_U2Blob.Value;
+							return  m_U2Blob.Value;
 						case DWTypes.CharacterStream:
 							U2ClobValue();     // Updates cached U2Clob instance.
-							return (string) m_U2Clob.Value;
+							return  m_U2Clob.Value;
 						case DWTypes.BinaryStream:
 							U2BlobValue();	   // Updates cached U2Blob instance.
-							return (Byte[]) m_U2Blob.Value;
+							return  m_U2Blob.Value;
 						case DWTypes.XmlBytes:
-							return (string) m_U2Xml.GetString();
+							return  m_U2Xml.GetString();
 						case DWTypes.XmlStream:
-							return (string) U2XmlValue().GetString();
+							return  U2XmlValue().GetString();
 						default:
 							throw ADP.InvalidCast();
 					}                
@@ -679,93 +679,93 @@ namespace U2.Data.Client
 				{
 					case DWTypes.Int16:
 						if (!m_bDBNull)
-							return new U2Int16((Int16) m_Int16Value);
+							return new U2Int16( m_Int16Value);
 						else
 							return U2Int16.Null;			
 					case DWTypes.Int32:
 						if (!m_bDBNull)
-							return new U2Int32((Int32) m_Int32Value);
+							return new U2Int32( m_Int32Value);
 						else
 							return U2Int32.Null;		
 					case DWTypes.Int64:
 						if (!m_bDBNull)
-							return new U2Int64((Int64) m_Int64Value);
+							return new U2Int64( m_Int64Value);
 						else
 							return U2Int64.Null;
 					case DWTypes.Double:
 						if (!m_bDBNull)
-							return new U2Double((Double) m_DoubleValue);
+							return new U2Double( m_DoubleValue);
 						else
 							return U2Double.Null;
 					case DWTypes.U2Real370:
 						if (!m_bDBNull)
-							return (U2Real370) m_U2Real370Value;
+							return  m_U2Real370Value;
 						else
 							return U2Real370.Null;
 					case DWTypes.Single:
 						if (!m_bDBNull)
-							return new U2Real((Single) m_SingleValue);
+							return new U2Real( m_SingleValue);
 						else
 							return U2Real.Null;					
 					case DWTypes.U2Decimal:
 						if (!m_bDBNull)
-							return (U2Decimal) m_U2DecimalValue;
+							return  m_U2DecimalValue;
 						else
 							return U2Decimal.Null;
 					case DWTypes.U2DecimalFloat:
 						if (!m_bDBNull)
-							return (U2DecimalFloat) m_U2DecimalFloatValue;
+							return  m_U2DecimalFloatValue;
 						else
 							return U2DecimalFloat.Null;
 					case DWTypes.DateTime:
 						if (!m_bDBNull)
-							return new U2Date((DateTime) m_U2TimeStampValue.Value);
+							return new U2Date( m_U2TimeStampValue.Value);
 						else
 							return U2Date.Null;
 					case DWTypes.U2TimeStamp:
 					case DWTypes.U2TimeStampExt:
 						if (!m_bDBNull)
-							return (U2TimeStamp) m_U2TimeStampValue;
+							return  m_U2TimeStampValue;
 						else
 							return U2TimeStamp.Null;
 					case DWTypes.TimeSpan:
 						if (!m_bDBNull)
-							return new U2Time((TimeSpan) m_TimeSpanValue);
+							return new U2Time( m_TimeSpanValue);
 						else
 							return U2Time.Null;
 					case DWTypes.Bytes:
 						if (!m_bDBNull)
-							return (U2Binary) m_U2Blob.ToU2Binary();
+							return  m_U2Blob.ToU2Binary();
 						else
 							return U2Binary.Null;
 					case DWTypes.RowId:
 						if (!m_bDBNull)
-							return (U2RowId) m_U2Blob.ToU2RowId();
+							return  m_U2Blob.ToU2RowId();
 						else
 							return U2RowId.Null;
 					case DWTypes.String:
 						if (!m_bDBNull)
-							return new U2String((string) m_U2Clob.Value);
+							return new U2String( m_U2Clob.Value);
 						else
 							return U2String.Null;
 					case DWTypes.XmlBytes:
 						if (!m_bDBNull)
-							return (U2Xml) m_U2Xml;
+							return  m_U2Xml;
 						else
 							return U2Xml.Null;
 					case DWTypes.XmlStream:
 						if (!m_bDBNull)
-							return (U2Xml) U2XmlValue();
+							return  U2XmlValue();
 						else
 							return U2Xml.Null;              
 					case DWTypes.CharacterStream:
 						if (!m_bDBNull)
-							return (U2Clob) U2ClobValue();	
+							return  U2ClobValue();	
 						else
 							return U2Clob.Null;
 					case DWTypes.BinaryStream:
 						if (!m_bDBNull)
-							return (U2Blob) U2BlobValue();
+							return  U2BlobValue();
 						else
 							return U2Blob.Null;
 					default:
@@ -816,7 +816,7 @@ namespace U2.Data.Client
 							break;
 						case DWTypes.Double:
 							if (inValue.GetType() == typeof(U2.Data.ClientTypes.U2Double))
-								m_DoubleValue = (Double) (double) (U2.Data.ClientTypes.U2Double) inValue;
+								m_DoubleValue = (double) (U2.Data.ClientTypes.U2Double) inValue;
 							else if (inValue.GetType() == typeof(Double))
 								m_DoubleValue = (Double) inValue;
 							else 
@@ -1356,7 +1356,7 @@ namespace U2.Data.Client
           
 				//pdout
 				pdFncData2(771, 10, PD_TYPE_SINT, 0, (int) paramInfo.cType, PD_TYPE_SINT, 0, (int) paramInfo.ddType);
-				pdFncData2(771, 30, PD_TYPE_SINT, 0, (int)paramInfo.iSize, PD_TYPE_SINT, 0 , (int) paramInfo.iPrecision);
+				pdFncData2(771, 30, PD_TYPE_SINT, 0, paramInfo.iSize, PD_TYPE_SINT, 0 , (int) paramInfo.iPrecision);
 				pdFncData2(771, 50, PD_TYPE_SINT, 0, (int) paramInfo.iScale, PD_TYPE_SINT, 0, (int) dataWrapper.DWType);
 			}
 			catch ( Exception e )

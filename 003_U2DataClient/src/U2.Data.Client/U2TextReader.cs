@@ -36,9 +36,9 @@ namespace U2.Data.Client
         {
             pdFncEntry3(
                 382,
-                PD_TYPE_PTR, 0, (object) reader,
-                PD_TYPE_SINT, 0, (object) column,
-                PD_TYPE_BOOL, 0, (object) bCloseDR);
+                PD_TYPE_PTR, 0, reader,
+                PD_TYPE_SINT, 0, column,
+                PD_TYPE_BOOL, 0, bCloseDR);
 
             if (null == reader || column < 0)
             {
@@ -63,7 +63,7 @@ namespace U2.Data.Client
         {
             pdFncEntry1(
                 297,
-                PD_TYPE_PTR, 0, (object) paramvalue);
+                PD_TYPE_PTR, 0, paramvalue);
                 
             if (null == paramvalue)
             {
@@ -75,7 +75,7 @@ namespace U2.Data.Client
             pdFncData1(
                 297,
                 10,
-                PD_TYPE_SINT, 0, (object) (m_paramValue == null ? 0 : m_paramValue.Length));
+                PD_TYPE_SINT, 0, (m_paramValue == null ? 0 : m_paramValue.Length));
                 
             pdFncExit(297);
         }
@@ -130,7 +130,7 @@ namespace U2.Data.Client
                         pdFncData1(
                             217,
                             5,
-                            PD_TYPE_PTR, 0, (object) m_paramValue);
+                            PD_TYPE_PTR, 0, m_paramValue);
                         if (null == m_paramValue)
                         {
                             ADP.TraceException(new Exception("Parameter string is null"));
@@ -145,7 +145,7 @@ namespace U2.Data.Client
                     pdFncData1(
                         217,
                         10,
-                        PD_TYPE_SINT, 0, (object) iCharsReadFromSrcBuffer);
+                        PD_TYPE_SINT, 0, iCharsReadFromSrcBuffer);
 
                     m_iSourceBufferPos += iCharsReadFromSrcBuffer;
                     if (iCharsReadFromSrcBuffer < INIT_BUFFER_SIZE)
@@ -187,8 +187,8 @@ namespace U2.Data.Client
                             pdFncData2(
                                 217,
                                 30,
-                                PD_TYPE_STRING, 0, (object) m_xmldecl_noencoding,
-                                PD_TYPE_SINT, 0, (object) iTotalCharCP);
+                                PD_TYPE_STRING, 0, m_xmldecl_noencoding,
+                                PD_TYPE_SINT, 0, iTotalCharCP);
 
                             if (iCharsToCopyFromInitialBuf < m_xmldecl_noencoding.Length)
                             {
@@ -208,7 +208,7 @@ namespace U2.Data.Client
                             pdFncData1(
                                 217,
                                 40,
-                                PD_TYPE_SINT, 0, (object) iTotalCharCP);
+                                PD_TYPE_SINT, 0, iTotalCharCP);
 
                             if (iCharsToCopyFromInitialBuf < m_initialCharBuf.Length)
                             {
@@ -232,7 +232,7 @@ namespace U2.Data.Client
                     pdFncData1(
                         217,
                         50,
-                        PD_TYPE_SINT, 0, (object) iTotalCharCP);
+                        PD_TYPE_SINT, 0, iTotalCharCP);
 
                     if (iCharsToCopyFromInitialBuf < iUnReadBufLen)
                     {
@@ -258,7 +258,7 @@ namespace U2.Data.Client
                     pdFncData1(
                         217,
                         60,
-                        PD_TYPE_SINT, 0, (object) iTotalCharCP);
+                        PD_TYPE_SINT, 0, iTotalCharCP);
 
                     if (iCharsToCopyFromInitialBuf < iUnReadBufLen)
                     {
@@ -287,7 +287,7 @@ namespace U2.Data.Client
                     pdFncData1(
                         217,
                         65,
-                        PD_TYPE_PTR, 0, (object) m_paramValue);
+                        PD_TYPE_PTR, 0, m_paramValue);
                     if (null == m_paramValue)
                     {
                         ADP.TraceException(new Exception("Parameter value is null"));
@@ -306,7 +306,7 @@ namespace U2.Data.Client
                 pdFncData1(
                     217,
                     70,
-                    PD_TYPE_SINT, 0, (object) iTotalCharCP);
+                    PD_TYPE_SINT, 0, iTotalCharCP);
 
                 if (iCharsReadFromSrcBuffer < count)
                 {

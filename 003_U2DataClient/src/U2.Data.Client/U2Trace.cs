@@ -425,7 +425,7 @@ public class U2Trace
         }
         else if (oData is System.Boolean)
         {
-            oData = ((System.Boolean)oData) ? (Object)1 : (Object)0;
+            oData = ((System.Boolean)oData) ? 1 : 0;
             size = sizeof(Int32);
             type = U2Connection.PD_TYPE_BOOL;
         }
@@ -462,7 +462,7 @@ public class U2Trace
 
     private static uint GetFncIDFromECFID(uint ecfID)
     {
-        uint fnc = (uint)ecfID & 0xFFFF; //ID = 16 least significant bits of ecfID
+        uint fnc = ecfID & 0xFFFF; //ID = 16 least significant bits of ecfID
         return fnc;
     }
 

@@ -29,7 +29,7 @@ namespace U2.Data.Client
 				{
 					if (_mUciTransactionWrapper == null)
 					{
-						_mUciTransactionWrapper = new UciTransaction((UciConnection)connection._dbcWrapper._mUciConnectionWrapper,this.isolevel);
+						_mUciTransactionWrapper = new UciTransaction(connection._dbcWrapper._mUciConnectionWrapper,this.isolevel);
 					}
 				}
 				else

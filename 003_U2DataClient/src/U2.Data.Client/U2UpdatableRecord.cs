@@ -21,7 +21,7 @@ namespace U2.Data.Client
         public void Dispose()
         {
             pdApiEntry(954);
-            ((IDisposable)m_dataReader).Dispose();
+            m_dataReader.Dispose();
             pdApiExit(954);
         }
 
@@ -521,7 +521,7 @@ namespace U2.Data.Client
             pdApiEntry(961);
             try
             {
-                return (U2Binary)(byte[])null;
+                return (U2Binary)null;
             }
             finally
             {

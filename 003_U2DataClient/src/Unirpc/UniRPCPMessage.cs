@@ -60,12 +60,12 @@ namespace U2.Data.Client.Unirpc
 			for(int i = 0; i < m_HeaderBuffer.Length; i++)
 				m_HeaderBuffer[i] = 0;
 			m_HeaderBuffer[0] = m_UNIRPC_PATT_CHECK;
-			m_HeaderBuffer[1] = (byte)((1 >> 0) & 0xff);
-			m_HeaderBuffer[8] = (byte)((m_UNIRPC_DEFAULT_PACKET_TYPE >> 24) & 0xff);
-			m_HeaderBuffer[9] = (byte)((m_UNIRPC_DEFAULT_PACKET_TYPE >> 16) & 0xff);
-			m_HeaderBuffer[10] = (byte)((m_UNIRPC_DEFAULT_PACKET_TYPE >>  8) & 0xff);
-			m_HeaderBuffer[11] = (byte)((m_UNIRPC_DEFAULT_PACKET_TYPE >>  0) & 0xff);
-			m_HeaderBuffer[12] = (byte)((2 >> 0) & 0xff);
+			m_HeaderBuffer[1] = ((1 >> 0) & 0xff);
+			m_HeaderBuffer[8] = ((m_UNIRPC_DEFAULT_PACKET_TYPE >> 24) & 0xff);
+			m_HeaderBuffer[9] = ((m_UNIRPC_DEFAULT_PACKET_TYPE >> 16) & 0xff);
+			m_HeaderBuffer[10] = ((m_UNIRPC_DEFAULT_PACKET_TYPE >>  8) & 0xff);
+			m_HeaderBuffer[11] = ((m_UNIRPC_DEFAULT_PACKET_TYPE >>  0) & 0xff);
+			m_HeaderBuffer[12] = ((2 >> 0) & 0xff);
 			m_HeaderBuffer[13] = m_UNIRPC_UNCOMPRESSED;
 			m_HeaderBuffer[14] = 0;
 		}
@@ -1168,10 +1168,10 @@ namespace U2.Data.Client.Unirpc
 			m_DataInfoBuffer[anIndex*8+1] = (byte) ((s.Length >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+2] = (byte) ((s.Length >>   8) & 0xff);
 			m_DataInfoBuffer[anIndex*8+3] = (byte) ((s.Length) & 0xff);
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((3 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((3 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((3 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  (3);
+			m_DataInfoBuffer[anIndex*8+4] = ((3 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((3 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((3 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 3;
 			m_CurrentArgumentCount += 1;
 			if(s.Length+3 > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(s.Length+3);
@@ -1213,10 +1213,10 @@ namespace U2.Data.Client.Unirpc
 			m_DataInfoBuffer[anIndex*8+1] = (byte)((int)((uint)bArray.Length >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+2] = (byte) ((int)((uint)bArray.Length >>   8) & 0xff);
 			m_DataInfoBuffer[anIndex*8+3] = (byte) ((bArray.Length) & 0xff);
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((3 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((3 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((3 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  (3);
+			m_DataInfoBuffer[anIndex*8+4] = ((3 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((3 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((3 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 3;
 			m_CurrentArgumentCount += 1;
 			if(bArray.Length+3 > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(bArray.Length+3);
@@ -1258,10 +1258,10 @@ namespace U2.Data.Client.Unirpc
 			m_DataInfoBuffer[anIndex*8+1] = (byte) ((int)((uint)bArray.Length >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+2] = (byte) ((int)((uint)bArray.Length >>   8) & 0xff);
 			m_DataInfoBuffer[anIndex*8+3] = (byte) ((bArray.Length) & 0xff);
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((2 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((2 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((2 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  (2);
+			m_DataInfoBuffer[anIndex*8+4] = ((2 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((2 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((2 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 2;
 			m_CurrentArgumentCount += 1;
 			if(bArray.Length+4 > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(bArray.Length+4);
@@ -1321,10 +1321,10 @@ namespace U2.Data.Client.Unirpc
 			m_DataInfoBuffer[anIndex*8+1] = (byte) ((int)((uint)(s.Length-1) >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+2] = (byte) ((int)((uint)(s.Length-1) >>   8) & 0xff);
 			m_DataInfoBuffer[anIndex*8+3] = (byte) ((s.Length-1) & 0xff);
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((2 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((2 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((2 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  (2);
+			m_DataInfoBuffer[anIndex*8+4] = ((2 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((2 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((2 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 2;
 			m_CurrentArgumentCount += 1;
 			if(s.Length+3 > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(s.Length+3);
@@ -1364,14 +1364,14 @@ namespace U2.Data.Client.Unirpc
                 e.Data[U2_All_Resource.ERROR_CODE] = 81010;
                 throw e;
 			}
-			m_DataInfoBuffer[anIndex*8+0] = (byte) ((m_UNIRPC_DOUBLE_LENGTH >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+1] = (byte) ((m_UNIRPC_DOUBLE_LENGTH >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+2] = (byte) ((m_UNIRPC_DOUBLE_LENGTH >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+3] = (byte) (m_UNIRPC_DOUBLE_LENGTH);
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((1 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((1 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((1 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  (1);
+			m_DataInfoBuffer[anIndex*8+0] = ((m_UNIRPC_DOUBLE_LENGTH >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+1] = ((m_UNIRPC_DOUBLE_LENGTH >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+2] = ((m_UNIRPC_DOUBLE_LENGTH >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+3] = m_UNIRPC_DOUBLE_LENGTH;
+			m_DataInfoBuffer[anIndex*8+4] = ((1 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((1 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((1 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 1;
 			m_CurrentArgumentCount += 1;
 			if(8 > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(8);
@@ -1423,10 +1423,10 @@ namespace U2.Data.Client.Unirpc
 			m_DataInfoBuffer[anIndex*8+1] = (byte) ((aDouble.Length >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+2] = (byte) ((aDouble.Length >>   8) & 0xff);
 			m_DataInfoBuffer[anIndex*8+3] = (byte) aDouble.Length;
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((5 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((5 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((5 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  5;
+			m_DataInfoBuffer[anIndex*8+4] = ((5 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((5 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((5 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 5;
 			m_CurrentArgumentCount += 1;
 			if((m_UNIRPC_DOUBLE_LENGTH*aDouble.Length*8) > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(m_UNIRPC_DOUBLE_LENGTH*aDouble.Length*8);
@@ -1473,14 +1473,14 @@ namespace U2.Data.Client.Unirpc
                 e.Data[U2_All_Resource.ERROR_CODE] = 81010;
                 throw e;
 			}
-			m_DataInfoBuffer[anIndex*8+0] = (byte) ((m_UNIRPC_INT_LENGTH >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+1] = (byte) ((m_UNIRPC_INT_LENGTH >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+2] = (byte) ((m_UNIRPC_INT_LENGTH >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+3] = (byte)  (m_UNIRPC_INT_LENGTH);
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((0 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((0 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((0 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  0;
+			m_DataInfoBuffer[anIndex*8+0] = ((m_UNIRPC_INT_LENGTH >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+1] = ((m_UNIRPC_INT_LENGTH >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+2] = ((m_UNIRPC_INT_LENGTH >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+3] = m_UNIRPC_INT_LENGTH;
+			m_DataInfoBuffer[anIndex*8+4] = ((0 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((0 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((0 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 0;
 			m_CurrentArgumentCount += 1;
 			if(4 > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(4);
@@ -1524,10 +1524,10 @@ namespace U2.Data.Client.Unirpc
 			m_DataInfoBuffer[anIndex*8+1] = (byte) ((anInteger.Length >>  16) & 0xff);
 			m_DataInfoBuffer[anIndex*8+2] = (byte) ((anInteger.Length >>   8) & 0xff);
 			m_DataInfoBuffer[anIndex*8+3] = (byte) anInteger.Length;
-			m_DataInfoBuffer[anIndex*8+4] = (byte) ((4 >>  24) & 0xff);
-			m_DataInfoBuffer[anIndex*8+5] = (byte) ((4 >>  16) & 0xff);
-			m_DataInfoBuffer[anIndex*8+6] = (byte) ((4 >>   8) & 0xff);
-			m_DataInfoBuffer[anIndex*8+7] = (byte)  (4);
+			m_DataInfoBuffer[anIndex*8+4] = ((4 >>  24) & 0xff);
+			m_DataInfoBuffer[anIndex*8+5] = ((4 >>  16) & 0xff);
+			m_DataInfoBuffer[anIndex*8+6] = ((4 >>   8) & 0xff);
+			m_DataInfoBuffer[anIndex*8+7] = 4;
 			m_CurrentArgumentCount += 1;
 			if((m_UNIRPC_INT_LENGTH*anInteger.Length*4) > m_DataBuffer.Length-m_DataOffset)
 				IncreaseDataBuffer(m_UNIRPC_INT_LENGTH*anInteger.Length*4);
@@ -1595,7 +1595,7 @@ namespace U2.Data.Client.Unirpc
                     Trace.WriteLine(" Encrypted Length=");
 				else
                     Trace.WriteLine(" Data Length=");
-				Trace.WriteLine((object)(((m_HeaderBuffer[4] & 0xff) <<24) +
+				Trace.WriteLine((((m_HeaderBuffer[4] & 0xff) <<24) +
 							   ((m_HeaderBuffer[5] & 0xff) <<16) +
 							   ((m_HeaderBuffer[6] & 0xff) <<8) +
 							   (m_HeaderBuffer[7] & 0xff)));
@@ -1716,10 +1716,10 @@ namespace U2.Data.Client.Unirpc
 						switch(dataType)
 						{
 							case 0:
-								Trace.Write((object)ReadInteger(i));
+								Trace.Write(ReadInteger(i));
 								break;
 							case 1:
-								Trace.Write((object)ReadDouble(i));
+								Trace.Write(ReadDouble(i));
 								break;
 							case 2:
 								Trace.Write(new string(ReadCharArray(i)));

@@ -250,7 +250,7 @@ namespace U2.Data.ClientTypes
 		/// <param name="second">Second</param>
 		/// <param name="microsecond">Microsecond</param>
 		public U2TimeStamp(int year, int month, int day, int hour, int minute, int second, int microsecond)
-			: this(year, month, day, hour, minute, second, (long)microsecond, 6, true)
+			: this(year, month, day, hour, minute, second, microsecond, 6, true)
 		{ }
 
 		//For internal use
@@ -427,7 +427,7 @@ namespace U2.Data.ClientTypes
 			long input_precision;
 			if (precision >= 7)
 			{
-				input_precision = (long)timeStamp_ticks * tsPOW[precision - 7];
+				input_precision = timeStamp_ticks * tsPOW[precision - 7];
 			}
 			else
 			{
@@ -435,7 +435,7 @@ namespace U2.Data.ClientTypes
 				{
 					long remding_part = timeStamp_ticks % tsPOW[7 - precision];
 					timeStamp_ticks -= remding_part;
-					input_precision = (long)timeStamp_ticks / tsPOW[7 - precision];
+					input_precision = timeStamp_ticks / tsPOW[7 - precision];
 				}
 				else
 				{
@@ -632,7 +632,7 @@ namespace U2.Data.ClientTypes
 
 		internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func)
 		{
-			return (uint)(func | cat << (int)ECF_ID_CAT_SHIFT | comp << (int)ECF_ID_COMP_SHIFT | prod << (int)ECF_ID_PROD_SHIFT);
+			return (func | cat << (int)ECF_ID_CAT_SHIFT | comp << (int)ECF_ID_COMP_SHIFT | prod << (int)ECF_ID_PROD_SHIFT);
 		}
 
 		internal static uint NMP_API_ID(uint fnc)

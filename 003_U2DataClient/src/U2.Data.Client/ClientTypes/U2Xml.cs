@@ -552,7 +552,7 @@ public sealed class U2Xml : INullable
         return m_testFlag ;
     }
 
-	internal short m_testFlag = (short)0 ;
+	internal short m_testFlag = 0 ;
 
 
 	// ************************************************************************
@@ -578,7 +578,7 @@ public sealed class U2Xml : INullable
 	static internal uint PD_TYPE_NMP_CONNECTIONSTRING = 0x00000021; // Type_NMP_CONNECTIONSTRING
 
     /// <summary>Null value of the class.</summary>
-	public static readonly U2Xml Null   = new U2Xml((byte[])null);
+	public static readonly U2Xml Null   = new U2Xml(null);
 	
 	internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func)
 	{

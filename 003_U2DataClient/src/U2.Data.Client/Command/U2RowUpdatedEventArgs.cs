@@ -171,7 +171,7 @@ namespace U2.Data.Client
         {
             ulong val = 0;
 
-            U2Trace.PDExit(fnc, (int)0, val);
+            U2Trace.PDExit(fnc, 0, val);
         }
 
         /*: 
@@ -358,7 +358,7 @@ namespace U2.Data.Client
         {
             ulong val = 0;
 
-            U2Trace.PDExit(NMP_FNC_ID(fnc), (int)0, val);
+            U2Trace.PDExit(NMP_FNC_ID(fnc), 0, val);
         }
 
         /*: 

@@ -749,11 +749,11 @@ namespace U2.Data.Client.EDMDesigner
                     lU2_EDM_Column.Schema = "";
                     lU2_EDM_Column.Table = lU2Column.FileName;
                     lU2_EDM_Column.Name = lU2Column.Name;
-                    lU2_EDM_Column.IsNullable = (Boolean)lU2Column.IsNullableAsBoolean;
+                    lU2_EDM_Column.IsNullable = lU2Column.IsNullableAsBoolean;
                     string lDataType = lU2Column.DataType;
                     lU2_EDM_Column.DataType = lDataType;
                     lU2_EDM_Column.MaxLength = 254;
-                    lU2_EDM_Column.Precision = (Int32)lU2Column.Precision;
+                    lU2_EDM_Column.Precision = lU2Column.Precision;
                     lU2_EDM_Column.SqlDatetimeSub = 0;
                     lU2_EDM_Column.Scale = lU2Column.Scale;
                     lU2_EDM_Column.IsIdentity = false;

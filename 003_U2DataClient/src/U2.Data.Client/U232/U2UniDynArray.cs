@@ -425,7 +425,7 @@ namespace U2.Data.ClientTypes
                             }
                             else             // Hardcode  
                             {
-                                bytes.Add((byte)252);
+                                bytes.Add(252);
                             }
                         }
                     }
@@ -437,7 +437,7 @@ namespace U2.Data.ClientTypes
                         }
                         else             // Hardcode
                         {
-                            bytes.Add((byte)253);
+                            bytes.Add(253);
                         }
                     }
                 }
@@ -469,7 +469,7 @@ namespace U2.Data.ClientTypes
                         }
                         else             // Hardcode
                         {
-                            bytes.Add((byte)252);
+                            bytes.Add(252);
                         }
                     }
                 }
@@ -891,7 +891,7 @@ namespace U2.Data.ClientTypes
                 foreach (var objarr in sourceListFM)
                 {
                     DataRow newRow = oNewDataTable.NewRow();
-                    Object[] values = (Object[])objarr;
+                    Object[] values = objarr;
                     for (int ix = 0; ix < values.Length; ix++)
                     {
                         newRow[ix] = values[ix];
@@ -906,7 +906,7 @@ namespace U2.Data.ClientTypes
                 foreach (var objarr in sourceListVM)
                 {
                     DataRow currentRow = oNewDataTable.Rows[i];
-                    Object[] values = (Object[])objarr;
+                    Object[] values = objarr;
                     for (int ix = 0; ix < values.Length; ix++)
                     {
                         currentRow[iFmColumnCount + ix] = values[ix];
@@ -919,7 +919,7 @@ namespace U2.Data.ClientTypes
                 foreach (var objarr in sourceListSVM)
                 {
                     DataRow currentRow = oNewDataTable.Rows[i];
-                    Object[] values = (Object[])objarr;
+                    Object[] values = objarr;
                     for (int ix = 0; ix < values.Length; ix++)
                     {
                         currentRow[iFmColumnCount + iVmColumnCount + ix] = values[ix];
@@ -1108,7 +1108,7 @@ namespace U2.Data.ClientTypes
                             }
                             else             // Hardcode
                             {
-                                newarray.Add((byte)252);
+                                newarray.Add(252);
                             }
                         }
                     }
@@ -1120,7 +1120,7 @@ namespace U2.Data.ClientTypes
                         }
                         else             // Hardcode
                         {
-                            newarray.Add((byte)253);
+                            newarray.Add(253);
                         }
                     }
                 }
@@ -1132,7 +1132,7 @@ namespace U2.Data.ClientTypes
                     }
                     else             // Hardcode
                     {
-                        newarray.Add((byte)254);
+                        newarray.Add(254);
                     }
                 }
             }

@@ -270,7 +270,7 @@ namespace U2.Data.Client.U2Reflection
             {
                 string msg = "Class  has no Fields";
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Error), msg);
-                throw new U2Exception((U2ErrorCollection)null, U232.RETCODE.SUCCESS, msg, null);
+                throw new U2Exception(null, U232.RETCODE.SUCCESS, msg, null);
 
             }
             char lFieldMark = (char)pFieldMark;

@@ -425,7 +425,7 @@ namespace U2.Data.Client.UO
 						int valueCount = valueVector.Count;
 						for (int j=0; j< valueCount; j++)
 						{														
-							byte[] subValue = (byte[])valueVector[j];																
+							byte[] subValue = valueVector[j];																
 							theValues.AddRange(subValue);
 							if (j != valueCount -1)
 								theValues.Add(GetMarkCharacter(3));
@@ -485,7 +485,7 @@ namespace U2.Data.Client.UO
 						int valueCount = valueVector.Count;
 						for (int j=0; j< valueCount; j++)
 						{														
-							byte[] subValue = (byte[])valueVector[j];																
+							byte[] subValue = valueVector[j];																
 							theValues.AddRange(subValue);
 							if (j != valueCount -1)							
 								theValues.Add(GetMarkCharacter(3));
@@ -531,7 +531,7 @@ namespace U2.Data.Client.UO
 					}
 					else
 					{
-						byte[] theValue = (byte[])valueVector[aSubValue-1];
+						byte[] theValue = valueVector[aSubValue-1];
 						
 						if(m_Session!=null)
 						{
@@ -668,7 +668,7 @@ namespace U2.Data.Client.UO
 					aValue = 1;
 				}
 
-				List<List<byte[]>> fv = (List<List<byte[]>>)m_DynArray[aField -1];
+				List<List<byte[]>> fv = m_DynArray[aField -1];
 									
 				if (aValue < 0)
 				{
@@ -695,7 +695,7 @@ namespace U2.Data.Client.UO
 					if((fv.Count == 1) && (aValue == 1)) // Make sure the only value is placed in the first element
 					{						
 						List<byte[]> ff = fv[aValue-1];
-						byte[] subVal = (byte[])ff[0];										
+						byte[] subVal = ff[0];										
 						if(subVal.Length == 0)							
 						{
 							ff.Clear();
@@ -729,7 +729,7 @@ namespace U2.Data.Client.UO
 					byte[] blank = UniCodeStringToByteArray(m_Encoding, string.Empty);
 					byte[] zv = null;					
 					if(vv.Count > 0)
-						zv = (byte[])vv[0];
+						zv = vv[0];
 
 					if((zv != null) && (vv.Count == 1) && (blank.Length == vv.Count))						
 					{												
@@ -758,7 +758,7 @@ namespace U2.Data.Client.UO
 					byte[] zv = null;
 
 					if(vv.Count > 0)
-						zv = (byte[])vv[0];
+						zv = vv[0];
 
 					if((zv != null) && (vv.Count == 1) && (blank.Length == zv.Length))						
 					{						
@@ -869,7 +869,7 @@ namespace U2.Data.Client.UO
 				if (aValue == 0)
 					aValue = 1;
 
-				List<List<byte[]>> fv = (List<List<byte[]>>)m_DynArray[aField -1];
+				List<List<byte[]>> fv = m_DynArray[aField -1];
 									
 				if (aValue < 0)
 				{
@@ -934,7 +934,7 @@ namespace U2.Data.Client.UO
 					byte[] zv = null;
 
 					if(vv.Count > 0)
-						zv = (byte[])vv[0];
+						zv = vv[0];
 
 					if((zv != null) && (vv.Count == 1) && (blank.Length == zv.Length))						
 					{						
@@ -1151,7 +1151,7 @@ namespace U2.Data.Client.UO
 			}
 			
 																		
-			fv = (List<List<byte[]>>)m_DynArray[aField -1];
+			fv = m_DynArray[aField -1];
 		
 			if (aValue == 0)
 			{								
@@ -1180,7 +1180,7 @@ namespace U2.Data.Client.UO
 					nv2.Add(UniCodeStringToByteArray(m_Encoding,string.Empty));			
 				}	
 			}
-			vv = (List<byte[]>)(fv[aValue-1]);															
+			vv = (fv[aValue-1]);															
 			
 			if (aSubValue > vv.Count)										
 			{
@@ -1253,7 +1253,7 @@ namespace U2.Data.Client.UO
 			}
 			
 																		
-			fv = (List<List<byte[]>>)m_DynArray[aField -1];
+			fv = m_DynArray[aField -1];
 		
 			if (aValue == 0)
 			{								
@@ -1281,7 +1281,7 @@ namespace U2.Data.Client.UO
 					nv2.Add(UniCodeStringToByteArray(m_Encoding,string.Empty));			
 				}			
 			}
-			vv = (List<byte[]>)(fv[aValue-1]);															
+			vv = (fv[aValue-1]);															
 			
 			if (aSubValue > vv.Count)										
 			{
@@ -1388,16 +1388,16 @@ namespace U2.Data.Client.UO
 			List<byte[]> valueVector;						
 			for (int i = 0; i<fieldCount; i++) 
 			{				
-				fieldVector = (List<List<byte[]>>)m_DynArray[i];
+				fieldVector = m_DynArray[i];
 				int valueCount = fieldVector.Count;
 				for (int j = 0; j<valueCount; j++) 
 				{					                      
-					valueVector = (List<byte[]>)fieldVector[j];
+					valueVector = fieldVector[j];
 					int subValueCount = valueVector.Count;
 										
 					for(int k=0; k<subValueCount; k++)
 					{
-						byte[] subValue = (byte[])valueVector[k];																
+						byte[] subValue = valueVector[k];																
 						theArray.AddRange(subValue);
 						if (k != subValueCount -1)							
 							theArray.Add(GetMarkCharacter(3));
@@ -1413,10 +1413,10 @@ namespace U2.Data.Client.UO
 			byte[] retArray = new byte[theArray.Count];
 			theArray.CopyTo(retArray);	
 		
-			m_Value = (byte[])retArray;
+			m_Value = retArray;
 
 			m_IsByteArrayActive = true;
-			return (byte[])retArray;
+			return retArray;
 		}
 
 		/// <summary>
@@ -1772,7 +1772,7 @@ namespace U2.Data.Client.UO
 			if (aField == 0)
 				return fieldCount - 1;
 			
-			fieldVector = (List<List<byte[]>>)m_DynArray[aField -1];
+			fieldVector = m_DynArray[aField -1];
 
 			int valueCount = fieldVector.Count;									
 			if ((aValue <0) || (aValue > valueCount))			
@@ -1789,7 +1789,7 @@ namespace U2.Data.Client.UO
 				return valueCount - 1;					
 			}
 
-			valueVector = (List<byte[]>)fieldVector[aValue-1];
+			valueVector = fieldVector[aValue-1];
 
 			int subValueCount = valueVector.Count;
 			if ((aSubValue <0) || (aSubValue > subValueCount))			
@@ -1826,16 +1826,16 @@ namespace U2.Data.Client.UO
 			{
 				if (m_Session.IsActive)
 				{
-					theMark = (byte)m_Session.GetMarkCharacter(aMarkChar);
+					theMark = m_Session.GetMarkCharacter(aMarkChar);
 				}
 				else
 				{					
-					theMark = (byte)m_UniMarkCharacters[aMarkChar];					
+					theMark = m_UniMarkCharacters[aMarkChar];					
 				}
 			}
 			else
 			{				
-				theMark = (byte)m_UniMarkCharacters[aMarkChar];					
+				theMark = m_UniMarkCharacters[aMarkChar];					
 			}
 			return theMark;
 		}

@@ -347,7 +347,7 @@ namespace U2.Data.Client.UO
                 if (m_NumberOfSelectListItems > 0)
                 {
                     string SelString = KeySet.ToString();
-                    char AMC = (char)m_Session.GetMarkCharacterAsChar(1);
+                    char AMC = m_Session.GetMarkCharacterAsChar(1);
                     SelectKeys = SelString.Split(AMC);
                 }
                 return SelectKeys;

@@ -107,7 +107,7 @@ namespace U2.Data.Client.UO
 
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode == 0)
                     {
                         m_UniSeqStatus = inboundPacket.UniRPCPMessage.ReadInteger(1);
@@ -164,7 +164,7 @@ namespace U2.Data.Client.UO
 
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode == 0)
                     {
                         m_IsFileOpen = false;
@@ -235,7 +235,7 @@ namespace U2.Data.Client.UO
 
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode != 0)
                     {
                         UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(m_UniSeqReturnCode));
@@ -301,7 +301,7 @@ namespace U2.Data.Client.UO
 
                         m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                        m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                        m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                         if (m_UniSeqReturnCode == 0)
                         {
 
@@ -382,7 +382,7 @@ namespace U2.Data.Client.UO
 
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode == 0)
                     {
                         m_UniSeqStatus = inboundPacket.UniRPCPMessage.ReadInteger(1);
@@ -464,7 +464,7 @@ namespace U2.Data.Client.UO
 
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode == 0)
                     {
                         m_UniSeqStatus = inboundPacket.UniRPCPMessage.ReadInteger(1);
@@ -537,7 +537,7 @@ namespace U2.Data.Client.UO
                     outboundPacket.UniRPCPMessage.WriteInteger(1, m_UniSeqFileHandle);
                     outboundPacket.UniRPCPMessage.WriteByteArray(2, aString.ToByteArray());
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode == 0)
                     {
                         m_UniSeqStatus = inboundPacket.UniRPCPMessage.ReadInteger(1);
@@ -593,7 +593,7 @@ namespace U2.Data.Client.UO
 
                     m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                    m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                    m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                     if (m_UniSeqReturnCode != 0)
                     {
                         UniSequentialFileException ex =
@@ -697,7 +697,7 @@ namespace U2.Data.Client.UO
 
                         m_Session.UniRPCConnection.Call((byte)m_FileEncryptionType);
 
-                        m_UniSeqReturnCode = (int)inboundPacket.UniRPCPMessage.ReadInteger(0);
+                        m_UniSeqReturnCode = inboundPacket.UniRPCPMessage.ReadInteger(0);
                         if (m_UniSeqReturnCode != 0)
                         {
                             UniSequentialFileException ex =

@@ -463,7 +463,7 @@ namespace U2.Data.Client.Ucinet
 						message = message + " Inner Exception:" + e.InnerException.Message;
 					}
 					UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Error), message);
-					throw new UciException(message, (Exception) e);
+					throw new UciException(message, e);
 				}
 				catch (UniRPCPacketException e) {
 					string message = GenericErrorMessage + e.Message;
@@ -471,7 +471,7 @@ namespace U2.Data.Client.Ucinet
 						message = message + " Inner Exception:" + e.InnerException.Message;
 					}
 					UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Error), message);
-					throw new UciException(message, (Exception) e);
+					throw new UciException(message, e);
 				}
 				catch (UciException e) {
 					string message = GenericErrorMessage + e.Message;
@@ -479,7 +479,7 @@ namespace U2.Data.Client.Ucinet
 						message = message + " Inner Exception:" + e.InnerException.Message;
 					}
 					UniTrace.WriteLineIf(UniTrace.GetTraceCond(TraceLevel.Error), message);
-					UciException lUciException = new UciException(message, (Exception) e);
+					UciException lUciException = new UciException(message, e);
 					lUciException.ErrorCode = e.ErrorCode;
 					throw e;
 				}

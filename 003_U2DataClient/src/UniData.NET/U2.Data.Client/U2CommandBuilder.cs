@@ -46,14 +46,14 @@ namespace U2.Data.Client
 			{
 				Builder.DataAdapter = value;
 				U2DataAdapter value2 = (U2DataAdapter)(object)base.DataAdapter;
-				if ((object)value2 != value)
+				if (value2 != value)
 				{
-					if ((object)value2 != null)
+					if (value2 != null)
 					{
 						value2.RowUpdating -= _rowUpdatingHandler;
 						_rowUpdatingHandler = null;
 					}
-					base.DataAdapter = (DbDataAdapter)value;
+					base.DataAdapter = value;
 				}
 			}
 		}
@@ -156,7 +156,7 @@ namespace U2.Data.Client
 		{
 			U2Trace.ApiEntry(114);
 			U2Connection.U2Permission.Demand();
-			if ((object)command == null)
+			if (command == null)
 			{
 				throw ADP.ArgumentNull("command");
 			}
@@ -170,7 +170,7 @@ namespace U2.Data.Client
 					throw ADP.CommandTextRequired("DeriveParameters");
 				}
 				U2Connection connection = command.Connection;
-				if ((object)connection == null)
+				if (connection == null)
 				{
 					throw ADP.ConnectionRequired("DeriveParameters");
 				}
@@ -324,7 +324,7 @@ namespace U2.Data.Client
 					}
 					System.Data.DataRow[] array2 = null;
 					string filterExpression = "_ID = '" + text.Replace("'", "''") + "' AND WHO = '" + text3 + "'";
-					if ((object)dataSet.Tables[0] != null)
+					if (dataSet.Tables[0] != null)
 					{
 						array2 = dataSet.Tables[0].Select(filterExpression);
 						if (array2.Length != 0)
@@ -349,7 +349,7 @@ namespace U2.Data.Client
 					u2Parameter.Value = string.Empty;
 					arrayList.Add(u2Parameter);
 				}
-				if ((object)u2DataReader != null)
+				if (u2DataReader != null)
 				{
 					u2DataReader.Close();
 				}
@@ -365,7 +365,7 @@ namespace U2.Data.Client
 			}
 			finally
 			{
-				if ((object)u2DataReader != null)
+				if (u2DataReader != null)
 				{
 					u2DataReader.Close();
 				}
@@ -418,7 +418,7 @@ namespace U2.Data.Client
 		{
 			get
 			{
-				if ((object)(U2DataAdapter)(object)base.DataAdapter != null && (object)((U2DataAdapter)(object)base.DataAdapter).SelectCommand != null && (object)((U2DataAdapter)(object)base.DataAdapter).SelectCommand.Connection != null && ((U2DataAdapter)(object)base.DataAdapter).SelectCommand.Connection.ServerType != null && ((U2DataAdapter)(object)base.DataAdapter).SelectCommand.Connection.ServerType.StartsWith("IDS"))
+				if ((U2DataAdapter)(object)base.DataAdapter != null && ((U2DataAdapter)(object)base.DataAdapter).SelectCommand != null && ((U2DataAdapter)(object)base.DataAdapter).SelectCommand.Connection != null && ((U2DataAdapter)(object)base.DataAdapter).SelectCommand.Connection.ServerType != null && ((U2DataAdapter)(object)base.DataAdapter).SelectCommand.Connection.ServerType.StartsWith("IDS"))
 				{
 					return ":";
 				}
@@ -504,7 +504,7 @@ namespace U2.Data.Client
 		{
 			pdFncEntry(665u);
 			U2DataAdapter u2DataAdapter = (U2DataAdapter)(object)adapter;
-			if ((object)u2DataAdapter != null)
+			if (u2DataAdapter != null)
 			{
 				if (_rowUpdatingHandler != null)
 				{

@@ -47,7 +47,7 @@ namespace U2.Data.Client {
             m_command = command;
             m_hStmt = command.GetStatementHandle();
 
-            DDTypes ddType = (DDTypes) ( ddTypeIn & (ushort) 0xFFFE );
+            DDTypes ddType = (DDTypes) ( ddTypeIn &  0xFFFE );
 
             switch( ddType ) {
             case DDTypes.SQLDD_LOBBYTES:
@@ -107,9 +107,9 @@ namespace U2.Data.Client {
 
         internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func) { 
 		    return (func | 
-		            (uint)(cat << (int)U2DataStream.ECF_ID_CAT_SHIFT)  |
-		            (uint)(comp << (int)U2DataStream.ECF_ID_COMP_SHIFT)  |
-		            (uint)(prod << (int)U2DataStream.ECF_ID_PROD_SHIFT)); 
+		            (cat << (int)U2DataStream.ECF_ID_CAT_SHIFT)  |
+		            (comp << (int)U2DataStream.ECF_ID_COMP_SHIFT)  |
+		            (prod << (int)U2DataStream.ECF_ID_PROD_SHIFT)); 
         }
 
         internal static uint NMP_API_ID( uint fnc ) {
@@ -728,7 +728,7 @@ namespace U2.Data.Client {
         /////////////////////////////////////////////////
 
         internal static void pdFncData( uint fnc, uint probe ) {
-            U2Trace.PDData1( U2DataStream.NMP_FNC_ID( fnc ), probe, PD_TYPE_STRING, 0, (Object)"PROBE ONLY" );
+            U2Trace.PDData1( U2DataStream.NMP_FNC_ID( fnc ), probe, PD_TYPE_STRING, 0, "PROBE ONLY" );
         }
 
         /////////////////////////////////////////////////

@@ -993,7 +993,7 @@ internal sealed class TypeMap
 			return _VarChar;
 		}
 
-		Type valueType = (Type)oValue.GetType();
+		Type valueType = oValue.GetType();
 		if (iArrayLength > 0)
 		{
 			if (!valueType.IsArray)

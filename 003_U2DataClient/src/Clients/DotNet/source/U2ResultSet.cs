@@ -55,7 +55,7 @@ namespace U2.Data.Client
       const uint fnc = 848;
       pdApiEntry (fnc);
 
-      ((IDisposable)m_dataReader).Dispose ();
+      m_dataReader.Dispose ();
 
       pdApiExit (fnc);
     }
@@ -923,7 +923,7 @@ namespace U2.Data.Client
 
       try
       {
-        return (U2Binary)(byte[])null;
+        return (U2Binary)null;
       }
       finally
       {

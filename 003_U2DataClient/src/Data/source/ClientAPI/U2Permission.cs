@@ -38,7 +38,7 @@ namespace U2.Data.Client
             return ((func) |
                     ((cat) << 16) |
                     ((comp) << 19) |
-                    ((uint)((prod) << 27)));
+                    ((prod << 27)));
         }
 
         internal static uint NMP_API_ID(uint fnc)

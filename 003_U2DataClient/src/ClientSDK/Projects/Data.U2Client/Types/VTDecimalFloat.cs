@@ -477,9 +477,9 @@ public struct U2DecimalFloat : INullable
     internal static uint ECF_ID_PACK(uint prod, uint comp, uint cat, uint func)
     {
         return (func
-                     | ((uint)(cat) << (int)ECF_ID_CAT_SHIFT)
-                     | ((uint)(comp) << (int)ECF_ID_COMP_SHIFT)
-                     | ((uint)(prod) << (int)ECF_ID_PROD_SHIFT));
+                     | (cat << (int)ECF_ID_CAT_SHIFT)
+                     | (comp << (int)ECF_ID_COMP_SHIFT)
+                     | (prod << (int)ECF_ID_PROD_SHIFT));
     }
     internal static uint NMP_API_ID(uint fnc)
     {

@@ -53,7 +53,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Schema> GetSchemas(U2Account pU2Account) {
    System.Collections.Generic.List<U2Schema> lU2Schema_collection = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    
@@ -76,7 +76,7 @@ namespace U2.Data.Client.U2Metadata {
 
    using (U2Connection lcon = GetActiveSQLConnection(pU2Account)) { 
    
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
    
@@ -127,7 +127,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2SubroutineParams> GetSubroutineParams(U2Account pU2Account, U2Schema pU2Schema, U2Subroutine pU2Subroutine, U2AccessMode pMode) 
   {
    System.Collections.Generic.List<U2SubroutineParams> lU2SubroutineParams_collection = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -180,7 +180,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2File> GetFiles(U2Account pU2Account, U2Schema pU2Schema) {
    System.Collections.Generic.List<U2File> lU2File_collection = null;
    
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    
@@ -199,7 +199,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2Schema> GetSchemaUsingUci(U2Account pU2Account) {
    System.Collections.Generic.List<U2Schema> lU2Schema_collection = null;
    Client.U2Connection lcon = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -219,7 +219,7 @@ namespace U2.Data.Client.U2Metadata {
    using (U2Connection con = GetActiveSQLConnection(pU2Account))
    {
     System.Collections.Generic.List<U2File> lU2File_collection = null;
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
     if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -241,7 +241,7 @@ namespace U2.Data.Client.U2Metadata {
    pIsMV = false;
    pAssocName = string.Empty;
    pFileName = string.Empty;
-   if ((object)pConnection == null) {
+   if (pConnection == null) {
     throw new System.ArgumentNullException("U2Connection in null.");
    }
    try {
@@ -280,7 +280,7 @@ namespace U2.Data.Client.U2Metadata {
    System.Collections.Generic.List<U2Table> lU2Table_collection = null;
    string pTableName = string.Empty;
 
-   if ((object)pConnection == null) {
+   if (pConnection == null) {
     throw new System.ArgumentNullException("U2Connection in null.");
    }
 
@@ -316,7 +316,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2Table> GetTables(U2Account pU2Account, U2Schema pU2Schema, string pTableName) {
    System.Collections.Generic.List<U2Table> lU2Table_collection = null;
   
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
 
@@ -346,7 +346,7 @@ namespace U2.Data.Client.U2Metadata {
    System.Collections.Generic.List<U2ViewColumn> lU2ViewColumn_collection = null;
 
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
     if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -371,7 +371,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2Column> GetColumns(U2Connection pConnection, string pTableName) {
    System.Collections.Generic.List<U2Column> lU2Column_collection = null;
 
-   if ((object)pConnection == null) {
+   if (pConnection == null) {
     throw new System.ArgumentNullException("U2Connection in null.");
    }
    if (pConnection.State == System.Data.ConnectionState.Closed) {
@@ -407,7 +407,7 @@ namespace U2.Data.Client.U2Metadata {
    System.Collections.Generic.List<U2Column> lU2Column_collection = null;
 
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
     if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -429,7 +429,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2View> GetViews(U2Account pU2Account, U2Schema pU2Schema, string pTableName) {
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
     System.Collections.Generic.List<U2View> lU2View_collection = null;
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
     if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -454,7 +454,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2PrimaryKey> GetPrimaryKeys(U2Connection pConnection, string pTableName) {
    System.Collections.Generic.List<U2PrimaryKey> lU2PrimaryKey_collection = null;
 
-   if ((object)pConnection == null) {
+   if (pConnection == null) {
     throw new System.ArgumentNullException("U2Connection in null.");
    }
    if (pConnection.State == System.Data.ConnectionState.Closed) {
@@ -484,7 +484,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2PrimaryKey> GetPrimaryKeys(U2Account pU2Account, U2Schema pU2Schema, string pTableName) {
    System.Collections.Generic.List<U2PrimaryKey> lU2PrimaryKey_collection = null;
    
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
@@ -509,7 +509,7 @@ namespace U2.Data.Client.U2Metadata {
    {
     System.Collections.Generic.List<U2ForeignKey> lU2ForeignKey_collection = null;
     string pPKTableName = string.Empty;
-    if ((object)pConnection == null) {
+    if (pConnection == null) {
      throw new System.ArgumentNullException("pConnection in null.");
     }
     if (pConnection.ServerType == "uvcs" || pConnection.ServerType.ToLower() == "universe") {
@@ -574,7 +574,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2ForeignKey> GetForeignKeys(U2Account pU2Account, U2Schema pU2Schema, string pPKTableName, string pFKTableName) {
    System.Collections.Generic.List<U2ForeignKey> lU2ForeignKeys_collection = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
@@ -598,7 +598,7 @@ namespace U2.Data.Client.U2Metadata {
    System.Collections.Generic.List<U2Index> lU2Indexes_collection = null;
    
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
     if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -619,7 +619,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Index> GetIndexes(U2Account pU2Account, U2Schema pU2Schema, string pTableName, short pUnique, short pReserved) {
    System.Collections.Generic.List<U2Index> lU2Indexes_collection = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
@@ -642,7 +642,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2DataTypes> GetDataTypes(U2Account pU2Account) {
    System.Collections.Generic.List<U2DataTypes> lU2Datatypes_collection = null;
    
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
 
@@ -671,7 +671,7 @@ namespace U2.Data.Client.U2Metadata {
   public System.Collections.Generic.List<U2ReservedWords> GetReservedWords(U2Account pU2Account) {
    System.Collections.Generic.List<U2ReservedWords> lU2Datatypes_collection = null;
    using (U2Connection con = GetActiveSQLConnection(pU2Account)) {
-    if ((object)pU2Account == null) {
+    if (pU2Account == null) {
      throw new System.ArgumentNullException("U2Account in null.");
     }
     if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -704,7 +704,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Attribute> GetAttributes(U2Account pU2Account, U2Schema pU2Schema, U2File pU2File) {
    System.Collections.Generic.List<U2Attribute> lU2Attribute_collection = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {
@@ -721,7 +721,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Attribute> GetAttributes(Client.UO.UniSession pUniSession, U2File pU2File) {
    System.Collections.Generic.List<U2Attribute> lU2Attribute_collection = null;
-   if ((object)pUniSession == null) {
+   if (pUniSession == null) {
     throw new System.ArgumentNullException("pUniSession in null.");
    }
    if (pUniSession.ServerType == "uvcs" || pUniSession.ServerType.ToLower() == "universe") {
@@ -736,7 +736,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Attribute> GetAttributes(U2Connection pCon, string pU2FileName) {
    System.Collections.Generic.List<U2Attribute> lU2Attribute_collection = null;
-   if ((object)pCon == null) {
+   if (pCon == null) {
     throw new System.ArgumentNullException("pCon in null.");
    }
    lU2Attribute_collection = GetAttrUsingUci(pCon, pU2FileName, lU2Attribute_collection);
@@ -744,7 +744,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Attribute> GetAttributesUsingUci(U2Connection pCon, string pU2FileName) {
    System.Collections.Generic.List<U2Attribute> lU2Attribute_collection = null;
-   if ((object)pCon == null) {
+   if (pCon == null) {
     throw new System.ArgumentNullException("pCon in null.");
    }
    lU2Attribute_collection = GetAttrUsingUci(pCon, pU2FileName, lU2Attribute_collection);
@@ -781,7 +781,7 @@ namespace U2.Data.Client.U2Metadata {
   }
   public System.Collections.Generic.List<U2Attribute> GetAttributesUsingUci(U2Account pU2Account, U2Schema pU2Schema, U2File pU2File) {
    System.Collections.Generic.List<U2Attribute> lU2Attribute_collection = null;
-   if ((object)pU2Account == null) {
+   if (pU2Account == null) {
     throw new System.ArgumentNullException("U2Account in null.");
    }
    if (pU2Account.ServerType == "uvcs" || pU2Account.ServerType == "universe") {

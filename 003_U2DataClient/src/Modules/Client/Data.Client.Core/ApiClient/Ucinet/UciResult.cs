@@ -1713,7 +1713,7 @@ namespace U2.Data.Client.Ucinet
 					UciColumnCollection uciColumns = m_UciStatement.GetUciColumnCollection();
 					for (int colCount = 0; colCount < uciColumns.Count; colCount++)
 					{
-						UciColumn column = (UciColumn)uciColumns[colCount];
+						UciColumn column = uciColumns[colCount];
 						column.Offset = GetInt(m_FetchHeader, m_FetchColinfoStart);
 						column.Width = GetInt(m_FetchHeader, m_FetchColinfoStart + 4);
 						column.ValCount = GetInt(m_FetchHeader, m_FetchColinfoStart + 8);
