@@ -58,11 +58,11 @@ namespace U2.Data.Client {
         internal static void pdApiEntry4(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4) {U2Trace.PDEntry4(NMP_API_ID(fnc),t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4);}
         internal static void pdApiEntry5(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5) {U2Trace.PDEntry5(NMP_API_ID(fnc),t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5);}
         internal static void pdApiEntry7(uint fnc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3, uint t4, int s4, object d4, uint t5, int s5, object d5, uint t6, int s6, object d6, uint t7, int s7, object d7) {U2Trace.PDEntry7(NMP_API_ID(fnc),t1, s1, d1, t2, s2, d2, t3, s3, d3, t4, s4, d4, t5, s5, d5, t6, s6, d6, t7, s7, d7);}
-        internal static void pdApiExit(uint fnc) {ulong zero1 = 0; U2Trace.PDExit(NMP_API_ID(fnc), 0, zero1);}
-        internal static void pdApiExitRC(uint fnc,int rc) {ulong zero2 = 0; U2Trace.PDExit(NMP_API_ID(fnc), rc, zero2);}
-        internal static void pdApiExit1(uint fnc, int rc, uint t1, int s1, object d1) {ulong zero3 = 0; U2Trace.PDExit1(NMP_API_ID(fnc), rc, zero3, t1, s1, d1);}
-        internal static void pdApiExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) {ulong zero4 = 0; U2Trace.PDExit2(NMP_API_ID(fnc), rc, zero4,t1, s1, d1, t2, s2, d2);}
-        internal static void pdApiExit3(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) {ulong zero5 = 0; U2Trace.PDExit3(NMP_API_ID(fnc), rc, zero5, t1, s1, d1, t2, s2, d2, t3, s3, d3);}
+        internal static void pdApiExit(uint fnc) {U2Trace.PDExit(NMP_API_ID(fnc), 0, 0);}
+        internal static void pdApiExitRC(uint fnc,int rc) {U2Trace.PDExit(NMP_API_ID(fnc), rc, 0);}
+        internal static void pdApiExit1(uint fnc, int rc, uint t1, int s1, object d1) {U2Trace.PDExit1(NMP_API_ID(fnc), rc, 0, t1, s1, d1);}
+        internal static void pdApiExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) {U2Trace.PDExit2(NMP_API_ID(fnc), rc, 0,t1, s1, d1, t2, s2, d2);}
+        internal static void pdApiExit3(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) {U2Trace.PDExit3(NMP_API_ID(fnc), rc, 0, t1, s1, d1, t2, s2, d2, t3, s3, d3);}
         internal static void pdApiData1(uint fnc, uint probe, uint t1, int s1, object d1) {U2Trace.PDData1(NMP_API_ID(fnc), probe, t1, s1, d1);}
         internal static void pdApiData2(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2) {U2Trace.PDData2(NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2);}
         internal static void pdApiData3(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2, uint t3, int s3, object d3) {U2Trace.PDData3(NMP_API_ID(fnc), probe, t1, s1, d1, t2, s2, d2, t3, s3, d3);}
@@ -73,10 +73,10 @@ namespace U2.Data.Client {
         internal static void pdFncEntry3(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3) {U2Trace.PDEntry3(NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2, t3, s3, oData3);}
         internal static void pdFncEntry4(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3, uint t4, int s4, object oData4) {U2Trace.PDEntry4(NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2, t3, s3, oData3, t4, s4, oData4);}
         internal static void pdFncEntry5(uint fnc, uint t1, int s1, object oData1, uint t2, int s2, object oData2, uint t3, int s3, object oData3, uint t4, int s4, object oData4, uint t5, int s5, object oData5) {U2Trace.PDEntry5(NMP_FNC_ID(fnc), t1, s1, oData1, t2, s2, oData2, t3, s3, oData3, t4, s4, oData4, t5, s5, oData5);}
-        internal static void pdFncExit(uint fnc) {ulong zero1 = 0; U2Trace.PDExit(NMP_FNC_ID(fnc), 0, zero1);}
-        internal static void pdFncExitRC(uint fnc,int rc) {ulong zero2 = 0; U2Trace.PDExit(NMP_FNC_ID(fnc), rc, zero2);}
-        internal static void pdFncExit1(uint fnc, int rc, uint t1, int s1, object d1) {ulong zero3 = 0; U2Trace.PDExit1(NMP_FNC_ID(fnc), rc, zero3, t1, s1, d1);}
-        internal static void pdFncExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) {ulong zero4 = 0; U2Trace.PDExit2(NMP_FNC_ID(fnc), rc, zero4,t1, s1, d1, t2, s2, d2);}
+        internal static void pdFncExit(uint fnc) {U2Trace.PDExit(NMP_FNC_ID(fnc), 0, 0);}
+        internal static void pdFncExitRC(uint fnc,int rc) {U2Trace.PDExit(NMP_FNC_ID(fnc), rc, 0);}
+        internal static void pdFncExit1(uint fnc, int rc, uint t1, int s1, object d1) {U2Trace.PDExit1(NMP_FNC_ID(fnc), rc, 0, t1, s1, d1);}
+        internal static void pdFncExit2(uint fnc, int rc, uint t1, int s1, object d1, uint t2, int s2, object d2) {U2Trace.PDExit2(NMP_FNC_ID(fnc), rc, 0,t1, s1, d1, t2, s2, d2);}
         internal static void pdFncData(uint fnc,uint probe) {U2Trace.PDData1(NMP_FNC_ID(fnc), probe,PD_TYPE_STRING,0,"PROBE ONLY");}
         internal static void pdFncData1(uint fnc, uint probe, uint t1, int s1, object d1) {U2Trace.PDData1(NMP_FNC_ID(fnc), probe, t1, s1, d1);}
         internal static void pdFncData2(uint fnc, uint probe, uint t1, int s1, object d1, uint t2, int s2, object d2) {U2Trace.PDData2(NMP_FNC_ID(fnc), probe, t1, s1, d1, t2, s2, d2);}
