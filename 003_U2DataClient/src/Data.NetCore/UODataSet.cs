@@ -256,7 +256,7 @@ namespace U2.Data.Client.UO {
 				return this[pUniRecID];
 			}
 			else {
-				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001) + " For Index " + nIndex.ToString());
+				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_NOT_FOUND) + " For Index " + nIndex.ToString());
 				string strErrMsg = udsException.Message + " Source: " + udsException.Source + " Method: UniDynArray this[string  RecID]"; 
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError,strErrMsg);
 				throw udsException;
@@ -268,7 +268,7 @@ namespace U2.Data.Client.UO {
 				return ((UniRecord)m_HashList[pUniRecID]).RecordStatus;
 			}
 			else {
-				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001));
+				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_NOT_FOUND));
 				string strErrMsg = udsException.Message + " Source: " + udsException.Source + " Method: UniDynArray Remove(string pUniRecID)"; 
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError,strErrMsg);
 				throw udsException;
@@ -280,7 +280,7 @@ namespace U2.Data.Client.UO {
 				return ((UniRecord)m_HashList[pUniRecID]).RecordStatus;
 			}
 			else {
-				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001));
+				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_NOT_FOUND));
 				string strErrMsg = udsException.Message + " Source: " + udsException.Source + " Method: UniDynArray Remove(string pUniRecID)"; 
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError,strErrMsg);
 				throw udsException;
@@ -333,7 +333,7 @@ namespace U2.Data.Client.UO {
 				m_IndexList.Remove(pUniRecID);
 			}
 			else {
-				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001) + " For Record ID " + pUniRecID);
+				UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_NOT_FOUND) + " For Record ID " + pUniRecID);
 				string strErrMsg = udsException.Message + " Source: " + udsException.Source + " Method: UniDynArray Remove(string pUniRecID)"; 
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError,strErrMsg);
 				throw udsException;
@@ -364,7 +364,7 @@ namespace U2.Data.Client.UO {
 					return (UniRecord)m_HashList[RecID];
 				}
 				else {
-					UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001) + " For Record ID " + RecID);
+					UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_NOT_FOUND) + " For Record ID " + RecID);
 					string strErrMsg = udsException.Message + " Source: " + udsException.Source + " Method: UniDynArray this[string  RecID]"; 
 					UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError,strErrMsg);
 					return null;
@@ -398,7 +398,7 @@ namespace U2.Data.Client.UO {
 					return this[pUniRecID];
 				}
 				else {
-					UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(30001) + " For Index " + nIndex.ToString());
+					UniDataSetException udsException = new UniDataSetException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_NOT_FOUND) + " For Index " + nIndex.ToString());
 					string strErrMsg = udsException.Message + " Source: " + udsException.Source + " Method: UniDynArray this[string  RecID]"; 
 					UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError,strErrMsg);
 					throw udsException;

@@ -86,7 +86,7 @@ namespace U2.Data.Client.UO
 		{				
 			if (aSession == null || ((aSession.UniRPCConnection == null)))
 			{			
-				UniDynArrayException aUniDynArrayException = new UniDynArrayException(UniErrorMessage.GetErrorMessage(39120));
+				UniDynArrayException aUniDynArrayException = new UniDynArrayException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_NO_SESSION));
 				string errorMessage = aUniDynArrayException.Message + " Source: " + aUniDynArrayException.Source + " Method: UniCommand(UniSession aSession)";
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError	,errorMessage  );
 				throw aUniDynArrayException;
@@ -1817,7 +1817,7 @@ namespace U2.Data.Client.UO
 			byte theMark;
 			if (aMarkChar < 0 || aMarkChar > 5)
 			{
-				UniSessionException aUniSessionException = new UniSessionException("Mark Character  must be between IM-SQLNULL" + UniErrorMessage.GetErrorMessage(14022));
+				UniSessionException aUniSessionException = new UniSessionException("Mark Character  must be between IM-SQLNULL" + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
 				string errorMessage = aUniSessionException.Message + " Source: " + aUniSessionException.Source + " Method: byte GetMarkCharacter( int aMarkChar )";
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError	,errorMessage  );
 				throw aUniSessionException;
@@ -1849,7 +1849,7 @@ namespace U2.Data.Client.UO
 		{
 			if (aSession == null || ((aSession.UniRPCConnection == null)))
 			{			
-				UniDynArrayException aUniDynArrayException = new UniDynArrayException(UniErrorMessage.GetErrorMessage(39120));
+				UniDynArrayException aUniDynArrayException = new UniDynArrayException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_NO_SESSION));
 				string errorMessage = aUniDynArrayException.Message + " Source: " + aUniDynArrayException.Source + " Method: UniCommand(UniSession aSession)";
 				UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError	,errorMessage  );
 				throw aUniDynArrayException;

@@ -27,14 +27,14 @@ namespace U2.Data.Client.UO
                 UniTrace.EnterIf(UniTrace.UniTraceSwitch.TraceInfo, " UniSelectList::UniSelectList(UniSession pSession, int pSelectListNumber)");
                 if (pSession == null)
                 {
-                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(39120));
+                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_NO_SESSION));
                     string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, UniTraceMessage);
                     throw ue;
                 }
                 if (pSelectListNumber < 0 ||  pSelectListNumber > 10)
                 {
-                    string MyErrorMessage = "Select List Number must be between 0 and 10" +  UniErrorMessage.GetErrorMessage(14022);
+                    string MyErrorMessage = "Select List Number must be between 0 and 10" +  UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL);
                     UniSelectListException ue = new UniSelectListException(MyErrorMessage);
                     string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, MyErrorMessage);
@@ -156,7 +156,7 @@ namespace U2.Data.Client.UO
                 UniTrace.EnterIf(UniTrace.UniTraceSwitch.TraceInfo, " UniSelectList::FormList(string[] pRecIDSet)");
                 if (pRecIDSet == null)
                 {
-                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(14022));
+                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
                     string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, UniTraceMessage);
                     throw ue;
@@ -241,7 +241,7 @@ namespace U2.Data.Client.UO
                         m_LastRecordRead = false;
                         Key = ByteArrayToUniCodeString(InPacket.UniRPCPMessage.ReadByteArray(1), m_Session.UOEncoding);
                     }
-                    else if(m_UniReturnCode == 22004)
+                    else if(m_UniReturnCode == UniObjectsTokens.E_NO_MORE_ROWS)
                     {
                         m_LastRecordRead = true;
                         m_UniReturnCode = 0;
@@ -309,7 +309,7 @@ namespace U2.Data.Client.UO
                         UniTrace.ExitIf(UniTrace.UniTraceSwitch.TraceInfo, " UniSelectList::ReadList()");
                         return KeySet;
                     }
-                    else if(m_UniReturnCode == 22004)
+                    else if(m_UniReturnCode == UniObjectsTokens.E_NO_MORE_ROWS)
                     {
                         m_LastRecordRead = true;
                         m_UniReturnCode = 0;
@@ -416,7 +416,7 @@ namespace U2.Data.Client.UO
 
                 if (uniFile.IsFileOpen == false)
                 {
-                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(45000) + uniFile.FileName);
+                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.UCI_E_CACHE_INVALID_FILE_NAME_OBJECT_UPDATE) + uniFile.FileName);
                     string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, UniTraceMessage);
                     throw ue;
@@ -504,7 +504,7 @@ namespace U2.Data.Client.UO
 
                 if (uniFile.IsFileOpen == false)
                 {
-                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(45000) + uniFile.FileName);
+                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.UCI_E_CACHE_INVALID_FILE_NAME_OBJECT_UPDATE) + uniFile.FileName);
                     string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, UniTraceMessage);
                     throw ue;
@@ -570,7 +570,7 @@ namespace U2.Data.Client.UO
                 int commandstatus = m_Session.UniCommand.CommandStatus;
                 if ((commandstatus == 1) || (commandstatus == 2))
                 {
-                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(30114));
+                    UniSelectListException ue = new UniSelectListException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
                     string UniTraceMessage = ue.Message + " Source: " + ue.Source + " Method: " + ue.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, UniTraceMessage);
                     throw ue;

@@ -45,7 +45,7 @@ namespace U2.Data.Client.UO
 
                 if (pSession == null)
                 {
-                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(39120));
+                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_NO_SESSION));
 
                     String TraceMsg = ex.Message + " Source: " + ex.Source + " Method: " + ex.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, TraceMsg);
@@ -215,7 +215,7 @@ namespace U2.Data.Client.UO
 
                 if (aRelPos < 0 || aRelPos > 2)
                 {
-                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(14022));
+                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
                     String TraceMsg = ex.Message + " Source: " + ex.Source + " Method: " + ex.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, TraceMsg);
                     throw ex;
@@ -735,7 +735,7 @@ namespace U2.Data.Client.UO
                 {
                     String vFile = m_UniSeqFileName + ":" + m_UniSeqRecordName;
                     m_UniSeqStatus = -1;
-                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(45000) + vFile);
+                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.UCI_E_CACHE_INVALID_FILE_NAME_OBJECT_UPDATE) + vFile);
                     String TraceMsg = ex.Message + " Source: " + ex.Source + " Method: " + ex.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, TraceMsg);
                     throw ex;
@@ -746,7 +746,7 @@ namespace U2.Data.Client.UO
                 int command_status = m_Session.UniCommand.CommandStatus;
                 if (command_status == (int)UniCommand.CommandState.ClosedReader || command_status == (int)UniCommand.CommandState.Executing)
                 {
-                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(30114));
+                    UniSequentialFileException ex = new UniSequentialFileException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
                     String TraceMsg = ex.Message + " Source: " + ex.Source + " Method: " + ex.TargetSite;
                     UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, TraceMsg);
                     throw ex;

@@ -95,7 +95,7 @@ namespace U2.Data.Client.UO
                 {
                     var exp =
                         new UniTransactionException(
-                            UniErrorMessage.GetErrorMessage(39120));
+                            UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_NO_SESSION));
                     string assertStr = exp.Message
                         + " Source: "
                         + exp.Source
@@ -200,7 +200,7 @@ namespace U2.Data.Client.UO
                     {
                         var exp =
                             new UniTransactionException(
-                                UniErrorMessage.GetErrorMessage(30114));
+                                UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
                         string assertStr = exp.Message
                             + " Source: "
                             + exp.Source
@@ -267,7 +267,7 @@ namespace U2.Data.Client.UO
                     {
                         var exp =
                             new UniTransactionException(
-                                UniErrorMessage.GetErrorMessage(30114));
+                                UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
                         string assertStr = exp.Message
                             + " Source: "
                             + exp.Source
@@ -343,7 +343,7 @@ namespace U2.Data.Client.UO
                     {
                         var exp =
                             new UniTransactionException(
-                                UniErrorMessage.GetErrorMessage(30114));
+                                UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
                         string assertStr = exp.Message
                             + " Source: "
                             + exp.Source

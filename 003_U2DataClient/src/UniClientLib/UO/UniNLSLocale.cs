@@ -95,7 +95,7 @@ namespace U2.Data.Client.UO {
                 // Check the index.
                 if ( anIndex != -1 ) {
                     if ( anIndex < UniObjectsTokens.UVT_NLS_TIME || anIndex > UniObjectsTokens.NUM_OF_ELEMENTS ) {
-                        string invokeMsg = UniErrorMessage.GetErrorMessage(14022);
+                        string invokeMsg = UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL);
                         UniTrace.WriteLineIf( UniTrace.UniTraceSwitch.TraceError, invokeMsg );
                         throw new UniNLSLocaleException(invokeMsg);
                     }
@@ -159,7 +159,7 @@ namespace U2.Data.Client.UO {
                 UniTrace.EnterIf ( UniTrace.UniTraceSwitch.TraceInfo, "SetLocaleName( UniDynArray aName, int anIndex ) " );
                 // Check the index.
                 if ( anIndex < UniObjectsTokens.UVT_NLS_TIME || anIndex > UniObjectsTokens.NUM_OF_ELEMENTS ) {
-                    string invokeMsg = UniErrorMessage.GetErrorMessage(14022);
+                    string invokeMsg = UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL);
                     UniTrace.WriteLineIf( UniTrace.UniTraceSwitch.TraceError, invokeMsg );
                     throw new UniNLSLocaleException(invokeMsg);
                 }
@@ -306,7 +306,7 @@ namespace U2.Data.Client.UO {
             if ( null != m_Session.UniCommand ) {
                 int commandStatus = m_Session.UniCommand.CommandStatus;
                 if(commandStatus == (int)UniCommandStatus.EXECUTED || commandStatus == (int)UniCommandStatus.SUBROUTINE_EXECUTED) {
-                    UniNLSLocaleException nlse = new UniNLSLocaleException( UniErrorMessage.GetErrorMessage(30114) );
+                    UniNLSLocaleException nlse = new UniNLSLocaleException( UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE) );
                     string ex = nlse.Message + " Source: " + nlse.Source + " Method: " + nlse.TargetSite;
                     UniTrace.WriteLineIf( UniTrace.UniTraceSwitch.TraceError, ex );
                     throw nlse;

@@ -162,7 +162,7 @@ namespace U2.Data.Client.UO {
             if ( null != m_Session.UniCommand ) {
                 int commandStatus = m_Session.UniCommand.CommandStatus;
                 if(commandStatus == (int)UniCommandStatus.EXECUTED || commandStatus == (int)UniCommandStatus.SUBROUTINE_EXECUTED) {
-                    UniNLSMapException me = new UniNLSMapException( UniErrorMessage.GetErrorMessage(30114) );
+                    UniNLSMapException me = new UniNLSMapException( UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE) );
                     string ex = me.Message + " Source: " + me.Source + " Method: " + me.TargetSite;
                     UniTrace.WriteLineIf( UniTrace.UniTraceSwitch.TraceError, ex );
                     throw me;

@@ -51,7 +51,7 @@ namespace U2.Data.Client.UO
 
         if (pSession == null || pSession.UniRPCConnection == null)
         {
-          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (39120));
+          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_UVR_NO_SESSION));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: UniFile(UniSession pSession, string pFileName, int pOption)";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -59,7 +59,7 @@ namespace U2.Data.Client.UO
 
         if (pFileName == null || pFileName.Length == 0)
         {
-          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (30112));
+          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_INVALID_FILENAME));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: UniFile(UniSession pSession, string pFileName, int pOption)";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -1111,7 +1111,7 @@ namespace U2.Data.Client.UO
             Lock ();
             DoReadRelease ();
           }
-          else if (m_UniFileReturnCode == 14005)
+          else if (m_UniFileReturnCode == UniObjectsTokens.E_IOERROR)
           {
             string errStr;
             switch (m_UniFileStatus)
@@ -1137,7 +1137,7 @@ namespace U2.Data.Client.UO
 
                 break;
             }
-            var unifileException = new UniFileException(errStr + UniErrorMessage.GetErrorMessage (14005));
+            var unifileException = new UniFileException(errStr + UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_IOERROR));
             String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: UniDynArray \tRead()";
             UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
             throw unifileException;
@@ -1315,7 +1315,7 @@ namespace U2.Data.Client.UO
             Lock ();
             DoReadRelease ();
           }
-          else if (m_UniFileReturnCode == 14005)
+          else if (m_UniFileReturnCode == UniObjectsTokens.E_IOERROR)
           {
             string errStr;
             switch (m_UniFileStatus)
@@ -1341,7 +1341,7 @@ namespace U2.Data.Client.UO
 
                 break;
             }
-            var unifileException = new UniFileException(errStr + UniErrorMessage.GetErrorMessage (14005));
+            var unifileException = new UniFileException(errStr + UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_IOERROR));
             String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: UniDynArray ReadField( string  aRecordID, int aFieldNumber )";
             UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
             throw unifileException;
@@ -2864,7 +2864,7 @@ namespace U2.Data.Client.UO
       {
         if (value < 1 || value > 2)
         {
-          var unifileException = new UniFileException("Blocking strategy must be either UniObjectsTokens.UVT_WAIT_LOCKED(1) or UniObjectsTokens.UVT_RETURN_LOCKED(2)" + UniErrorMessage.GetErrorMessage (14022));
+          var unifileException = new UniFileException("Blocking strategy must be either UniObjectsTokens.UVT_WAIT_LOCKED(1) or UniObjectsTokens.UVT_RETURN_LOCKED(2)" + UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_EINVAL));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Property: int  UniFileBlockingStrategy";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -2911,7 +2911,7 @@ namespace U2.Data.Client.UO
       {
         if (value < 0 || value > 2)
         {
-          var unifileException = new UniFileException("Locking strategy must be either UniObjectsTokens.UVT_NO_LOCKS(0), UniObjectsTokens.UVT_EXCLUSIVE_UPDATE(1) or UniObjectsTokens.UVT_SHARED_READ(2)" + UniErrorMessage.GetErrorMessage (14022));
+          var unifileException = new UniFileException("Locking strategy must be either UniObjectsTokens.UVT_NO_LOCKS(0), UniObjectsTokens.UVT_EXCLUSIVE_UPDATE(1) or UniObjectsTokens.UVT_SHARED_READ(2)" + UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_EINVAL));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Property: int  UniFileLockStrategy";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -2944,7 +2944,7 @@ namespace U2.Data.Client.UO
         if (value < 0 || value > 15)
         {
           var unifileException =
-            new UniFileException("UniFile.setReleaseStrategy() failed:  Strategy eitherWRITE_RELEASE (1), READ_RELEASE (2), EXPLICIT_RELEASE (4) or CHANGE_RELEASE (8)" + UniErrorMessage.GetErrorMessage (14022));
+            new UniFileException("UniFile.setReleaseStrategy() failed:  Strategy eitherWRITE_RELEASE (1), READ_RELEASE (2), EXPLICIT_RELEASE (4) or CHANGE_RELEASE (8)" + UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_EINVAL));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Property: int  UniFileReleaseStrategy";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -3219,7 +3219,7 @@ namespace U2.Data.Client.UO
         if (shouldThrow)
         {
           m_UniFileStatus = -1;
-          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (45000));
+          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (UniObjectsTokens.UCI_E_CACHE_INVALID_FILE_NAME_OBJECT_UPDATE));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: void CheckEntryConditions( bool shouldThrow, bool checkForRecord )";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -3233,7 +3233,7 @@ namespace U2.Data.Client.UO
         if (cmdStatus == 1 ||
       cmdStatus == 2)
         {
-          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (30114));
+          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: void CheckEntryConditions( bool shouldThrow, bool checkForRecord )";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;
@@ -3243,7 +3243,7 @@ namespace U2.Data.Client.UO
       {
         if (m_UniRecordID == null || m_UniRecordID.Length == 0)
         {
-          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (45002));
+          var unifileException = new UniFileException(UniErrorMessage.GetErrorMessage (UniObjectsTokens.UCI_E_CACHE_INVALID_RECORD_ID));
           String strMessage = unifileException.Message + " Source: " + unifileException.Source + " Method: void CheckEntryConditions( bool shouldThrow, bool checkForRecord )";
           UniTrace.WriteLineIf (UniTrace.UniTraceSwitch.TraceError, strMessage);
           throw unifileException;

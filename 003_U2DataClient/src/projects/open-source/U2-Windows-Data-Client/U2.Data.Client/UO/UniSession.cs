@@ -410,7 +410,7 @@ namespace U2.Data.Client.UO
           Match mtch = tr.Match(m_UserID);
           if (!mtch.Success)
           {
-            UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(80011));
+            UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVS_BAD_LOGIN_DETAILS));
             string msg1 = e1.Message + " Source: " + e1.Source + " Method: void Connect()";
             UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
             throw e1;
@@ -419,7 +419,7 @@ namespace U2.Data.Client.UO
           Match mtchAccount = trAccount.Match(m_Account);
           if (!mtchAccount.Success)
           {
-            UniSessionException e2 = new UniSessionException(UniErrorMessage.GetErrorMessage(39125));
+            UniSessionException e2 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_BAD_ACCOUNT_NAME));
             string msg2 = e2.Message + " Source: " + e2.Source + " Method: void Connect()";
             UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg2);
             throw e2;
@@ -668,7 +668,7 @@ namespace U2.Data.Client.UO
         if (value < 0)
         {
           UniSessionException e1 = new UniSessionException("Compression threshold must be a positive value"
-            + UniErrorMessage.GetErrorMessage(14022));
+            + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
           string msg1 = e1.Message + " Source: " + e1.Source + " Property: int CompressionThreshold";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
           throw e1;
@@ -713,7 +713,7 @@ namespace U2.Data.Client.UO
         if ((value < 1) || (value > 2))
         {
           UniSessionException e1 = new UniSessionException("UniSession.BlockingStrategy failed:  Strategy either"
-            + "WAIT_ON_LOCKED (1) or RETURN_ON_LOCKED(2)" + UniErrorMessage.GetErrorMessage(14022));
+            + "WAIT_ON_LOCKED (1) or RETURN_ON_LOCKED(2)" + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
           string msg1 = e1.Message + " Source: " + e1.Source + " Property: int BlockingStrategy";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
           throw e1;
@@ -971,7 +971,7 @@ namespace U2.Data.Client.UO
         CheckEntryConditions();
         if ((aLockNum < 0) || (aLockNum > 64))
         {
-          UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(30098));
+          UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_INVALID_TASK_LOCK));
           string msg1 = e1.Message
             + " Source: " + e1.Source
             + " Method: CreateTaskLock( int aLockNum )";
@@ -991,7 +991,7 @@ namespace U2.Data.Client.UO
           m_UniReturnCode = lInPacket.UniRPCPMessage.ReadInteger(0);
           if (m_UniReturnCode != 0)
           {
-            UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(30002));
+            UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_LOCKED));
             string msg1 = e1.Message + " Source: " + e1.Source + " Method: CreateTaskLock( int aLockNum )";
             UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
             throw e1;
@@ -1084,7 +1084,7 @@ namespace U2.Data.Client.UO
         {
           UniSessionException e1 = new UniSessionException("UniSession.LockStrategy failed:  Strategy either"
             + "NO_LOCKS (0) or EXCLUSIVE_UPDATE(1) or SHARED_READ(2)"
-            + UniErrorMessage.GetErrorMessage(14022));
+            + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
           string msg1 = e1.Message + " Source: " + e1.Source + " Property: int LockStrategy";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
           throw e1;
@@ -1103,7 +1103,7 @@ namespace U2.Data.Client.UO
         {
           UniSessionException e1 = new UniSessionException(
             "UniSession.LockStrategy failed:  Strategy either WRITE_RELEASE (1), READ_RELEASE (2), EXPLICIT_RELEASE (4) or CHANGE_RELEASE (8)" 
-            + UniErrorMessage.GetErrorMessage(14022));
+            + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
           string msg1 = e1.Message + " Source: " + e1.Source + " Property: int ReleaseStrategy";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
           throw e1;
@@ -1117,7 +1117,7 @@ namespace U2.Data.Client.UO
     {
       if (!m_IsActive)
       {
-        UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(39120));
+        UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UVR_NO_SESSION));
         string msg1 = e1.Message
            + " Source: " + e1.Source
           + " Method: void CheckEntryConditions() ";
@@ -1131,7 +1131,7 @@ namespace U2.Data.Client.UO
             (m_UniCommand.CommandStatus == (int)UniCommand.enumCommandErrorCode.DATARECEIVING))
         {
           UniSessionException e1 = new UniSessionException(
-            UniErrorMessage.GetErrorMessage(30114));
+            UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EXECUTE_IS_ACTIVE));
           string msg1 = e1.Message
             + " Source: " + e1.Source
             + " Method: void CheckEntryConditions() ";
@@ -1469,7 +1469,7 @@ namespace U2.Data.Client.UO
       {
         UniSessionException e1 = new UniSessionException(
           "Mark Character  must be between IM-SQLNULL"
-          + UniErrorMessage.GetErrorMessage(14022));
+          + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
         string msg1 = e1.Message
           + " Source: " + e1.Source
           + " Method: byte GetMarkCharacter( int aMarkChar )";
@@ -1485,7 +1485,7 @@ namespace U2.Data.Client.UO
       {
         UniSessionException e1 = new UniSessionException(
           "Mark Character  must be between IM-SQLNULL"
-          + UniErrorMessage.GetErrorMessage(14022));
+          + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
         string msg1 = e1.Message
           + " Source: " + e1.Source
           + " Method: byte GetMarkCharacter( int aMarkChar )";
@@ -1536,7 +1536,7 @@ namespace U2.Data.Client.UO
         if (value < 0)
         {
           UniSessionException e1 = new UniSessionException("Timeout value must be a positive value"
-            + UniErrorMessage.GetErrorMessage(14022));
+            + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
           string msg1 = e1.Message + " Source: " + e1.Source + " Property: int Timeout";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
           throw e1;
@@ -1712,7 +1712,7 @@ namespace U2.Data.Client.UO
       {
         if (!EncryptionEnabled)
         {
-          UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(81025));
+          UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UNSUPPORTED_ENCRYPTION));
           string msg1 = e1.Message + " Source: " + e1.Source + " Property: int EncryptionType";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg1);
           throw e1;
@@ -1720,7 +1720,7 @@ namespace U2.Data.Client.UO
         if ((value != 0) && (value != 1))
         {
           UniSessionException e2 = new UniSessionException("Invalid Encryption Type"
-            + UniErrorMessage.GetErrorMessage(81025));
+            + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_UNSUPPORTED_ENCRYPTION));
           string msg2 = e2.Message + " Source: " + e2.Source + " Property: int EncryptionType";
           UniTrace.WriteLineIf(UniTrace.UniTraceSwitch.TraceError, msg2);
           throw e2;
@@ -2087,7 +2087,7 @@ namespace U2.Data.Client.UO
       if ((aTokenVal < 1) || (aTokenVal > 10))
       {
         UniSessionException e1 = new UniSessionException(
-          "@Variable key must be between 1-10" + UniErrorMessage.GetErrorMessage(14022));
+          "@Variable key must be between 1-10" + UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_EINVAL));
         string msg1 = e1.Message
           + " Source: " + e1.Source
           + " Method: String GetAtVariable( int aTokenVal )";
@@ -2286,7 +2286,7 @@ namespace U2.Data.Client.UO
         CheckEntryConditions();
         if ((pLockNum < 0) || (pLockNum > 64))
         {
-          UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(30098));
+          UniSessionException e1 = new UniSessionException(UniErrorMessage.GetErrorMessage(UniObjectsTokens.E_INVALID_TASK_LOCK));
           string msg1 = e1.Message
             + " Source: " + e1.Source
             + " Method: void ReleaseTaskLock( int pLockNum ) ";
