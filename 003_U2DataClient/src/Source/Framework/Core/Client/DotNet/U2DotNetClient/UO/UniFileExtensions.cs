@@ -1301,10 +1301,7 @@ namespace U2.Data.Client.UO
 				WriteServer_Add_OC<T>();
 				WriteServer_Delete_OC<T>(pBindingList);
 				WriteServer_Update_OC<T>();
-				m_InsertedCollection.Clear();
-				m_DeletedCollection.Clear();
-				m_UpdatedDictionary.Clear();
-				m_UpdatedType.Clear();
+				ClearChanges();
 			}
 			catch (Exception ex)
 			{
@@ -1541,10 +1538,7 @@ namespace U2.Data.Client.UO
 				string[] lPropNameArray = lPropNames.ToArray();
 				if (lPropNameArray != null && lPropNameArray.Length != 0)
 					m_File.WriteRecords(lPropNameArray, lInsertData);
-				m_InsertedCollection.Clear();
-				m_DeletedCollection.Clear();
-				m_UpdatedDictionary.Clear();
-				m_UpdatedType.Clear();
+				ClearChanges();
 			}
 			catch (Exception ex)
 			{
@@ -3331,6 +3325,17 @@ namespace U2.Data.Client.UO
 			}
 			rowElem_Type.Particle = seq2;
 			return rowElem_Type;
+		}
+
+		/// <summary>
+		/// Forget the items added, deleted and updated since the last write
+		/// </summary>
+		static void ClearChanges()
+		{
+			m_InsertedCollection.Clear();
+			m_DeletedCollection.Clear();
+			m_UpdatedDictionary.Clear();
+			m_UpdatedType.Clear();
 		}
 
 		static void Init()
