@@ -63,6 +63,9 @@ namespace BackEnd.Tests.U2
 				lInsert.Parameters["@KEY"].Value = "6";
 				Assert.Equal(1, lInsert.ExecuteNonQuery());
 				Assert.Equal(new[] { "5|Ed Hill", "6|Ed Hill" }, Read(lConnection, "SELECT \"@ID\", NAME FROM CUSTOMERS WHERE CITY = 'Reno'"));
+				U2Command lDelete = new U2Command("DELETE FROM CUSTOMERS WHERE NAME = @NAME", lConnection);
+				lDelete.Parameters.Add(new U2Parameter("@NAME", "Ed Hill"));
+				Assert.Equal(2, lDelete.ExecuteNonQuery());
 			}
 		}
 

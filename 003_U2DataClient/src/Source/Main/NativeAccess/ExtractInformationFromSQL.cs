@@ -765,6 +765,11 @@ namespace U2.Data.Client.NativeAccess
                                             }
                                         }
                                         //check for convert date format end
+                                        else if (lValueDbObject is string lText)
+                                        {
+                                            // a text value is a quoted literal of the native query, in the quote it does not hold
+                                            lValueDbObject = lText.Contains("\"") ? "'" + lText + "'" : "\"" + lText + "\"";
+                                        }
 
                                         lWhereClauseSB.Append(lValueDbObject);
                                     }
@@ -775,6 +780,10 @@ namespace U2.Data.Client.NativeAccess
                                         if (pCmdSQL.Parameters.Contains(lCleanedLValue))
                                         {
                                             var lParamValue = (string)pCmdSQL.Parameters[lCleanedLValue].Value;
+                                            if (lParamValue != null)
+                                            {
+                                                lParamValue = lParamValue.Contains("\"") ? "'" + lParamValue + "'" : "\"" + lParamValue + "\"";
+                                            }
 
                                             lWhereClauseSB.Append(lParamValue);
                                         }
