@@ -92,6 +92,7 @@ namespace BackEnd.Tests.U2
 				Assert.Equal("ID", Assert.Single(lMetaData.GetPrimaryKeys(lConnection, "ITEMS")).Name);
 			}
 			Assert.Equal("demo", Assert.Single(lMetaData.GetAccounts("127.0.0.1:" + m_Server.Port, "demo", "demo", "unidata", "")).AccountName);
+			Assert.Equal("demo", Assert.Single(lMetaData.GetAccountsUsingUci("127.0.0.1:" + m_Server.Port, "demo", "demo", "unidata")).AccountName);
 			U2Account lAccount = Account();
 			lAccount.ServerType = "unidata";
 			U2Schema lSchema = new U2Schema(lAccount);

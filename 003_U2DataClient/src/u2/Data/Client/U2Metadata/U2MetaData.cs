@@ -40,7 +40,7 @@ namespace U2.Data.Client.U2Metadata {
      lU2Account_collection = ll_UVAccount.GetAccountsUsingUci(lcon);
     }
     else if (pServerType == "udcs" || pServerType == "unidata") {
-     using (Client.UO.UniSession ll_UniSession = new U2.Data.Client.UO.UniSession("")) {
+     using (Client.UO.UniSession ll_UniSession = GetActiveSession(pServer, pUserName, pPassword, "demo", pServerType, "")) {
       UDAccount ll_UDAccount = new UDAccount();
       lU2Account_collection = ll_UDAccount.GetAccounts(ll_UniSession);
      }
