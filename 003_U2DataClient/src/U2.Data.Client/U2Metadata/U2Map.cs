@@ -33,6 +33,8 @@ namespace U2.Data.Client.U2Metadata
             {
                 string col_name = table.Columns[i].ColumnName;
                 PropertyInfo prop = type.GetProperty(col_name);
+                if (prop == null)
+                    continue;
 
                 object value = getData(prop, table.Rows[row][i]);
                 prop.SetValue(vOb, value, null);
