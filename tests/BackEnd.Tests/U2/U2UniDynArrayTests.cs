@@ -45,6 +45,8 @@ namespace BackEnd.Tests.U2
             var back = new U2UniDynArray(set);
             Assert.Equal("LONDON", back.Extract(2).ToString());
             Assert.Equal("555-2", back.Extract(3, 2).ToString());
+            Assert.Equal(2, back.GetDcount(3));
+            Assert.Equal("A" + FM + "B", new U2UniDynArray(new U2UniDynArray("A" + FM + "B").ToDataSet()).ToString());
             dyn.Replace(3, "PARIS");
             Assert.Equal("PARIS", dyn.ToDataSet().Tables["Table_FM"].Rows[0][1]);
         }

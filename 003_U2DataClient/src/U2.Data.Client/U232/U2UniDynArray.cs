@@ -221,6 +221,8 @@ namespace U2.Data.ClientTypes
                 }
                 R1++;
             }
+            if (strUniDynArray.Length > 0)
+                strUniDynArray.Length--; // the mark after the last item ends nothing
             InitDefaultValues(aSession, strUniDynArray.ToString());
         }
 
@@ -262,6 +264,8 @@ namespace U2.Data.ClientTypes
                 }
                 R1++;
             }
+            if (strUniDynArray.Length > 0)
+                strUniDynArray.Length--; // the mark after the last item ends nothing
             InitDefaultValues(null, strUniDynArray.ToString());
         }
 
