@@ -114,6 +114,7 @@ namespace U2.Data.Client.U2Metadata
             catch (Exception e)
             {
                 UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Error), "GetU2SQLTAB:" + e.Message + e.StackTrace);
+                return lRowFileList;
             }
 
             lock (m_U2SQLTABList)

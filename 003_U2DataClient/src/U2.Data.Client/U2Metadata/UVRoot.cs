@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 
 using U2.Data.Client.Common;
 using U2.Data.Client.U2Abstract;
@@ -51,7 +52,7 @@ namespace U2.Data.Client.U2Metadata
 				lDataTable.Load(lU2Command.ExecuteReader());
 				foreach (DataRow lDataRow in lDataTable.Rows)
 				{
-					string[] lValues = ((string)lDataRow[0]).Split(',');
+					string[] lValues = Regex.Split((string)lDataRow[0], ",(?=(?:[^']*'[^']*')*[^']*$)");
 					for (int i = 0; i < lValues.Length; i++)
 					{
 						lValues[i] = lValues[i].Replace("'", "");
@@ -71,6 +72,7 @@ namespace U2.Data.Client.U2Metadata
 			catch (Exception e)
 			{
 				UniTrace.WriteLineIf(UniTrace.GetTraceCond(System.Diagnostics.TraceLevel.Error), "GetU2SQLTAB:" + e.Message + e.StackTrace);
+				return lRowFileList;
 			}
 			lock (m_U2SQLTABList)
 			{
