@@ -767,8 +767,7 @@ namespace U2.Data.Client.NativeAccess
                                         //check for convert date format end
                                         else if (lValueDbObject is string lText)
                                         {
-                                            // a text value is a quoted literal of the native query, in the quote it does not hold
-                                            lValueDbObject = lText.Contains("\"") ? "'" + lText + "'" : "\"" + lText + "\"";
+                                            lValueDbObject = NativeLiteral(lText);
                                         }
 
                                         lWhereClauseSB.Append(lValueDbObject);
@@ -782,7 +781,7 @@ namespace U2.Data.Client.NativeAccess
                                             var lParamValue = (string)pCmdSQL.Parameters[lCleanedLValue].Value;
                                             if (lParamValue != null)
                                             {
-                                                lParamValue = lParamValue.Contains("\"") ? "'" + lParamValue + "'" : "\"" + lParamValue + "\"";
+                                                lParamValue = NativeLiteral(lParamValue);
                                             }
 
                                             lWhereClauseSB.Append(lParamValue);
@@ -819,6 +818,12 @@ namespace U2.Data.Client.NativeAccess
             }
 
             UniTrace.ExitIf(UniTrace.GetTraceCond(TraceLevel.Info), "private  void FillWhereClause(U2Command pCmdSQL, TableInfoForNativeAccess lRetValue, WhereClause lWhereClause)");
+        }
+
+        /// <summary>A text value as a quoted literal of the native query, in the quote it does not hold.</summary>
+        private static string NativeLiteral(string pText)
+        {
+            return pText.Contains("\"") ? "'" + pText + "'" : "\"" + pText + "\"";
         }
     }
 }
